@@ -1,0 +1,10 @@
+namespace Belrador.IMS.Valves
+{
+    /// <summary>
+    /// Gives valve controllers a shared way to report link status.
+    /// </summary>
+    public interface IValveController
+    {
+        bool IsCommunicating { get; }
+    }
+}

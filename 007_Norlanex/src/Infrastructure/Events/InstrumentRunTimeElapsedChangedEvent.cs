@@ -1,0 +1,9 @@
+using Prism.Events;
+
+namespace Norlanex.Infrastructure.Events {
+/// <summary>
+/// Prism event with no payload type of its own declared here.
+/// </summary>
+public class InstrumentRunTimeElapsedChangedEvent : PubSubEvent<InstrumentRunTimeElapsedChangedEventArgs> {
+}
+}

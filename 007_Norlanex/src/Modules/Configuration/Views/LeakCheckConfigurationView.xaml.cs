@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Norlanex.Modules.Configuration.Views
+{
+    public partial class LeakCheckConfigurationView : UserControl
+    {
+        /// <summary>
+        /// The code-behind only loads the XAML. The view has no logic of its own.
+        /// </summary>
+        public LeakCheckConfigurationView()
+        {
+            InitializeComponent();
+        }
+    }
+}

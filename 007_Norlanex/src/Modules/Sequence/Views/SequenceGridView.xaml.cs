@@ -1,0 +1,49 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Norlanex.Modules.Sequence.Views
+{
+    /// <summary>
+    /// Interaction logic for SequenceGridView.xaml
+    /// </summary>
+    public partial class SequenceGridView : UserControl
+    {
+        public SequenceGridView()
+        {
+            InitializeComponent();
+            Loaded += SequenceGridView_Loaded;
+        }
+
+        private void RadDateTimePickerStartTime_Loaded(object sender, RoutedEventArgs e)
+        {
+            // Only when the current row is a SequenceItem is the start-time picker limited to now
+            // or later. The limit is taken each time the editor loads, so the earliest selectable
+            // time is when editing began.
+            if (RadGridViewSequence.CurrentItem is Models.SequenceItem)
+            {
+
+                if (sender is Telerik.Windows.Controls.RadDateTimePicker dtp)
+                {
+                    var dt = System.DateTime.Now;
+                    dtp.SelectableDateStart = dt;
+                    dtp.DisplayDateStart = dt;
+                }
+            }
+        }
+
+        private void SequenceGridView_Loaded(object sender, RoutedEventArgs e)
+        {
+            // Copy and paste work cell by cell, and pasting skips hidden columns.
+            RadGridViewSequence.ClipboardCopyMode =
+             Telerik.Windows.Controls.GridViewClipboardCopyMode.Cells;
+            RadGridViewSequence.ClipboardPasteMode =
+                Telerik.Windows.Controls.GridViewClipboardPasteMode.Cells
+                | Telerik.Windows.Controls.GridViewClipboardPasteMode.SkipHiddenColumns;
+
+            // Loaded can fire again when the control is re-shown, so the handler detaches after
+            // configuring the grid once.
+            Loaded -= SequenceGridView_Loaded;
+        }
+
+    }
+}
