@@ -16,6 +16,8 @@ namespace MineRa
         public MainWindow()
         {
             InitializeComponent();
+            // The watchdog runs in the view model, so the window starts it.
+            DataContext = new MainWindowViewModel();
             // Only the tray icon is shown at startup; the window stays hidden.
             icon.Icon = new System.Drawing.Icon(System.Drawing.SystemIcons.Shield, 40, 40);
             icon.Text = "1900 Watch Dog";

@@ -11,7 +11,7 @@ namespace MineRa
     public class MainWindowViewModel
 
     {
-        private const string PATH = @"C:\ZennoNor\Data\1900\wd.txt";
+        private const string PATH = @"C:\SmartLabs\Data\1900\wd.txt";
         private Timer _Timer;
         private int _LastMinuteChecked;
 

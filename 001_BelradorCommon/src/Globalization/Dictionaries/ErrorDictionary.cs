@@ -141,6 +141,9 @@ namespace Belrador.Common.Globalization.Dictionaries
                 { 1015, @"H1H2: Negative temperature detected turning off zone."},
                 { 1016, @"Oven required for heated analysis."},
 
+                // 1900 Error Codes
+                { 1900, @"No compatible item found for this channel."},
+
                 // 7650 HVC Error Codes
                 { 2000, @"7200 Error code not found."},
                 { 2001, @"Trap 1: Overheated. Turning off zone."},
@@ -185,6 +188,9 @@ namespace Belrador.Common.Globalization.Dictionaries
 
         // Alias for CriticalStepException
         public static string CriticalStepException => GetErrorMessage(1);
+
+        // Key of the 1900 no compatible item error
+        public const int E1900Incompatible = 1900;
 
         /// <summary>
         /// A blank prefix falls back to "Error". A prefix of "Warning" with key 3 gives "Warning:

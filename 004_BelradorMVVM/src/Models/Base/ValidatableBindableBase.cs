@@ -6,10 +6,7 @@ using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using Belrador.MVVM.Attributes;
-using Belrador.MVVM.Utils.Events;
-using Belrador.MVVM.Utils.Linq;
 using Prism.Mvvm;
-using Belrador.MVVM.Utils.WPF;
 
 namespace Belrador.MVVM.Models.Base
 {

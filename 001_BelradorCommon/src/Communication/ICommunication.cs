@@ -1,0 +1,7 @@
+namespace Belrador.Common.Communication
+{
+    public interface ICommunication
+    {
+        bool IsCommunicating { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Belrador.Common.DTO
+{
+    public interface IBelradorDataObjectParameters
+    {
+        string Type { get; }
+        string Name { get; }
+        string Version { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Belrador.Common.Enums
+{
+    public enum LengthUnitOfMeasure
+    {
+        Foot,
+        Meter
+    }
+}

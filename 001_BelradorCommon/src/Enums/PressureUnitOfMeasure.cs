@@ -1,0 +1,12 @@
+namespace Belrador.Common.Enums
+{
+    public enum PressureUnitOfMeasure
+    {
+        Psi,
+        InHg,
+        MmHg,
+        KPa,
+        Millibar,
+        Torr
+    }
+}

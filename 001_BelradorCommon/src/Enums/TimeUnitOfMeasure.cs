@@ -1,0 +1,9 @@
+namespace Belrador.Common.Enums
+{
+    public enum TimeUnitOfMeasure
+    {
+        Minute,
+        Hour,
+        Day
+    }
+}

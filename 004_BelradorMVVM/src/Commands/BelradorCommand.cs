@@ -1,0 +1,104 @@
+using System;
+using System.Windows.Input;
+
+namespace Belrador.MVVM.Commands
+{
+    /// <summary>
+    /// Command for binding view model actions. It can be switched off with <see cref="Disable"/> whatever its predicate
+    /// says, and reports <see cref="IsBusy"/> while its action runs.
+    /// </summary>
+    public class BelradorCommand : ICommand, IDisposable
+    {
+        private Action<object> _Execute;
+        private Func<object, bool> _CanExecute;
+        private readonly bool _IsRequeryOnCommandManager;
+        private EventHandler _CanExecuteChanged;
+
+        public BelradorCommand(Action<object> execute)
+            : this(execute, null, false)
+        {
+        }
+
+        public BelradorCommand(Action<object> execute, bool isRequeryOnCommandManager)
+            : this(execute, null, isRequeryOnCommandManager)
+        {
+        }
+
+        public BelradorCommand(Action<object> execute, Func<object, bool> canExecute)
+            : this(execute, canExecute, false)
+        {
+        }
+
+        /// <param name="isRequeryOnCommandManager">true: CanExecute is also asked again whenever WPF's CommandManager
+        /// suggests it; false: only when <see cref="RaiseCanExecuteChanged"/>, Enable or Disable is called.</param>
+        public BelradorCommand(Action<object> execute, Func<object, bool> canExecute, bool isRequeryOnCommandManager)
+        {
+            _Execute = execute ?? throw new ArgumentNullException(nameof(execute));
+            _CanExecute = canExecute;
+            _IsRequeryOnCommandManager = isRequeryOnCommandManager;
+        }
+
+        public event EventHandler CanExecuteChanged
+        {
+            add
+            {
+                _CanExecuteChanged += value;
+                if (_IsRequeryOnCommandManager) CommandManager.RequerySuggested += value;
+            }
+            remove
+            {
+                _CanExecuteChanged -= value;
+                if (_IsRequeryOnCommandManager) CommandManager.RequerySuggested -= value;
+            }
+        }
+
+        public bool IsEnabled { get; private set; } = true;
+
+        /// <summary>
+        /// True while the action runs.
+        /// </summary>
+        public bool IsBusy { get; private set; }
+
+        public bool CanExecute(object parameter)
+        {
+            return IsEnabled && (_CanExecute == null || _CanExecute(parameter));
+        }
+
+        public void Execute(object parameter)
+        {
+            IsBusy = true;
+            try
+            {
+                _Execute?.Invoke(parameter);
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+        }
+
+        public void Enable()
+        {
+            IsEnabled = true;
+            RaiseCanExecuteChanged();
+        }
+
+        public void Disable()
+        {
+            IsEnabled = false;
+            RaiseCanExecuteChanged();
+        }
+
+        public void RaiseCanExecuteChanged()
+        {
+            _CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void Dispose()
+        {
+            _CanExecuteChanged = null;
+            _Execute = null;
+            _CanExecute = null;
+        }
+    }
+}
