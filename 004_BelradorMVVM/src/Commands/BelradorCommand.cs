@@ -43,14 +43,19 @@ namespace Belrador.MVVM.Commands
             add
             {
                 _CanExecuteChanged += value;
-                if (_IsRequeryOnCommandManager) CommandManager.RequerySuggested += value;
+                if (_IsRequeryOnCommandManager) AddRequerySuggested(value);
             }
             remove
             {
                 _CanExecuteChanged -= value;
-                if (_IsRequeryOnCommandManager) CommandManager.RequerySuggested -= value;
+                if (_IsRequeryOnCommandManager) RemoveRequerySuggested(value);
             }
         }
+
+        // Kept apart so that CommandManager (PresentationCore) is loaded only by commands that requery on it.
+        private static void AddRequerySuggested(EventHandler handler) => CommandManager.RequerySuggested += handler;
+
+        private static void RemoveRequerySuggested(EventHandler handler) => CommandManager.RequerySuggested -= handler;
 
         public bool IsEnabled { get; private set; } = true;
 

@@ -1,0 +1,52 @@
+using Belrador.MVVM.Commands;
+using Prism.Events;
+using Xunit;
+using ZenoLogger.Diagnostics;
+using ZenoLogger.Enums;
+
+namespace Belrador.Tests.Base
+{
+    public class EventBusAndCommandTests
+    {
+        [Fact]
+        public void PublishedModelChangeReachesTheSubscribersModel()
+        {
+            var eventAggregator = new EventAggregator();
+            var published = new RemoteSerialCommandDiagnosticsData();
+            var publisher = new RemoteSerialCommandDiagnosticsPublisher(eventAggregator);
+            publisher.StartPublishing(published);
+            var subscriber = new RemoteSerialCommandDiagnosticsSubscriber(eventAggregator);
+            string raised = null;
+            subscriber.PropertyChanged += (s, e) => raised = e.PropertyName;
+
+            published.ErrorMessage = "Checksums do not match";
+            published.Command = ZenoLoggerCommand.StopSample;
+
+            Assert.Equal("Checksums do not match", subscriber.ErrorMessage);
+            Assert.Equal(ZenoLoggerCommand.StopSample, subscriber.Command);
+            Assert.Equal(nameof(subscriber.Command), raised);
+        }
+
+        [Fact]
+        public void CommandFollowsEnableDisableAndItsPredicate()
+        {
+            object executedWith = null;
+            var allowed = true;
+            var command = new BelradorCommand(o => executedWith = o, o => allowed);
+            var changes = 0;
+            command.CanExecuteChanged += (s, e) => changes++;
+
+            Assert.True(command.CanExecute(null));
+            command.Disable();
+            Assert.False(command.CanExecute(null));
+            command.Enable();
+            allowed = false;
+            Assert.False(command.CanExecute(null));
+            Assert.Equal(2, changes);
+
+            command.Execute("go");
+            Assert.Equal("go", executedWith);
+            Assert.False(command.IsBusy);
+        }
+    }
+}
