@@ -20,7 +20,6 @@ using Belrador.SL2.Models.Base;
 using Belrador.SL2.Protocols;
 
 using Belrador.SLX;
-using Belrador.SLX.CustomAttributes;
 using Belrador.SLX.Events.Handlers;
 
 namespace Belrador.SL2.Controllers
@@ -28,7 +27,7 @@ namespace Belrador.SL2.Controllers
     /// <summary>
     /// Base Class for all Unicard Controllers
     /// </summary>
-    public abstract class UnicardController : IUnicardController
+    public abstract class UnicardController : IUnicardController, IUnicardCommunicationEvents, IUnicardDataEvents
     {
         private Dictionary<string, ICalibration<double>> _AnalogIns;
         private Dictionary<string, IComponentSetValue<byte>> _AnalogOuts;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Belrador.Common.Functions;
-using Belrador.Common.Interfaces;
 using Belrador.MVVM.Utils.Reflection;
 using Belrador.SL2.Models.Base;
 using Prism.Events;

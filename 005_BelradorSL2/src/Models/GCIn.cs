@@ -1,5 +1,4 @@
 using Prism.Events;
-using Belrador.Common.Functions.Extensions;
 using Belrador.SLX.Events;
 
 namespace Belrador.SL2.Models

@@ -4,7 +4,7 @@ using Prism.Events;
 
 namespace Belrador.SL2.Models
 {
-	internal class GainSetpoint : ComponentValue<GainSetpointChangedEvent, GainSetpointChangedEventArgs, int>
+	internal class GainSetpoint : ComponentValue<GainSetpointChangedEvent, GainSetpointChangedEventArgs, int>, IComponentSetValue<int>, ICalibrationItem<int>
 	{
 		#region Fields
 

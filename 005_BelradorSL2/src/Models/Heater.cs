@@ -7,7 +7,6 @@ namespace Belrador.SL2.Models
 {
     using Base;
     using Belrador.Common.Functions.Converters;
-    using Belrador.Common.Functions.Execution;
     using Interfaces;
 
     /// <summary>

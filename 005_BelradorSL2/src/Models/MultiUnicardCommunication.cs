@@ -1,8 +1,6 @@
 using Belrador.Common.Communication;
-using Belrador.Logging.Services;
 using Belrador.MVVM.Models.Base;
 using Belrador.SL2.Interfaces;
-using Belrador.SL2.Resources;
 using Belrador.SLX.Events;
 using Prism.Events;
 using System;

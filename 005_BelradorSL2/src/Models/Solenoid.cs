@@ -2,7 +2,6 @@ using Belrador.Common.Functions.Formats.Numerics;
 using Belrador.MVVM.Utils.Reflection;
 using Belrador.SL2.Interfaces;
 using Belrador.SL2.Models.Base;
-using Belrador.SLX.Commands;
 using Belrador.SLX.Events;
 using Prism.Events;
 using System.Diagnostics;

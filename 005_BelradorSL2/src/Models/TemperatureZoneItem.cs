@@ -142,6 +142,8 @@ namespace Belrador.SL2.Models
             }
         }
 
+        ITemperatureZoneController<double> ITemperatureZone<double>.Controller => throw new NotSupportedException();
+
         private void SubscribeToEvents()
         {
             PropertyChanged += TemperatureZoneItem_PropertyChanged;

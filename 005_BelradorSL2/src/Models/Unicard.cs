@@ -9,7 +9,6 @@ using Belrador.SL2.Handlers;
 using Belrador.SL2.Interfaces;
 using Belrador.SL2.Models.Base;
 using Belrador.SL2.Models.Serializable;
-using Belrador.SL2.Models.Utillities;
 using Prism.Events;
 using System;
 using System.Collections.Generic;

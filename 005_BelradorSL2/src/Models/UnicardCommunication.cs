@@ -17,5 +17,7 @@ namespace Belrador.SL2.Models
             : base(eventAggregator, boardNumber, key, name)
         {
         }
+
+        public bool IsCommunicating => Value;
     }
 }

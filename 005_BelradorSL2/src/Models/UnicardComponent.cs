@@ -13,7 +13,7 @@ namespace Belrador.SL2.Models
     /// </summary>
     [DebuggerStepThrough]
     internal class UnicardComponent<TEvent, TEventArgs, TValue>
-        : ComponentValue<TEvent, TEventArgs, TValue>, IUnicardComponent, IVirtualUnicardComponent
+        : ComponentValue<TEvent, TEventArgs, TValue>, IUnicardComponent, IVirtualUnicardComponent, IComponentSetValue<TValue>
             where TEvent : PubSubEvent<TEventArgs>, new()
             where TEventArgs : GenericChangedEventArgs<TValue>, IPropertyChangedEventArgs, new()
     {

@@ -1,5 +1,4 @@
 using Belrador.SL2.Models.Base;
-using Belrador.SLX.Commands;
 using Belrador.SLX.Events;
 using Prism.Events;
 using System.Diagnostics;

@@ -53,7 +53,7 @@ namespace Dalvenix.Models
             // Positions must exist before any default position is selected or the controller is
             // built.
             InitializePositions();
-            _ValveController = ValveControllerFactory.CreateDisabledOneWayValveController(ValveControllerType._16Port);
+            _ValveController = ValveControllerFactory.CreateDisabledOneWayValveController(ValveControllerType.SixteenPort);
         }
 
         public Instrument1916(IEventAggregator eventAggregator, byte comport, string logDirectory, ICalibration<double> voltageSensor, byte channel) : base(eventAggregator)
@@ -217,7 +217,7 @@ namespace Dalvenix.Models
             }
             else
             {
-                return new IMSController(EventAggregator, InstrumentType.Primus16Port, comport, _ChannelId.ToString());
+                return new IMSController(EventAggregator, InstrumentType.E1916, comport, _ChannelId.ToString());
             }
         }
 
@@ -235,12 +235,12 @@ namespace Dalvenix.Models
         {
             RotaryPositions.SetPositions(DefaultSixteenPortPositions.Positions);
             RotaryPositions.SetUnknownPosition(DefaultSixteenPortPositions.UnknownPosition);
-            CurrentPosition = RotaryPositions.GetPosition(SixteenPortValvePositions.Portion_11);
+            CurrentPosition = RotaryPositions.GetPosition(SixteenPortValvePositions.Eleven);
         }
 
         private void InitializeRotaryValveController(byte comport, string logDirectory)
         {
-            ValveParametersModelBase valveParameters = ValveParametersFactory.Create(ValveControllerType._16Port, BuildIMSController(comport), 4, 3, STEPS_PER_FULL_ROTATION, VOLTAGE_CAP, $"CH{ _ChannelId} 16 Port", logDirectory);
+            ValveParametersModelBase valveParameters = ValveParametersFactory.Create(ValveControllerType.SixteenPort, BuildIMSController(comport), 4, 3, STEPS_PER_FULL_ROTATION, VOLTAGE_CAP, $"CH{ _ChannelId} 16 Port", logDirectory);
             _ValveController = ValveControllerFactory.CreateOneWayValveController(valveParameters);
         }
 

@@ -2,7 +2,6 @@ namespace Belrador.IMS.Valves.TwoWayValves
 {
     using Belrador.IMS.Interfaces;
     using Belrador.IMS.Valves.Base;
-    using Prism.Logging;
 
     /// <summary>
     /// The TwoWayTenPortValveController class.

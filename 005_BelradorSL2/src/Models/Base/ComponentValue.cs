@@ -1,4 +1,3 @@
-using Belrador.Common.Utilities;
 using Belrador.MVVM.Events;
 using Belrador.MVVM.Models;
 using Belrador.SL2.Interfaces;

@@ -1,4 +1,3 @@
-using Belrador.Common.Exceptions;
 using Belrador.Common.Functions;
 using Belrador.MVVM.Events;
 using Belrador.MVVM.Utils.Reflection;

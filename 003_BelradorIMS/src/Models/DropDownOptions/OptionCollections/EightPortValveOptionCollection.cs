@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 
 using Belrador.Common.Extensions;
-using Belrador.Common.Types;
 using Belrador.IMS.Models.DropDownOptions.OptionModels;
 using Belrador.IMS.Enums;
 
