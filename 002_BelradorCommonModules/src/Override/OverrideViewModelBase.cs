@@ -35,7 +35,7 @@ namespace Belrador.Common.Modules.Override
                     try
                     {
                         // We are using .msc vs windows key "x" combo which will use .mmc
-                        Process.Start("devmgmt.msc");
+                        System.Diagnostics.Process.Start("devmgmt.msc");
                     }
                     catch (Exception) { }
                 });

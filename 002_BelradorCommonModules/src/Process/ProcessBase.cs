@@ -20,7 +20,7 @@ namespace Belrador.Common.Modules.Process
 	/// busy, start time and status, and runs TimerBase steps and sub-processes.
 	/// </summary>
 	[DebuggerStepThrough]
-	public abstract class ProcessBase : EventAggregatorBindableBase, IProcessStatus
+	public abstract class ProcessBase : EventAggregatorBindableBase, IProcessStatus, IProcessCommands
 	{
 		#region Fields
 

@@ -1,8 +1,6 @@
-using Belrador.Common.Constants.Registration;
 using Belrador.Common.Modules.Map.Base;
 using Belrador.Common.Modules.Method.Item;
 using Belrador.Common.Modules.Method.Models;
-using Belrador.MVVM.Constants;
 using Belrador.MVVM.Models.Base;
 using Belrador.MVVM.ViewModels.Base;
 

@@ -1,11 +1,8 @@
-using Belrador.Common.Constants.Registration;
 using Belrador.Common.Modules.Method.Item;
 using Belrador.Common.Modules.Method.Maps;
 using Belrador.Common.Modules.Method.Models;
 using Belrador.Common.Modules.Method.ViewItem;
-using Belrador.Common.Modules.Timing;
 using Belrador.MVVM.Commands;
-using Belrador.MVVM.Constants;
 using Belrador.MVVM.Models;
 using Belrador.MVVM.Models.Base;
 using Belrador.MVVM.ViewModels.Base;

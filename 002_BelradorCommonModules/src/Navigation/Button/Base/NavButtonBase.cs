@@ -55,7 +55,7 @@ namespace Belrador.Common.Modules.Navigation.Button.Base {
 
         public TView NavigatesTo => Parameters.NavigatesTo;
 
-        protected INavButtonParameters<TView> Parameters => base.Parameters as INavButtonParameters<TView>;
+        protected INavButtonParameters<TView> Parameters => _Parameters as INavButtonParameters<TView>;
 
         #endregion Properties
 

@@ -64,7 +64,7 @@ namespace Belrador.Common.Modules.Navigation.LeftNavBar.Item.Base
         {
             get
             {
-                return this.cj as ILeftNavBarItemParameters;
+                return this._Parameters as ILeftNavBarItemParameters;
             }
         }
 

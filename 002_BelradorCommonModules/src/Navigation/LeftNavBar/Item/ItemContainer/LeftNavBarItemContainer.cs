@@ -1,6 +1,5 @@
 using Belrador.Common.Extensions;
 using Belrador.Common.Modules.Navigation.LeftNavBar.Item.Base;
-using Prism.Commands;
 using Prism.Events;
 using System;
 using System.Collections.Generic;
@@ -13,7 +12,7 @@ namespace Belrador.Common.Modules.Navigation.LeftNavBar.Item.ItemContainer
     /// Container item that builds its children from the parameters and, when a command is given,
     /// either hides itself or reports disabled while that command cannot execute.
     /// </summary>
-    public sealed class LeftNavBarItemContainer : LeftNavBarItemBase, ILeftNavItemContainerParameters
+    public sealed class LeftNavBarItemContainer : LeftNavBarItemBase, ILeftNavItemContainerParameters, ILeftNavHasChildren
     {
         #region Private Fields
 

@@ -1,7 +1,6 @@
 using Belrador.Common.Modules.HideBehavior;
 using Belrador.Common.Modules.Navigation.LeftNavBar.Enums;
 using Belrador.Common.Modules.Navigation.LeftNavBar.Item.Base;
-using Prism.Commands;
 using Prism.Events;
 using System;
 using System.Collections.Generic;

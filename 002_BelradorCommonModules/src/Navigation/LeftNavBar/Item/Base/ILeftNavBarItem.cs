@@ -1,0 +1,8 @@
+using Belrador.Common.Modules.Navigation.Item;
+
+namespace Belrador.Common.Modules.Navigation.LeftNavBar.Item.Base
+{
+    public interface ILeftNavBarItem : ILeftNavBarItemParameters, INavBarItem
+    {
+    }
+}
