@@ -14,6 +14,8 @@ namespace Belrador.MVVM.Models.Base
             Guid = Guid.NewGuid();
         }
 
+        // Not written to files (it has no public setter): a loaded item gets a new identity.
+        [System.Xml.Serialization.XmlIgnore]
         public Guid Guid { get; private set; }
 
         /// <summary>

@@ -1,16 +1,10 @@
 using Belrador.Common.Extensions;
-using Belrador.Common.Extensions.Math;
 using Belrador.Common.Extensions.Scientific;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Modules.Configuration.Models.Channel;
 using System;
 using System.Text;
 using BelradorFP.Extensions;
-using BelradorFP.ModuleServices;
-using Prism.Ioc;
-using Prism.Services;
-using Belrador.Common.Services;
-using BelradorFP.Models.MFCs.Capabilities;
 using ZenoLogger;
 
 namespace Norlanex.Infrastructure.Extensions

@@ -654,5 +654,21 @@ namespace Norlanex.Infrastructure.Extensions
         {
             return sequence.Collection.Count(q => q.Channel == channel && q.CanValidateOverlap());
         }
+
+        /// <summary>
+        /// A completed row's position with the minutes since it ended (GetLastCompletedItem).
+        /// </summary>
+        private sealed class Group<TKey, TValue>
+        {
+            public Group(TKey position, TValue minutesSinceEndTime)
+            {
+                Position = position;
+                MinutesSinceEndTime = minutesSinceEndTime;
+            }
+
+            public TKey Position { get; }
+
+            public TValue MinutesSinceEndTime { get; }
+        }
     }
 }

@@ -1,4 +1,3 @@
-using Norlanex.Infrastructure.Helpers.Plumbing;
 using Norlanex.Modules.SystemLog.Models;
 
 namespace Norlanex.Infrastructure.Extensions

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Input;
 using Norlanex.Infrastructure.Enums;
 using Belrador.Common.Modules.Navigation.LeftNavBar.Map;
-using Belrador.Common.Modules.Navigation.LeftNavBar.Map.Enums;
 using Belrador.Common.Modules.Navigation.LeftNavBar.Factory;
 using Belrador.Common.Modules.Navigation.LeftNavBar.Enums;
 using Belrador.Common.Modules.Navigation.TopNavBar.Enums;
@@ -21,7 +20,6 @@ using Norlanex.Infrastructure.Extensions;
 using Norlanex.Modules.FlowRateBenchmarks.ViewModels;
 using Belrador.Common.Modules.Navigation.Utils;
 using Norlanex.Modules.CS1200Calibration.Process;
-using Belrador.Common.Modules.Navigation.LeftNavBar.Item.Navigation;
 using Norlanex.Modules.UnicardCalibration.ViewModels;
 using Belrador.Common.Modules.Navigation.Item.Base;
 using Norlanex.Modules.LeakCheck.Process;
@@ -488,7 +486,7 @@ namespace Norlanex.Infrastructure.Maps
             {
                 factory.CreateTouchSubCommand(saveCommand, "Save Override"),
                 factory.CreateSubCommandSeparator(),
-                factory.CreateTouchSubCommand(new BelradorCommand((o) => Process.Start("devmgmt.msc")), "Device Manager")
+                factory.CreateTouchSubCommand(new BelradorCommand((o) => System.Diagnostics.Process.Start("devmgmt.msc")), "Device Manager")
             };
         }
 

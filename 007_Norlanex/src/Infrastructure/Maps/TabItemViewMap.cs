@@ -1,4 +1,3 @@
-using Norlanex.Infrastructure.TabControl.Enums;
 using Belrador.Common.Modules.Navigation.TabControl.Map;
 using Norlanex.Infrastructure.Models;
 using Norlanex.Infrastructure.Enums;

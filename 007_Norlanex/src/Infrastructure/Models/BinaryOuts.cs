@@ -1,4 +1,3 @@
-using Belrador.MVVM.Collections.ObjectModel;
 using Norlanex.Infrastructure.Interfaces;
 using Belrador.SL2.Interfaces;
 

@@ -1,12 +1,10 @@
-using Belrador.Common.IMS;
 using Belrador.Common.Modules.Process;
 using Belrador.Common.Modules.Timers;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Extensions;
 using Norlanex.Infrastructure.Process.Steps.Base;
 using Norlanex.Modules.Configuration.Models.Channel;
-using Norlanex.Modules.Infrastructure.Process.Parameters;
-using Norlanex.Modules.LogPump.Modules;
+using Norlanex.Infrastructure.Process.Parameters;
 using Norlanex.Models.Core;
 
 namespace Norlanex.Infrastructure.Process

@@ -3,7 +3,6 @@ using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Interfaces;
 using Norlanex.Infrastructure.Models;
 using Norlanex.Infrastructure.Events;
-using Norlanex.Infrastructure.SLx;
 using Belrador.MVVM.ViewModels.Base;
 using Belrador.MVVM.Models;
 using Prism.Events;

@@ -24,13 +24,13 @@ namespace Norlanex.Infrastructure.ViewModels
         #region Constructors
 
         // For Testing only
-        public RotaryValvePositionViewModel() : base(isForTestingOnly: true) => Position = "99";
+        public RotaryValvePositionViewModel() : base(null, isAutoSubscribe: false) => Position = "99";
 
         /// <summary>
         /// The filter must be the same string the publisher puts in the event, or this view model
         /// never updates.
         /// </summary>
-        public RotaryValvePositionViewModel(IEventAggregator eventAggregator, string filter) : base(eventAggregator, isForTestingOnly: true) => _Filter = filter;
+        public RotaryValvePositionViewModel(IEventAggregator eventAggregator, string filter) : base(eventAggregator, isAutoSubscribe: true) => _Filter = filter;
 
         #endregion Constructors
 

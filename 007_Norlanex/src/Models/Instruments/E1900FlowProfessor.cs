@@ -7,7 +7,6 @@ using BelradorFP.Instrument;
 using System;
 using System.Diagnostics;
 using System.IO.Ports;
-using Belrador.SL2.Validations;
 using BelradorFP.Modules.RX63N;
 namespace Norlanex.Models.Instruments;
 

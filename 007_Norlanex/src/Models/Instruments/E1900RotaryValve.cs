@@ -47,7 +47,7 @@ namespace Norlanex.Models.Instruments
 		{
 			IsEnabled = false;
 			InitializePositions();
-			_ValveController = ValveControllerFactory.CreateDisabledOneWayValveController(ValveControllerType.RaspberryPi);
+			_ValveController = ValveControllerFactory.CreateDisabledOneWayValveController(ValveControllerType.EightPort);
 		}
 
 		public void SetRotaryPositions(IEnumerable<IRotaryValvePosition> positions) => RotaryPositions.SetPositions(positions);
@@ -205,7 +205,7 @@ namespace Norlanex.Models.Instruments
 				return new IMSController();
 			}
 
-			return new IMSController(EventAggregator, Belrador.IMS.Enums.InstrumentType.OctopusOneWay, comport, _ChannelId.ToString());
+			return new IMSController(EventAggregator, Belrador.IMS.Enums.InstrumentType.E1900, comport, _ChannelId.ToString());
 		}
 
 		private void DisableRotaryValveMovement() => _CanRotaryValveMove = false;
@@ -215,7 +215,7 @@ namespace Norlanex.Models.Instruments
 		private void InitializeRotaryValveController(byte comport, string logDirectory)
 		{
 			var valveParameters = ValveParametersFactory.Create(
-				ValveControllerType.RaspberryPi,
+				ValveControllerType.EightPort,
 				BuildIMSController(comport),
 				4,
 				3.0,

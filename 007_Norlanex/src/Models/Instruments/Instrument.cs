@@ -9,7 +9,6 @@ using Norlanex.Modules.StepLog.ViewModels;
 using Belrador.IMS.Valves.Interfaces;
 using BelradorFP.Modules.RX63N;
 using Prism.Events;
-using ZenoLogger.Interfaces;
 using ZenoLogger.Models;
 
 namespace Norlanex.Models.Instruments;

@@ -2,8 +2,8 @@ using Belrador.Common.Enums;
 using Belrador.IMS.Valves.Interfaces;
 using Belrador.MVVM.Models;
 using Belrador.SL2.Controllers;
-using Belrador.SL2.Models.Interoperability;
 using Belrador.SLX.Events.Handlers;
+using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Extensions;
 using Norlanex.Infrastructure.Models;
 

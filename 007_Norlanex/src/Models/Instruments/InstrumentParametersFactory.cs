@@ -8,7 +8,6 @@ using Belrador.SL2.Controllers;
 using Belrador.SL2.Models;
 using Belrador.SL2.Models.Base;
 using Belrador.Common.Modules.SplashScreen;
-using Norlanex.Modules.Override.Helpers;
 using Norlanex.Modules.FPCalibration.Models;
 using Prism.Events;
 using Norlanex.Infrastructure.Models;
@@ -21,7 +20,7 @@ namespace Norlanex.Models.Instruments
         {
             // Port lookup happens in order, as each getter shows its own splash status.
             SplashScreenHelper.ShowStartUpStatus("Getting Comports...");
-            var comports = new Comports
+            var comports = new Infrastructure.Models.Comports
             {
                 UnicardComport = GetUnicardComport(overrideModel),
                 FP1Comport = GetFPComport(configuration, overrideModel, Channel.One),

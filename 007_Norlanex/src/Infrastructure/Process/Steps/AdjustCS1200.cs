@@ -3,7 +3,7 @@ using System;
 using System.Diagnostics;
 
 using Belrador.Common.Utils;
-using Norlanex.Modules.Infrastructure.Process.Parameters;
+using Norlanex.Infrastructure.Process.Parameters;
 using Norlanex.Models.Core.Base;
 using Norlanex.Infrastructure.Process.Steps.Base;
 using BelradorFP.Enums;

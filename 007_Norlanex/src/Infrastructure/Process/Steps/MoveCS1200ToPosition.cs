@@ -4,7 +4,7 @@ using System.Diagnostics;
 
 using Belrador.Common.Utils;
 using Norlanex.Infrastructure.Enums;
-using Norlanex.Modules.Infrastructure.Process.Parameters;
+using Norlanex.Infrastructure.Process.Parameters;
 using Norlanex.Models.Core.Base;
 using Norlanex.Infrastructure.Process.Steps.Base;
 using BelradorFP.Enums;

@@ -1,7 +1,7 @@
 using System.Diagnostics;
 
 using Norlanex.Models.Core.Base;
-using Norlanex.Modules.Infrastructure.Process.Parameters;
+using Norlanex.Infrastructure.Process.Parameters;
 using Norlanex.Infrastructure.Process.Steps.Base;
 using BelradorFP.Enums;
 using BelradorFP.Events.StepStatus;

@@ -2,12 +2,11 @@ using System.Diagnostics;
 
 using Belrador.Common.Utils;
 using Norlanex.Models.Core.Base;
-using Norlanex.Modules.Infrastructure.Process.Parameters;
+using Norlanex.Infrastructure.Process.Parameters;
 using Norlanex.Infrastructure.Process.Steps.Base;
 using BelradorFP.Enums;
 using BelradorFP.Events.StepStatus;
 using BelradorFP.Modules.RX63N;
-using Norlanex.Modules.LogPump.Modules;
 
 namespace Norlanex.Infrastructure.Process.Steps
 {

@@ -7,6 +7,8 @@ using System.Linq;
 
 namespace Norlanex.Infrastructure.Utils.WatchDog
 {
+    using Process = System.Diagnostics.Process;
+
     /// <summary>
     /// Looks for the watchdog by a process name containing "MineRa", whichever path it was
     /// launched from.

@@ -1,6 +1,5 @@
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Extensions;
-using Norlanex.Modules.Demo.Models;
 using Norlanex.Modules.StepLog.ViewModels;
 
 namespace Norlanex.Models.Instruments.FlowProfessor

@@ -15,8 +15,6 @@ namespace Norlanex.Modules.CS1200Calibration.Process
     using Norlanex.Modules.FlowRateBenchmarks.ViewModels;
     using Norlanex.Infrastructure.Process;
     using Norlanex.Models.Core;
-    using BelradorFP.Models.Common;
-    using BelradorFP.Modules.FlowRate.Steps;
     using BelradorFP.Modules.StepStatus.Models;
     using BelradorFP.Utils;
 

@@ -2,29 +2,21 @@ namespace Norlanex.Modules.CS1200Calibration.ViewModels
 {
     using System.ComponentModel;
 
-    using Belrador.Common.Modules.OKMessageBox.Interactions;
     using Belrador.MVVM.Models;
     using Belrador.MVVM.Models.Base;
-    using Belrador.MVVM.Models.Base.Interactions;
     using Norlanex.Infrastructure.Events;
     using Norlanex.Infrastructure.Extensions;
-    using Norlanex.Modules.Calibration.Events;
     using Norlanex.Modules.Configuration.Models;
     using Norlanex.Modules.Configuration.ViewModels;
     using Norlanex.Modules.Configuration.ViewModels.Channel;
-    using BelradorFP.Events.Alarms;
     using BelradorFP.Extensions;
 
     using global::Prism.Events;
     using Norlanex.Infrastructure.Enums;
     using BelradorFP.Enums;
-    using Norlanex.Modules.FlowRateBenchmarks.Interactions;
-    using Belrador.Common.Modules.ConfirmationBox.Interactions;
-using BelradorFP.Modules.FlowRate.Interactions;
 using BelradorFP.Modules.FlowRate.Models;
 using Norlanex.Infrastructure.ViewModels;
 using System;
-using Telerik.Windows.Controls.Charting;
     using ProgressChangedEventArgs = Norlanex.Infrastructure.Events.ProgressChangedEventArgs;
 
     /// <summary>

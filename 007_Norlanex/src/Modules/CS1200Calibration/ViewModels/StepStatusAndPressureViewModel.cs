@@ -7,7 +7,6 @@ namespace Norlanex.Modules.CS1200Calibration.ViewModels
     using BelradorFP.Modules.FlowRate.ViewModels;
     using BelradorFP.Modules.StepStatus.Models;
     using BelradorFP.Modules.StepStatus.ViewModels;
-    using BelradorFP.Properties;
 
     using global::Prism.Events;
     using global::Prism.Mvvm;

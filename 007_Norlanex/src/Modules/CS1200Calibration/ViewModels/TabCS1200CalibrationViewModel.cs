@@ -11,9 +11,7 @@ namespace Norlanex.Modules.CS1200Calibration.ViewModels
 
     using System.ComponentModel;
 
-    using Telerik.Windows.Controls.Charting;
     using Norlanex.Infrastructure.Enums;
-    using BelradorFP.Modules.SampleTube.Models;
 
     /// <summary>
     /// Tab container that ties one channel's calibration, step status and busy view models

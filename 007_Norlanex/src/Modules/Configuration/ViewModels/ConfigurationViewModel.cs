@@ -278,7 +278,7 @@ namespace Norlanex.Modules.Configuration.ViewModels
                 CSVExportFileName = ConfigurationFactory.CreateDefault().CSVExportFileName;
             }
 
-            if (RestrictorAssembly == RestrictorAssembly.NotDefined)
+            if (RestrictorAssembly == RestrictorAssembly.None)
             {
                 RestrictorAssembly = RestrictorAssembly.Traditional;
             }

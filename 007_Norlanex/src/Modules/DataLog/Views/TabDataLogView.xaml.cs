@@ -1,5 +1,4 @@
 using System.Windows;
-using Telerik.Windows.Data;
 
 
 namespace Norlanex.Modules.DataLog.Views

@@ -2,7 +2,6 @@ using Norlanex.Infrastructure.Directories;
 using Norlanex.Infrastructure.ViewModels;
 using Belrador.Common.Controls.Indicators;
 using Belrador.Logging;
-using Belrador.MVVM.Events;
 using Belrador.MVVM.ViewModels.Base;
 using Prism.Events;
 using System;

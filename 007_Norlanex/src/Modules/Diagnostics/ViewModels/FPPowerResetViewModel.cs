@@ -3,7 +3,6 @@ using Norlanex.Infrastructure.Utils;
 using Norlanex.Models.Core;
 using Belrador.Logging;
 using Belrador.MVVM.Commands;
-using Belrador.MVVM.Events;
 using Belrador.MVVM.ViewModels.Base;
 using Prism.Events;
 using System;

@@ -5,7 +5,6 @@ using Norlanex.Infrastructure.ViewModels;
 using Norlanex.Models.Instruments;
 using Norlanex.Modules.Configuration.Models;
 using Belrador.Common.Controls.Indicators;
-using Belrador.MVVM.Events;
 using Belrador.MVVM.Models.Base;
 using Prism.Events;
 using System.ComponentModel;

@@ -5,7 +5,6 @@ using Norlanex.Models.Instruments;
 using Norlanex.Modules.Configuration.Models;
 using Belrador.Logging;
 using Belrador.MVVM.Commands;
-using Belrador.MVVM.Events;
 using Belrador.MVVM.ViewModels.Base;
 using Prism.Events;
 using System;

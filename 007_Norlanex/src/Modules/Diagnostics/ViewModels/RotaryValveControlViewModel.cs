@@ -192,7 +192,7 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
 
         private bool GetIsEightPortPositionValid(CommonValvePosition portPosition)
         {
-            if (portPosition.ConvertToEightPortPosition() == EightPortValvePositions.UNKNOWN)
+            if (portPosition.ConvertToEightPortPosition() == EightPortValvePositions.Unknown)
             {
                 return false;
             }
@@ -208,7 +208,7 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
         }
         private bool GetIsSixteenPortPositionValid(CommonValvePosition portPosition)
         {
-            if (portPosition.ConvertToSixteenPortPosition() == SixteenPortValvePositions.UNKNOWN)
+            if (portPosition.ConvertToSixteenPortPosition() == SixteenPortValvePositions.Unknown)
             {
                 return false;
             }
@@ -480,7 +480,7 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
         {
             if (EventAggregator != null)
             {
-                EventAggregator.GetEvent<DataLoggerCommandFinishedEvent>().Publish(new DataLoggerCommandFinishedEventArgs(ZenoLoggerCommand.DATA_LOGGER_MOVE_TO_POSITION, _Filter));
+                EventAggregator.GetEvent<DataLoggerCommandFinishedEvent>().Publish(new DataLoggerCommandFinishedEventArgs(ZenoLoggerCommand.MoveToPosition, _Filter));
             }
         }
 

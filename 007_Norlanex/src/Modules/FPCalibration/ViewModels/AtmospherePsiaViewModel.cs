@@ -6,7 +6,6 @@ namespace Norlanex.Modules.FPCalibration.ViewModels
 
 	using Belrador.MVVM.Commands;
 	using Belrador.MVVM.ViewModels.Base;
-	using Norlanex.Infrastructure.Constants;
 	using Norlanex.Infrastructure.Enums;
 	using Norlanex.Infrastructure.Extensions;
 	using Norlanex.Models.Instruments;

@@ -5,7 +5,6 @@ namespace Norlanex.Modules.FPCalibration.ViewModels
 	using Belrador.MVVM.ViewModels;
 	using Belrador.MVVM.ViewModels.Base;
 	using Norlanex.Modules.FPCalibration.Models;
-	using Norlanex.Infrastructure.Services;
 
 	using Prism.Events;
 

@@ -7,7 +7,6 @@ using Norlanex.Modules.LeakCheck.Process.SubProcesses;
 using Norlanex.Modules.LeakCheck.ViewModels;
 using BelradorFP.Enums;
 using BelradorFP.Extensions;
-using BelradorFP.Models.Common;
 using BelradorFP.Utils;
 using System;
 using System.Linq;

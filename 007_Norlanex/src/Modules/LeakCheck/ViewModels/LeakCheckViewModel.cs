@@ -48,6 +48,11 @@ namespace Norlanex.Modules.LeakCheck.ViewModels
 
         public BelradorCommand LeakCheckSelectAllCommand { get; set; }
 
+        /// <summary>
+        /// True while any row is selected; raised on every selection change.
+        /// </summary>
+        public bool IsSelected => SelectedItems != null && SelectedItems.Any();
+
         #endregion
 
         #region Methods
@@ -111,6 +116,26 @@ namespace Norlanex.Modules.LeakCheck.ViewModels
         protected override void ResetItem(LeakCheckItem item)
         {
             item.Reset();
+        }
+
+        /// <summary>
+        /// New puts every row back to its not-yet-run state.
+        /// </summary>
+        protected override void NewExecute(object arg)
+        {
+            Collection.ToList().ForEach(ResetItem);
+        }
+
+        /// <summary>
+        /// A leak check row holds only its fixed channel and position and its results, so there is
+        /// nothing to paste or increment into it.
+        /// </summary>
+        protected override void PasteItem(LeakCheckItem item)
+        {
+        }
+
+        protected override void IncrementItem(LeakCheckItem item, int count)
+        {
         }
 
         private bool ClearCanExecute(object o)

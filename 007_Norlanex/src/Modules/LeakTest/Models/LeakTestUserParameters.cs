@@ -20,7 +20,7 @@ namespace Norlanex.Modules.LeakTest.Models
             this.LeakTestName = "Leak Test";
             this.LeakTestDurationMins = 5;
             this.MaxAttemptsOnFail = 2;
-            this.OffWaitPosition = CommonValvePosition.Atmospheric;
+            this.OffWaitPosition = CommonValvePosition.Zero;
             // Any add, remove or reset in PositionsToTest raises PropertyChanged for the property
             // itself, so bindings on the property see edits to the list.
             this.PositionsToTest.CollectionChanged += this.PositionsToTest_CollectionChanged;

@@ -6,7 +6,7 @@ using Belrador.Common.Modules.Process;
 using Norlanex.Infrastructure.Directories;
 using Norlanex.Infrastructure.Extensions;
 using Norlanex.Modules.Configuration.Models;
-using Norlanex.Modules.Infrastructure.Process.Parameters;
+using Norlanex.Infrastructure.Process.Parameters;
 using Norlanex.Modules.LeakTest.Models;
 
 namespace Norlanex.Modules.LeakTest.Process

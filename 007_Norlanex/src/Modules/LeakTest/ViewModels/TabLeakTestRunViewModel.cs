@@ -1,13 +1,9 @@
-using Belrador.Common.SL.Extensions;
 using Belrador.MVVM.Commands;
 using Belrador.MVVM.ViewModels.Base;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Extensions;
 using Norlanex.Modules.Configuration.Models.Channel;
 using Norlanex.Modules.Configuration.ViewModels.Channel;
-using Norlanex.Modules.Infrastructure.Reports.LeakTest;
-using Norlanex.Modules.IO.Names;
-using Norlanex.Modules.IO.Names.Commands;
 using Norlanex.Modules.LeakTest.Events;
 using Norlanex.Modules.LeakTest.Models;
 using Prism.Events;

@@ -6,7 +6,6 @@ namespace Norlanex.Modules.Override.ViewModels
     using Norlanex.Infrastructure.Directories;
     using Norlanex.Infrastructure.Interfaces;
     using Norlanex.Modules.Override.Models;
-    using static Belrador.MVVM.Models.Persistence.PersistanceBase;
 
     /// <summary>
     /// Override View Model that handles the Override Display. Design - Run - Time

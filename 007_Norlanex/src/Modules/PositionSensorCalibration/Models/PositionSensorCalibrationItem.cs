@@ -1,15 +1,13 @@
 namespace Norlanex.Modules.PositionSensorCalibration.Models
 {
     using Belrador.SL2.Models.Base;
-    using Belrador.SL2.Models.Calibration;
     using Norlanex.Infrastructure.Extensions;
     using Prism.Mvvm;
-    using SL2rResources.Properties;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
-    using static Norlanex.Infrastructure.Enums;
+    using Norlanex.Infrastructure.Enums;
 
 
 

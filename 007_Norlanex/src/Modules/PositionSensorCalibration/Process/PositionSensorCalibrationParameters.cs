@@ -1,10 +1,8 @@
 using Belrador.Common.Modules.Process;
-using Belrador.Common.Modules.Process.Models;
 using Norlanex.Infrastructure.Enums;
-using Norlanex.Infrastructure.Models.Process.Models;
 using Norlanex.Models.Core;
 using Norlanex.Modules.Configuration.Models;
-using Norlanex.Modules.Infrastructure.Process.Parameters;
+using Norlanex.Infrastructure.Process.Parameters;
 using Norlanex.Modules.PositionSensorCalibration.Models;
 using Belrador.Logging;
 using System;

@@ -189,14 +189,14 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process
 
                 parameters.RotaryValveTargetPosition = ChannelPosition.One.GetDisplayName();
                 parameters.AddEntryToLog($"Moving rotary valve to Position {parameters.RotaryValveTargetPosition}");
-                RunStep(new MoveRotaryValve(Core, parameters), stop: false);
+                RunStep(new MoveRotaryValve(Core, parameters), ignoreIsCancelled: false);
             }
             else
             {
                 parameters.RotaryValveTargetPosition = parameters.Position.GetDisplayName();
                 parameters.AddEntryToLog($"Starting Calibration of Position {parameters.Position.GetDisplayName()} Sensor");
 
-                RunSubProcess(new WaitToAttachAndMoveToPositionSubProcess(Core), parameters, stop: false);
+                RunSubProcess(new WaitToAttachAndMoveToPositionSubProcess(Core), parameters, ignoreIsCancelled: false);
             }
             // The outer loop repeats a full gain, zero and verify pass until every item reports
             // its calibration as done or the run is cancelled. How this loop ends depends on the
@@ -248,9 +248,9 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process
             itemsNotDone.ForEach(q => q.Status = "Verifying Calibration...");
 
             itemsNotDone.ForEach(q => q.LoadPressureTargetsToDo());
-            RunStep(new SetCS1200ToClosed(Core, parameters), stop: false);
-            RunStep(new AdjustCS1200(Core, parameters, true), stop: false);
-            RunStep(new EvacuatePosition(Core, parameters), stop: false);
+            RunStep(new SetCS1200ToClosed(Core, parameters), ignoreIsCancelled: false);
+            RunStep(new AdjustCS1200(Core, parameters, true), ignoreIsCancelled: false);
+            RunStep(new EvacuatePosition(Core, parameters), ignoreIsCancelled: false);
             // Targets are worked through in ascending order, and the loop is driven by the first
             // item's list. After each measurement the target is removed from every item, so all
             // items must share the same target list or the loop could end while other items still
@@ -258,7 +258,7 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process
             while (itemsNotDone.First().PressureTargetsToDo.Any() && !parameters.IsCancelled)
             {
                 parameters.TargetPressure = itemsNotDone.First().PressureTargetsToDo.Min();
-                RunSubProcess(new GetToTargetPressureAndMeasure(Core), parameters, stop: false);
+                RunSubProcess(new GetToTargetPressureAndMeasure(Core), parameters, ignoreIsCancelled: false);
                 // TargetPressure is cast to int for the removal, so the target lists hold
                 // whole-number values. A target that had a fractional part would not match, would
                 // never be removed, and the loop would not end.
@@ -279,7 +279,7 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process
             {
                 attempt++;
                 itemsNotDone.ForEach(q => q.Status = "Calibrating Gain...");
-                RunSubProcess(new GetToAtmosphericPressureAndSetGainSubProcess(Core), parameters, stop: false);
+                RunSubProcess(new GetToAtmosphericPressureAndSetGainSubProcess(Core), parameters, ignoreIsCancelled: false);
                 CalibrateZero(parameters);
             } while (itemsNotDone.Any(q => !q.IsInitialCalibrationSuccessful) && attempt < MAX_CALIBRATION_ATTEMPTS);
         }
@@ -298,12 +298,12 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process
             
             
 
-            RunStep(new SetCS1200ToClosed(Core, parameters), stop: false);
-            RunStep(new AdjustCS1200(Core, parameters, true), stop: false);
-            RunStep(new EvacuatePosition(Core, parameters), stop: false);
-            RunStep(new CheckForNegativePressureAndAdjustZero(Core, parameters), stop: false);
+            RunStep(new SetCS1200ToClosed(Core, parameters), ignoreIsCancelled: false);
+            RunStep(new AdjustCS1200(Core, parameters, true), ignoreIsCancelled: false);
+            RunStep(new EvacuatePosition(Core, parameters), ignoreIsCancelled: false);
+            RunStep(new CheckForNegativePressureAndAdjustZero(Core, parameters), ignoreIsCancelled: false);
             parameters.TargetPressure = itemsNotDone.First().ZeroTargetPressure;
-            RunSubProcess(new GetToTargetPressureAndSetZeroSubProcess(Core), parameters, stop: false);
+            RunSubProcess(new GetToTargetPressureAndSetZeroSubProcess(Core), parameters, ignoreIsCancelled: false);
         }
 
         private void PerformPositionSensorCalibrationWithCalibrationTool(PositionSensorCalibrationParameters parameters)

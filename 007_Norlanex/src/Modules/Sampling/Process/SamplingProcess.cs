@@ -1,4 +1,3 @@
-using Belrador.Common.Processes;
 using Belrador.Logging;
 using Belrador.MVVM.Commands;
 using Belrador.MVVM.Models.Base;
@@ -167,7 +166,7 @@ namespace Norlanex.Modules.Sampling.Process
                 case SampleRunType.DataLoggerStart:
                     // The logger's command is acknowledged before sampling begins, so the
                     // acknowledgement does not wait for the sample to finish.
-                    RaiseDataLoggerCommandFinished(ZenoLoggerCommand.SampleSent);
+                    RaiseDataLoggerCommandFinished(ZenoLoggerCommand.StartSample);
                     StartDataLoggerSample();
                     break;
 
@@ -709,7 +708,7 @@ namespace Norlanex.Modules.Sampling.Process
 
             if (isDataLogger)
             {
-                RaiseDataLoggerCommandFinished(ZenoLoggerCommand.Stop);
+                RaiseDataLoggerCommandFinished(ZenoLoggerCommand.StopSample);
             }
         }
 

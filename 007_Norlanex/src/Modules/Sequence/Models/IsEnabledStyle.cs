@@ -1,5 +1,4 @@
 using Belrador.Common.Modules.Sequence.Enums;
-using Belrador.MVVM.Converters;
 using Norlanex.Infrastructure.Extensions;
 using System.Windows;
 using System.Windows.Controls;

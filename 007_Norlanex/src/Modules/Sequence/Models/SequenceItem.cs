@@ -2,7 +2,6 @@ using Belrador.Common.Modules.Sequence.Models;
 using Belrador.MVVM.Interfaces;
 using Belrador.MVVM.Models;
 using Belrador.MVVM.Models.Base;
-using Norlanex.Application;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Extensions;
 using System;

@@ -1,7 +1,6 @@
 using Norlanex.Infrastructure.Enums;
 using Belrador.Common.Modules.Sequence.Models;
 using Belrador.Common.Modules.Sequence.Enums;
-using Belrador.Common.Modules.Instrument.Plugin;
 
 namespace Norlanex.Modules.Sequence.Models
 {

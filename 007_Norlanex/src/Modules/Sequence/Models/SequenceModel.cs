@@ -1,5 +1,4 @@
 using Belrador.MVVM.Models.Base;
-using Belrador.ValidationRules;
 using Norlanex.Modules.Sequence.Models;
 using System;
 using System.Xml.Serialization;

@@ -121,6 +121,47 @@ namespace Norlanex.Modules.Sequence.ViewModels
             return new SequenceItem { Status = SequenceStatus.Pending };
         }
 
+        /// <summary>
+        /// New builds a fresh table from the channel layout in the configuration.
+        /// </summary>
+        protected override void NewExecute(object arg)
+        {
+            InitializeCollection();
+        }
+
+        /// <summary>
+        /// Fill-and-increment: a paste of the first copied row whose start time is put off by one
+        /// sample duration per row already filled, e.g. 09:00 and 60 minutes give 10:00, 11:00, ...
+        /// </summary>
+        protected override void IncrementItem(SequenceItem item, int count)
+        {
+            PasteItem(item);
+            item.StartTime = item.StartTime?.AddMinutes(item.DurationMinutes * (count + 1));
+        }
+
+        /// <summary>
+        /// Paste gives a blank row the entries of the first copied row; its channel, position and
+        /// state stay its own.
+        /// </summary>
+        protected override void PasteItem(SequenceItem item)
+        {
+            var source = CachedItems.First();
+            item.Name = source.Name;
+            item.Notes = source.Notes;
+            item.CanisterId = source.CanisterId;
+            item.DurationMinutes = source.DurationMinutes;
+            item.StartTime = source.StartTime;
+            item.IsAutoSampleRun = source.IsAutoSampleRun;
+        }
+
+        /// <summary>
+        /// Rows reset by the base commands are cleared the way CLEAR clears them.
+        /// </summary>
+        protected override void ResetItem(SequenceItem item)
+        {
+            item.Clear(_Configuration.KeepCanisterIdOnSequenceItemClear);
+        }
+
         protected override void OnCollectionItemPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
 

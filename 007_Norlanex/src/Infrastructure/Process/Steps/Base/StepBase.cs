@@ -7,7 +7,7 @@ using Belrador.Logging;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Events;
 using Norlanex.Models.Core.Base;
-using Norlanex.Modules.Infrastructure.Process.Parameters;
+using Norlanex.Infrastructure.Process.Parameters;
 using BelradorFP.Enums;
 using BelradorFP.Events.FlowRate;
 using BelradorFP.Events.StepStatus;

@@ -2,14 +2,13 @@ namespace Norlanex.Modules.CS1200Calibration.Process.Parameters
 {
     using Norlanex.Modules.Configuration.Models;
     using Norlanex.Infrastructure.Enums;
-    using Norlanex.Modules.Infrastructure.Process.Parameters;
+    using Norlanex.Infrastructure.Process.Parameters;
     using Norlanex.Modules.FlowRateBenchmarks.Models;
     using Norlanex.Modules.FlowRateBenchmarks.ViewModels;
     using System.Collections.Generic;
     using BelradorFP.Enums;
     using BelradorFP.Modules.FlowRate.Models;
     using BelradorFP.Modules.StepStatus.Models;
-    using BelradorFP.Modules.SampleTube.Models;
 
     /// <summary>
     /// State shared by every step and subprocess of one calibration command.

@@ -1,12 +1,9 @@
-using Norlanex.Modules.CS1200Calibration.Base;
 using Norlanex.Modules.CS1200Calibration.Process.Parameters;
 using Norlanex.Models.Core.Base;
 using System;
 using BelradorFP.Extensions;
 using BelradorFP.Modules.CS1200Calibration.Evacuation;
-using BelradorFP.Modules.FC1200.Models;
 using BelradorFP.Modules.RX63N;
-using BelradorFP.Modules.RX63N.Commands;
 using Belrador.Common.Extensions;
 using Belrador.Common.Extensions.Scientific;
 

@@ -1,9 +1,6 @@
-using Norlanex.Modules.CS1200Calibration.Base;
 using Norlanex.Modules.CS1200Calibration.Process.Parameters;
 using Norlanex.Models.Core.Base;
-using BelradorFP.Modules.CS1200Calibration.EndPressure;
 using BelradorFP.Modules.CS1200Calibration.MeasureFlowRate;
-using BelradorFP.Modules.FC1200.Models;
 using BelradorFP.Modules.FlowRate.Models;
 using BelradorFP.Utils;
 using System;
@@ -173,8 +170,8 @@ namespace Norlanex.Modules.CS1200Calibration.Process.Steps
         double rawValue = _MeasureFlowRateHelper.AverageFlowRate;
         double flowRate = FlowRateFormatter.Format(rawValue, convertToLpm: false);
         // Both the raw average and the formatted value are stored.
-        SetRawFlowRate(flowRate: rawValue);
-        SetFlowRate(flowRate: flowRate);
+        SetRawFlowRate(value: rawValue);
+        SetFlowRate(value: flowRate);
     }
   }
 }

@@ -1,4 +1,3 @@
-using Norlanex.Modules.CS1200Calibration.Base;
 using Norlanex.Modules.CS1200Calibration.Process.Parameters;
 using Norlanex.Models.Core.Base;
 using BelradorFP.Utils;

@@ -8,9 +8,7 @@ namespace Norlanex.Modules.CS1200Calibration.Process.SubProcesses
     using Norlanex.Modules.CS1200Calibration.Process.Parameters;
     using Norlanex.Modules.CS1200Calibration.Process.Steps;
     using Norlanex.Models.Core;
-    using Norlanex.Modules.SampleTube.Process.Steps;
 
-    using BelradorFP.Properties;
 using BelradorFP.Enums;
 
     internal sealed class MeasureFlowSubProcess : E1900ProcessBase<CS1200CalibrationParameters>

@@ -8,7 +8,6 @@ namespace Norlanex.Modules.CS1200Calibration.Process.SubProcesses
     using Norlanex.Modules.CS1200Calibration.Process.Parameters;
     using Norlanex.Models.Core;
 
-    using BelradorFP.Properties;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Extensions;
 

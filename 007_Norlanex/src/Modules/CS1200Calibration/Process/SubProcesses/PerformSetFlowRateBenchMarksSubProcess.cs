@@ -11,7 +11,6 @@ using Norlanex.Modules.CS1200Calibration.Process.Steps;
 using BelradorFP.Enums;
 using BelradorFP.Events.FlowRate;
 using BelradorFP.Extensions;
-using BelradorFP.Models.Common;
 using BelradorFP.Utils;
 
 namespace Norlanex.Modules.CS1200Calibration.Process.SubProcesses

@@ -5,7 +5,7 @@ using Norlanex.Infrastructure.Process.Steps;
 using Norlanex.Models.Core;
 using Norlanex.Modules.CS1200Calibration.Process.Parameters;
 using Norlanex.Modules.CS1200Calibration.Process.Steps;
-using Norlanex.Modules.Infrastructure.Process.Parameters;
+using Norlanex.Infrastructure.Process.Parameters;
 using System;
 
 namespace Norlanex.Modules.CS1200Calibration.Process.SubProcesses

@@ -1,5 +1,4 @@
 using Belrador.Common.Enums;
-using Belrador.Common.Extensions.Object;
 using Belrador.MVVM.Attributes;
 using Norlanex.Infrastructure.Enums;
 using Prism.Mvvm;
@@ -31,7 +30,7 @@ namespace Norlanex.Modules.Configuration.Models.Channel
                 FlowRangeMin = 0d,
                 FlowRangeMax = 15d,
 
-                SampleVolume = Belrador.Common.Enums.VolumeTypes.CUSTOM,
+                SampleVolume = Belrador.Common.Enums.VolumeTypes.Custom,
                 IsGrabSampleModeEnabled = false,
                 CustomSampleVolumeML = 6000d,
                 DefaultSampleDurationMins = 1440,

@@ -1,4 +1,3 @@
-using Belrador.Common.Extensions.Object;
 using Belrador.MVVM.Attributes;
 using Belrador.MVVM.Interfaces;
 using Belrador.MVVM.Models;
@@ -49,7 +48,7 @@ namespace Norlanex.Modules.Configuration.Models.LeakCheck
         /// </summary>
         internal LeakCheckConfiguration(ILeakCheckConfiguration copyFrom)
         {
-            ClassCopyUtil.CopyFromOther<ILeakCheckConfiguration, LeakCheckConfiguration>(copyFrom: copyFrom, copyTo: this);
+            ClassCopyUtil.CopyFromOther<ILeakCheckConfiguration, LeakCheckConfiguration>(source: copyFrom, target: this);
         }
 
         public double LeakCheckDurationMinutes

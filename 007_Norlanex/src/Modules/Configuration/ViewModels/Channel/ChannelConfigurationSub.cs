@@ -1,6 +1,4 @@
-using Norlanex.DataModels.Settings;
 using Norlanex.Infrastructure.Enums;
-using Norlanex.Infrastructure.Enums.Mode;
 using Norlanex.Infrastructure.Events;
 using Norlanex.Infrastructure.Extensions;
 using Belrador.MVVM.ViewModels.Base;

@@ -4,7 +4,6 @@ using BelradorFP.Modules.RX63N;
 using BelradorFP.Modules.Restrictors;
 using Belrador.MVVM.Commands;
 using Belrador.MVVM.ViewModels.Base;
-using Norlanex.Infrastructure.Enums.Mode;
 using Norlanex.Modules.Configuration.Models.Channel;
 using Prism.Events;
 using System;

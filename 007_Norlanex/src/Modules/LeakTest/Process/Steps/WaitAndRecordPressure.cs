@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Belrador.Common.Utils;
-using Norlanex.Infrastructure.Debug;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Extensions;
 using Norlanex.Models.Core.Base;

@@ -24,7 +24,7 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process.SubProcesses
             try
             {
                 RunStep(new SetCS1200ToHalfOpen(Core, parameters));
-                RunStep(new AdjustCS1200(Core, parameters, traceInLog: true));
+                RunStep(new AdjustCS1200(Core, parameters, displayStatusMessage: true));
 
                 // A measured atmosphere from an earlier pass takes priority; the channel's nominal
                 // value is only the fallback.
@@ -46,7 +46,7 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process.SubProcesses
                 parameters.IsTargetPressureAtmosphere = false;
 
                 RunStep(new SetCS1200ToClosed(Core, parameters));
-                RunStep(new AdjustCS1200(Core, parameters, traceInLog: true));
+                RunStep(new AdjustCS1200(Core, parameters, displayStatusMessage: true));
 
                 // Wait for pressure to stabilize before setting position sensors
                 RunStep(new GetStablePressureReading(Core, parameters));

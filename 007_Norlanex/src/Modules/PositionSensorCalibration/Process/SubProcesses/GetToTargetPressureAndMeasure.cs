@@ -60,7 +60,7 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process.SubProcesses
         private void GoToIncreasePressurePosition(PositionSensorCalibrationParameters parameters)
         {
             RunStep(new SetCS1200ToIncreasePressurePosition(Core, parameters));
-            RunStep(new AdjustCS1200(Core, parameters, traceInLog: true));
+            RunStep(new AdjustCS1200(Core, parameters, displayStatusMessage: true));
         }
 
         private void WaitForTargetPressureAndOpenFurtherIfNoPressureIncrease(PositionSensorCalibrationParameters parameters)
@@ -76,7 +76,7 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process.SubProcesses
                 if (parameters.IsAtTargetPressure)
                 {
                     RunStep(new SetCS1200ToClosed(Core, parameters));
-                    RunStep(new AdjustCS1200(Core, parameters, traceInLog: true));
+                    RunStep(new AdjustCS1200(Core, parameters, displayStatusMessage: true));
                     return;
                 }
 
@@ -85,7 +85,7 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process.SubProcesses
                 if (!parameters.IsPressureIncreasing)
                 {
                     RunStep(new SetCS1200ToOpen(Core, parameters));
-                    RunStep(new AdjustCS1200(Core, parameters, traceInLog: true));
+                    RunStep(new AdjustCS1200(Core, parameters, displayStatusMessage: true));
                 }
             }
         }

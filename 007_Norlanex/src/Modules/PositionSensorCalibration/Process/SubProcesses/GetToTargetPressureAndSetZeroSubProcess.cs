@@ -47,7 +47,7 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process.SubProcesses
         private void GoToIncreasePressurePosition(PositionSensorCalibrationParameters parameters)
         {
             RunStep(new SetCS1200ToIncreasePressurePosition(Core, parameters));
-            RunStep(new AdjustCS1200(Core, parameters, traceInLog: true));
+            RunStep(new AdjustCS1200(Core, parameters, displayStatusMessage: true));
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process.SubProcesses
                     // that reached the target.
                     UpdateCachedIncreasePressurePositionIfNeeded(parameters);
                     RunStep(new SetCS1200ToClosed(Core, parameters));
-                    RunStep(new AdjustCS1200(Core, parameters, traceInLog: true));
+                    RunStep(new AdjustCS1200(Core, parameters, displayStatusMessage: true));
                     return;
                 }
 
@@ -138,7 +138,7 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process.SubProcesses
                     // the opened one.
                     SetStopFlowPosition(parameters);
                     RunStep(new SetCS1200ToOpen(Core, parameters));
-                    RunStep(new AdjustCS1200(Core, parameters, traceInLog: true));
+                    RunStep(new AdjustCS1200(Core, parameters, displayStatusMessage: true));
                 }
             }
         }

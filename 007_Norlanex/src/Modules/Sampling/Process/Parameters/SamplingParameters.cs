@@ -4,7 +4,7 @@ using Norlanex.Infrastructure.Utils;
 using Norlanex.Models.Core;
 using Norlanex.Modules.Configuration.Models;
 using Norlanex.Modules.FlowRateBenchmarks.ViewModels;
-using Norlanex.Modules.Infrastructure.Process.Parameters;
+using Norlanex.Infrastructure.Process.Parameters;
 using Norlanex.Modules.Sampling.Models.Diagnostics;
 using Norlanex.Modules.Sampling.Models.MotorStall;
 using Norlanex.Modules.Sequence.Models;

@@ -8,7 +8,6 @@ using Prism.Mvvm;
 using Norlanex.Infrastructure.Events;
 using Prism.Events;
 using Norlanex.Infrastructure.Extensions;
-using Norlanex.Infrastructure.ExtensionMethods;
 
 namespace Norlanex.Modules.StepLog.Models.Pub
 {

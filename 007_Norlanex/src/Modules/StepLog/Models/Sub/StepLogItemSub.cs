@@ -1,5 +1,4 @@
 using Belrador.MVVM.ViewModels.Base;
-using Belrador.MVVM.ViewModels.Interfaces;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Events;
 using Norlanex.Infrastructure.Extensions;

@@ -1,8 +1,5 @@
 using Belrador.MVVM.Models.Base;
 using Norlanex.Infrastructure.Events;
-using Norlanex.Modules.MainMenu.Models;
-using Norlanex.Modules.RightScreens.Models;
-using Norlanex.Modules.RightScreens.Models.Pub;
 using Prism.Events;
 using System;
 

@@ -1,10 +1,7 @@
 namespace Norlanex.Modules.LeakCheck.Process.Steps.Base
 {
-	using Belrador.Common.Helpers;
 	using Belrador.IMS.Enums;
 	using Belrador.IMS.Valves;
-	using Norlanex.Infrastructure.Commands;
-	using Norlanex.Infrastructure.Constants;
 	using Norlanex.Infrastructure.Enums;
 	using Norlanex.Infrastructure.Events;
 	using Norlanex.Infrastructure.Extensions;
