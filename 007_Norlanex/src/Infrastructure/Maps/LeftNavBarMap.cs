@@ -295,6 +295,9 @@ namespace Norlanex.Infrastructure.Maps
             // CLEAR uses the CH1 process's view model and has no channel monitor, so it is present
             // in every configuration, after the CH2 items.
             AddMapItem(leakCheckFactory.CreateSingleLineCommand(ch1LeakCheckProcess.LeakCheckViewModel.LeakCheckClearCommand, "CLEAR"));
+
+            AddMapItem(leakCheckFactory.CreateSingleLineCommand(GetProcess<Modules.LeakTest.Process.LeakTestProcess>(ProcessType.CH1LeakTestProcess).StartCommand, "LEAK TEST CH1"));
+            AddMapItem(leakCheckFactory.CreateSingleLineCommand(GetProcess<Modules.LeakTest.Process.LeakTestProcess>(ProcessType.CH2LeakTestProcess).StartCommand, "LEAK TEST CH2", twoChannelConfiguration));
         }
 
         private void AddMethodLeftNavGroup()
@@ -425,6 +428,8 @@ namespace Norlanex.Infrastructure.Maps
             // The ROTARY VALVE page depends on the "UsesRotaryValve" value matching true. The
             // other diagnostic pages have no monitor.
             AddMapItem(viewFactory.CreateNavigation(Views.DiagnosticRotaryValve, groupId, "ROTARY VALVE", rotaryValveIHideBehaviorMonitor, false, null, false));
+            AddMapItem(viewFactory.CreateNavigation(Views.CH1LeakTest, groupId, "LEAK TEST CH1", false, null, false));
+            AddMapItem(viewFactory.CreateNavigation(Views.CH2LeakTest, groupId, "LEAK TEST CH2", false, null, false));
         }
 
         private IEnumerable<ILeftNavBarItemParameters> CreateChannel1ConfigurationNavigation(LeftNavNavigationSectionFactory<Views> parentFactory, Guid groupId, ICommand saveCommand)

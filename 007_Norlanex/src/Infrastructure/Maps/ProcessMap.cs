@@ -34,6 +34,9 @@ namespace Norlanex.Infrastructure.Maps
             base.AddMapItem(ProcessType.CH1LeakCheckProcess, core.CoreCH1.LeakCheckProcess);
             base.AddMapItem(ProcessType.CH2LeakCheckProcess, core.CoreCH2.LeakCheckProcess);
 
+            base.AddMapItem(ProcessType.CH1LeakTestProcess, core.CoreCH1.LeakTestProcess);
+            base.AddMapItem(ProcessType.CH2LeakTestProcess, core.CoreCH2.LeakTestProcess);
+
         }
 
         #endregion

@@ -45,6 +45,8 @@ namespace Norlanex.Infrastructure.Maps
             base.MapViewToTabItem(Views.Override, ViewType.None);
             base.MapViewToTabItem(Views.UnicardCalibration, ViewType.None);
             base.MapViewToTabItem(Views.FPCalibration, ViewType.None);
+            base.MapViewToTabItem(Views.CH1LeakTest, ViewType.None);
+            base.MapViewToTabItem(Views.CH2LeakTest, ViewType.None);
                       
            
         }

@@ -37,16 +37,16 @@ namespace Norlanex.Infrastructure.Maps
                 //Note:  Order of Creation is order they appear in nav bar.
 
                 //Main Menu Items
-                base.AddVectorButtonViewNavigation(TopNavButtonType.MainPlayPause, Views.Sequence, "SEQUENCE", null, false, true);
+                base.AddVectorButtonViewNavigation(TopNavButtonType.Sequence, Views.Sequence, "SEQUENCE", null, false, true);
                 // Diagnostics, Benchmark and Settings only open a left navigation; they name no
                 // view of their own.
-                base.AddVectorButtonParentOfLeftNav(TopNavButtonType.MainDiagnostics, "DIAGNOSTICS", null, false, false);
-                base.AddVectorButtonParentOfLeftNav(TopNavButtonType.MainBenchMark, "BENCHMARK", null, false, false);
-                base.AddVectorButtonViewNavigation(TopNavButtonType.MainReports, Views.DataLog, "REPORTS", null, false ,false);
-                base.AddVectorButtonViewNavigation(TopNavButtonType.MainButton5, Views.LeakCheck, "LEAK CHECK", null,false, false);
+                base.AddVectorButtonParentOfLeftNav(TopNavButtonType.View, "DIAGNOSTICS", null, false, false);
+                base.AddVectorButtonParentOfLeftNav(TopNavButtonType.Method, "BENCHMARK", null, false, false);
+                base.AddVectorButtonViewNavigation(TopNavButtonType.Reports, Views.DataLog, "REPORTS", null, false ,false);
+                base.AddVectorButtonViewNavigation(TopNavButtonType.LeakCheck, Views.LeakCheck, "LEAK CHECK", null,false, false);
                 // Settings is the only button given true for the first flag, and Sequence the only
                 // one given true for the second.
-                base.AddVectorButtonParentOfLeftNav(TopNavButtonType.MainSettings, "SETTINGS", null, true, false);
+                base.AddVectorButtonParentOfLeftNav(TopNavButtonType.Settings, "SETTINGS", null, true, false);
                 
             }
             catch (System.Exception ex)

@@ -88,6 +88,8 @@ namespace Norlanex.Infrastructure.Maps
             #region LeakCheck
             //................................................LeakCheck...
             base.AddMapItem(Views.LeakCheck, new TabLeakCheckViewModel( parameters.EventAggregator, parameters.ViewModels.LeakCheckViewModel ) );
+            base.AddMapItem(Views.CH1LeakTest, new Modules.LeakTest.ViewModels.TabLeakTestRunViewModel(parameters.EventAggregator, Enums.Channel.One, parameters.ViewModels.ConfigurationViewModel.Channel1Configuration));
+            base.AddMapItem(Views.CH2LeakTest, new Modules.LeakTest.ViewModels.TabLeakTestRunViewModel(parameters.EventAggregator, Enums.Channel.Two, parameters.ViewModels.ConfigurationViewModel.Channel2Configuration));
             #endregion
 
             #region Sequence

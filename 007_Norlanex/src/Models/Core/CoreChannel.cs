@@ -58,6 +58,8 @@ namespace Norlanex.Models.Core
             CS1200CalibrationProcess = new CS1200CalibrationProcess(this,
                 parameters.ViewModels.FlowRateBenchmarksViewModel);
             LeakCheckProcess = new LeakCheckProcess(this, parameters.ViewModels.LeakCheckViewModel);
+            LeakTestProcess = new LeakTestProcess(this, parameters.ViewModels.LeakTestCollectionViewModel,
+                new System.Collections.ObjectModel.ObservableCollection<Modules.LeakTest.Models.LeakTestSelectionItem>());
             // Needs SamplingProcess, so it must be created after it. Its delayed
             // calibrated-position task is already scheduled even when the channel stays locked.
             _Services = new CoreChannelServices(parameters, SamplingProcess);

@@ -1,8 +1,7 @@
 namespace Belrador.Common.Modules.Navigation.TopNavBar.Enums
 {
     /// <summary>
-    /// The top nav buttons; each type has its own images. The Main names are the program's
-    /// buttons, in bar order, and share the value (key, images) of the section they open.
+    /// The top nav buttons; each type has its own images.
     /// </summary>
     public enum TopNavButtonType
     {
@@ -20,12 +19,6 @@ namespace Belrador.Common.Modules.Navigation.TopNavBar.Enums
         Reports,
         LeakCheck,
         Monitors,
-        Procedure,
-        MainPlayPause = Sequence,
-        MainDiagnostics = View,
-        MainBenchMark = Method,
-        MainReports = Reports,
-        MainButton5 = LeakCheck,
-        MainSettings = Settings
+        Procedure
     }
 }
