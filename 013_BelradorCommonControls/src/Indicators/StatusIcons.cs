@@ -11,7 +11,6 @@ namespace Belrador.Common.Controls.Indicators
         OutSwitch,
         Ok,
         Warning,
-        InProgress,
-        Good
+        InProgress
     }
 }

@@ -17,7 +17,7 @@ namespace Norlanex.Infrastructure.Converters
               
 
         /// <summary>
-        /// Only StatusIcons.Good reads as "Communicating". Null, other types and every other icon
+        /// Only StatusIcons.Online reads as "Communicating". Null, other types and every other icon
         /// state read as "Not Communicating".
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
@@ -34,7 +34,7 @@ namespace Norlanex.Infrastructure.Converters
 
             var temp = (StatusIcons)value;
 
-            if (temp == StatusIcons.Good)
+            if (temp == StatusIcons.Online)
             {
                 return IS_COMMMUNICATING;
             }

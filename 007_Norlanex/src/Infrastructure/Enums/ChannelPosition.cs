@@ -1,13 +1,12 @@
 namespace Norlanex.Infrastructure.Enums;
 /// <summary>
-/// A position's value is its number. None is the same value as Zero, so the Enum.GetValues loops
-/// that skip Zero skip None too: Sequence and LeakCheck both build One to Nine for eight positions
-/// (they stop after Nine, (int)Nine == 9) and One to Sixteen for sixteen positions.
+/// A position's value is its number; None (0) is no position and the Enum.GetValues loops skip
+/// it: Sequence and LeakCheck both build One to Eight for eight positions (the eight-port valve's
+/// ports, the count SequenceValidator expects) and One to Sixteen for sixteen positions.
 /// </summary>
 public enum ChannelPosition
 {
     None = 0,
-    Zero = 0,
     One,
     Two,
     Three,

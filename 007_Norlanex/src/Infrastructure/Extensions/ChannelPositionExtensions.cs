@@ -12,7 +12,7 @@ namespace Norlanex.Infrastructure.Extensions
     public static class ChannelPositionExtensions
     {
         /// <summary>
-        /// The position number as the rotary valve names it: "1" to "16", "0" for Zero and None.
+        /// The position number as the rotary valve names it: "1" to "16", "0" for None.
         /// </summary>
         public static string GetDisplayName(this ChannelPosition position)
         {
@@ -38,11 +38,11 @@ namespace Norlanex.Infrastructure.Extensions
         }
 
         /// <summary>
-        /// Same-named IMS position; Zero and None give CommonValvePosition.Zero.
+        /// Same-named IMS position; None gives CommonValvePosition.Zero.
         /// </summary>
         public static CommonValvePosition ConvertToCommonValvePosition(this ChannelPosition position)
         {
-            if (position == ChannelPosition.Zero)
+            if (position == ChannelPosition.None)
             {
                 return CommonValvePosition.Zero;
             }

@@ -668,8 +668,9 @@ public static class SequenceItemExtensions {
     }
 
     /// <summary>
-    /// PsiaMax and AboveStartPsia may be run again directly. Other ended statuses need continuous
-    /// sampling to qualify.
+    /// Idle rows (None, Scheduled or Waiting once validated, Queued for the running sequence) may
+    /// run; PsiaMax and AboveStartPsia may be run again directly. Other ended statuses need
+    /// continuous sampling to qualify.
     /// </summary>
     private static bool IsEligibleToRun(this SequenceItem sample, bool enableContinuousSampling) {
         if (sample.IsDisabled()) {
@@ -684,6 +685,9 @@ public static class SequenceItemExtensions {
             case ChannelStatus.AboveStartPsia:
             case ChannelStatus.PsiaMax:
             case ChannelStatus.None:
+            case ChannelStatus.Scheduled:
+            case ChannelStatus.Queued:
+            case ChannelStatus.Waiting:
                 return true;
             default:
                 return false;

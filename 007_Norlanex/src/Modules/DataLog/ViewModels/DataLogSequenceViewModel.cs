@@ -194,6 +194,7 @@ namespace Norlanex.Modules.DataLog.ViewModels
 
                 // bail of if restoring the file doesn't work
                 if (!_BackUpHelper.Restore()) return false;
+                base.LoadDefaultFile();
             }
 
             // we only want to save back to file if the data loads properly otherwise it could get overwritten

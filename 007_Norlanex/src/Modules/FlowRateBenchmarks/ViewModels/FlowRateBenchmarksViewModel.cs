@@ -188,6 +188,7 @@ namespace Norlanex.Modules.FlowRateBenchmarks.ViewModels
                     this.OnFileLoaded();
                     return false;
                 }
+                base.LoadDefaultFile();
             }
 
             // Saving is only allowed after this point, so an empty collection cannot overwrite a

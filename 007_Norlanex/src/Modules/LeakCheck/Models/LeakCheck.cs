@@ -259,14 +259,14 @@ namespace Norlanex.Modules.LeakCheck.Models
 			// Start at 1 to avoid None and Zero Position
 			foreach (ChannelPosition position in Enum.GetValues(typeof(ChannelPosition)))
 			{
-				if (position == ChannelPosition.None || position == ChannelPosition.Zero)
+				if (position == ChannelPosition.None)
 				{
 					continue;
 				}
-				else if ((int)position > 9)
+				else if ((int)position > 8)
 				{
 					// Enum.GetValues returns members in ascending value order, so this break skips
-					// every position above 9.
+					// every position above 8.
 					break;
 				}
 
@@ -286,7 +286,7 @@ namespace Norlanex.Modules.LeakCheck.Models
 		}
 
 		/// <summary>
-		/// No upper bound here: every ChannelPosition except None and Zero gets an item, so new
+		/// No upper bound here: every ChannelPosition except None gets an item, so new
 		/// enum members add rows.
 		/// </summary>
 		protected override void BuildSixteenPositionChannel(Infrastructure.Enums.Channel channel)
@@ -294,7 +294,7 @@ namespace Norlanex.Modules.LeakCheck.Models
 			// Start at 1 to avoid None and Zero Position
 			foreach (ChannelPosition position in Enum.GetValues(typeof(ChannelPosition)))
 			{
-				if (position.Equals(ChannelPosition.None) || position.Equals(ChannelPosition.Zero))
+				if (position.Equals(ChannelPosition.None))
 				{
 					continue;
 				}

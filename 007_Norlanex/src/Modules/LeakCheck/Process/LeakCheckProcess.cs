@@ -89,7 +89,7 @@ namespace Norlanex.Modules.LeakCheck.Process
         protected override void CleanUp()
         {
             LeakCheckViewModel.SelectedItems
-                              .Where(a => a.Status.Equals(Belrador.Common.Modules.Sequence.Enums.SequenceStatus.Queued) && a.Channel == Core.Channel)
+                              .Where(a => a.Status.Equals(Belrador.Common.Modules.Sequence.Enums.SequenceStatus.Queue) && a.Channel == Core.Channel)
                               .ToList()
                               .ForEach(item =>
                               {
@@ -216,7 +216,7 @@ namespace Norlanex.Modules.LeakCheck.Process
                               .ToList()
                               .ForEach(item =>
                               {
-                                  item.Status = Belrador.Common.Modules.Sequence.Enums.SequenceStatus.Queued;
+                                  item.Status = Belrador.Common.Modules.Sequence.Enums.SequenceStatus.Queue;
                                   item.IsEnabled = false;
                               });
         }

@@ -63,7 +63,7 @@ namespace Norlanex.Modules.LeakCheck.ViewModels
         /// </summary>
         internal LeakCheckItem GetFirstQueuedLeakCheckItem(Channel channel)
         {
-            return base.Collection.Where(lk => lk.Channel == channel && lk.Status == SequenceStatus.Queued).FirstOrDefault();
+            return base.Collection.Where(lk => lk.Channel == channel && lk.Status == SequenceStatus.Queue).FirstOrDefault();
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace Norlanex.Modules.LeakCheck.ViewModels
         /// </summary>
         internal int ItemsToComplete(Channel channel)
         {
-            int result = base.Collection.Count(i => i.Channel == channel && i.Status == SequenceStatus.Queued);
+            int result = base.Collection.Count(i => i.Channel == channel && i.Status == SequenceStatus.Queue);
 
             return result;
         }

@@ -131,6 +131,7 @@ namespace Norlanex.Modules.LeakTest.ViewModels
 				{
 					return false;
 				}
+				base.LoadDefaultFile();
 			}
 
 			_IsInitialLoadDone = true;

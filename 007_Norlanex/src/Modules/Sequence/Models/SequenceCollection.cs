@@ -13,18 +13,18 @@ namespace Norlanex.Modules.Sequence.Models
         { }                    
 
         /// <summary>
-        /// Rows are added in ascending enum order, skipping Zero and stopping after Nine.
+        /// Rows are added in ascending enum order, skipping None and stopping after Eight.
         /// </summary>
         protected override void BuildEightPositionChannel(Channel channel)
         {
             foreach (ChannelPosition position in Enum.GetValues(typeof(ChannelPosition)))
             {
                 // Don't process position zero.
-                if (position == ChannelPosition.Zero)
+                if (position == ChannelPosition.None)
                     continue;
 
-                // Don't process any position greater than 9, it's a 16 position channel.
-                if (position > ChannelPosition.Nine)
+                // Don't process any position greater than 8, it's a 16 position channel.
+                if (position > ChannelPosition.Eight)
                     break;
 
                 var item = SequenceItemFactory.CreateDefault(channel, position);
@@ -45,14 +45,14 @@ namespace Norlanex.Modules.Sequence.Models
         }
 
         /// <summary>
-        /// Adds a row for every ChannelPosition except Zero, so the row count follows the enum.
+        /// Adds a row for every ChannelPosition except None, so the row count follows the enum.
         /// </summary>
         protected override void BuildSixteenPositionChannel(Channel channel)
         {
             foreach (ChannelPosition position in Enum.GetValues(typeof(ChannelPosition)))
             {
                 // Don't process position zero.
-                if (position == ChannelPosition.Zero)
+                if (position == ChannelPosition.None)
                     continue;
                
                 var item = SequenceItemFactory.CreateDefault(channel, position);

@@ -78,11 +78,11 @@ namespace Norlanex.Modules.Sequence.Models
             foreach (ChannelPosition position in Enum.GetValues(typeof(ChannelPosition)))
             {
                 // Don't process position zero.
-                if (position == ChannelPosition.Zero)
+                if (position == ChannelPosition.None)
                     continue;
 
-                // Don't process any position greater than 9, it's a 16 position channel (reading not for this update).
-                if (position > ChannelPosition.Nine)
+                // Don't process any position greater than 8, it's a 16 position channel (reading not for this update).
+                if (position > ChannelPosition.Eight)
                     break;
 
                 var sequenceItem = _SequenceViewModel.GetSequenceItem(_Channel, position);

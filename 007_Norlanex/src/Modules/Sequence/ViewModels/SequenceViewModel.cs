@@ -69,6 +69,7 @@ namespace Norlanex.Modules.Sequence.ViewModels
             {
                 if (!_BackUpHelper.DoesBackUpExist) return false;
                 if (!_BackUpHelper.Restore()) return false;
+                base.LoadDefaultFile();
             }
 
             _IsInitialLoadDone = true;

@@ -125,6 +125,7 @@ namespace Norlanex.Modules.StepLog.ViewModels
                     {
                         return false;
                     }
+                    base.LoadDefaultFile();
                 }
                 else
                 {

@@ -158,6 +158,7 @@ namespace Norlanex.Modules.SystemLog.ViewModels
                 if (_BackUpHelper.DoesBackUpExist == false) return false;
                 // Anything wrong and outta here (false)
                 if (_BackUpHelper.Restore() == false) return false;
+                base.LoadDefaultFile();
             }
 
             _IsInitialLoadDone = true;

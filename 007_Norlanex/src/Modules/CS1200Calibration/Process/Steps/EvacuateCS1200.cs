@@ -105,8 +105,8 @@ namespace Norlanex.Modules.CS1200Calibration.Process.Steps
       // Does nothing while an attempt runs. The valve is opened and an attempt counted only when
       // none is in progress.
       StartEvacuation();
-      // The helper works in psi, so the inHg vacuum is converted first.
-      _EvacuateCS1200Helper.MonitorEvacuation(InHgVacuum.ConvertToPsiFromInchHg());
+      // The helper works in inHg, against its 20 inHg target.
+      _EvacuateCS1200Helper.MonitorEvacuation(InHgVacuum);
 
       if (_EvacuateCS1200Helper.IsEvacuating)
       {
