@@ -103,6 +103,8 @@ namespace Belrador.Tests.Devices
                 Assert.False(valve.MoveThenPollForSuccess(two, volts));
             }
             Assert.Equal(new long[] { 281200, 70300, 281200, 70300 }, valve.Steps);
+            // the last move is given its delay before the attempts run out
+            Assert.False(valve.MoveThenPollForSuccess(two, 1.0));
 
             WaitOutTheDelay();
             var error = Assert.Throws<RotaryValveException>(() => valve.MoveThenPollForSuccess(two, 1.0));

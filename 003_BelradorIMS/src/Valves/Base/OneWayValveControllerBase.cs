@@ -153,25 +153,6 @@ namespace Belrador.IMS.Valves.Base
             IRotaryValvePosition targetPosition,
             double currentVoltage)
         {
-            //Check for max attempts.
-            if (AttemptCount >= ValveParameters.MaxAttemptsCount)
-            {
-                // The count is captured before Reset clears AttemptCount, so the log and exception
-                // report the real number of attempts.
-                byte count = AttemptCount;
-                StatusMessage = $"Max Attempts Exceeded. RV:{currentVoltage}";
-                LogFailure(StatusMessage, targetPosition, currentVoltage, count);
-                // Reset runs before the throw so a later call starts afresh with zero attempts and
-                // a stopped timer.
-                Reset();
-                throw new RotaryValveException(
-                    StatusMessage,
-                    ValveParameters.Name,
-                    currentVoltage,
-                    targetPosition.TargetVoltage,
-                    targetPosition.PositionAsString, count);
-            }
-
             // While the delay since the last move is still running, the voltage may be stale, so
             // no check or move happens.
             if (IsCycling)
@@ -190,6 +171,25 @@ namespace Belrador.IMS.Valves.Base
                 StatusMessage = "Success - Valve at target position";
 
                 return true;
+            }
+
+            //Check for max attempts, once the last move has settled and missed.
+            if (AttemptCount >= ValveParameters.MaxAttemptsCount)
+            {
+                // The count is captured before Reset clears AttemptCount, so the log and exception
+                // report the real number of attempts.
+                byte count = AttemptCount;
+                StatusMessage = $"Max Attempts Exceeded. RV:{currentVoltage}";
+                LogFailure(StatusMessage, targetPosition, currentVoltage, count);
+                // Reset runs before the throw so a later call starts afresh with zero attempts and
+                // a stopped timer.
+                Reset();
+                throw new RotaryValveException(
+                    StatusMessage,
+                    ValveParameters.Name,
+                    currentVoltage,
+                    targetPosition.TargetVoltage,
+                    targetPosition.PositionAsString, count);
             }
 
             // The attempt is counted before logging so the first move is logged as attempt 1.
