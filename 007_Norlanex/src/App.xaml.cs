@@ -18,6 +18,7 @@ namespace Norlanex
     {
         private BootUpParameters _BootUpParameters;
         private Core _Core;
+        private WatchDogServiceHelper _WatchDog;
 
         protected override void OnStartup(StartupEventArgs e)
         {
@@ -30,9 +31,9 @@ namespace Norlanex
             Paths.Current.CreateDirectories();
             Files.Current.InstallUnicards();
 
-            var watchDog = new WatchDogServiceHelper();
-            watchDog.StartWatchDogService();
-            watchDog.SetWatchDogToHighPriority();
+            _WatchDog = new WatchDogServiceHelper();
+            _WatchDog.StartWatchDogService();
+            _WatchDog.SetWatchDogToHighPriority();
 
             var eventAggregator = new EventAggregator();
             _BootUpParameters = BootUpParametersFactory.Create(eventAggregator);
@@ -47,6 +48,7 @@ namespace Norlanex
 
             // Late subscribers, the views among them, get the current values.
             _BootUpParameters.Instrument.Refresh();
+            _BootUpParameters.ViewModels.ConfigurationViewModel.Refresh();
         }
 
         protected override void OnExit(ExitEventArgs e)
@@ -54,6 +56,8 @@ namespace Norlanex
             _BootUpParameters?.EventAggregator.GetEvent<AppShuttingDownEvent>().Publish(new AppShuttingDownEventArgs());
             _Core?.Dispose();
             _BootUpParameters?.Instrument.ShutDown();
+            // The station stops on purpose: the watchdog must not count missed heartbeats and restart the machine.
+            _WatchDog?.StopWatchDogService();
             base.OnExit(e);
         }
     }
