@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using Belrador.MVVM.Commands;
 using Prism.Events;
 using Xunit;
@@ -47,6 +50,46 @@ namespace Belrador.Tests.Base
             command.Execute("go");
             Assert.Equal("go", executedWith);
             Assert.False(command.IsBusy);
+        }
+
+        [Fact]
+        public void CanExecuteChangedRaisedFromAnotherThreadReachesTheCreatingContext()
+        {
+            var previous = SynchronizationContext.Current;
+            var uiContext = new QueueingContext();
+            SynchronizationContext.SetSynchronizationContext(uiContext);
+            try
+            {
+                var command = new BelradorCommand(o => { });
+                Thread raisedOn = null;
+                command.CanExecuteChanged += (s, e) => raisedOn = Thread.CurrentThread;
+
+                Task.Run(() => command.RaiseCanExecuteChanged()).Wait();
+                Assert.Null(raisedOn);
+
+                uiContext.RunPosted();
+                Assert.Same(Thread.CurrentThread, raisedOn);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
+        private sealed class QueueingContext : SynchronizationContext
+        {
+            private readonly Queue<KeyValuePair<SendOrPostCallback, object>> _Posted = new Queue<KeyValuePair<SendOrPostCallback, object>>();
+
+            public override void Post(SendOrPostCallback d, object state) => _Posted.Enqueue(new KeyValuePair<SendOrPostCallback, object>(d, state));
+
+            public void RunPosted()
+            {
+                while (_Posted.Count > 0)
+                {
+                    var posted = _Posted.Dequeue();
+                    posted.Key(posted.Value);
+                }
+            }
         }
     }
 }

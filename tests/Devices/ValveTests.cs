@@ -109,6 +109,8 @@ namespace Belrador.Tests.Devices
             WaitOutTheDelay();
             var error = Assert.Throws<RotaryValveException>(() => valve.MoveThenPollForSuccess(two, 1.0));
             Assert.Equal((4, "2", 4.0), (error.Attempts, error.TargetPosition, error.TargetVoltage));
+            // the operator reads why the move failed
+            Assert.Equal("Max Attempts Exceeded. RV:1", error.Message);
             var log = File.ReadAllText(Path.Combine(_Folder, "CH1 8 PortRotaryValveDebugLog.txt"));
             Assert.Contains("Attempt 4 - Moving to position Position 2", log);
             Assert.Contains("FAILURE on Attempt 4", log);

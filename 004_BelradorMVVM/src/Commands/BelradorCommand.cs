@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Windows.Input;
 
 namespace Belrador.MVVM.Commands
@@ -13,6 +14,9 @@ namespace Belrador.MVVM.Commands
         private Func<object, bool> _CanExecute;
         private readonly bool _IsRequeryOnCommandManager;
         private EventHandler _CanExecuteChanged;
+        // The context the command was created on (the UI thread's, for a view model); a bound button may only update there.
+        private readonly SynchronizationContext _CreatedOnContext = SynchronizationContext.Current;
+        private readonly Thread _CreatedOnThread = Thread.CurrentThread;
 
         public BelradorCommand(Action<object> execute)
             : this(execute, null, false)
@@ -94,8 +98,16 @@ namespace Belrador.MVVM.Commands
             RaiseCanExecuteChanged();
         }
 
+        /// <summary>
+        /// Raised at once on the context the command was created on; called from another thread, it is posted there.
+        /// </summary>
         public void RaiseCanExecuteChanged()
         {
+            if (_CreatedOnContext != null && Thread.CurrentThread != _CreatedOnThread)
+            {
+                _CreatedOnContext.Post(_ => _CanExecuteChanged?.Invoke(this, EventArgs.Empty), null);
+                return;
+            }
             _CanExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
 

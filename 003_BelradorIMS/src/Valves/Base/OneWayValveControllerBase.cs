@@ -179,11 +179,11 @@ namespace Belrador.IMS.Valves.Base
                 // The count is captured before Reset clears AttemptCount, so the log and exception
                 // report the real number of attempts.
                 byte count = AttemptCount;
+                // Reset runs before the throw so a later call starts afresh with zero attempts and
+                // a stopped timer; the message is set after it, so the operator reads why.
+                Reset();
                 StatusMessage = $"Max Attempts Exceeded. RV:{currentVoltage}";
                 LogFailure(StatusMessage, targetPosition, currentVoltage, count);
-                // Reset runs before the throw so a later call starts afresh with zero attempts and
-                // a stopped timer.
-                Reset();
                 throw new RotaryValveException(
                     StatusMessage,
                     ValveParameters.Name,

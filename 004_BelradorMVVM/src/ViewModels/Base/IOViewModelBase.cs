@@ -184,8 +184,9 @@ namespace Belrador.MVVM.ViewModels.Base
             }
 
             // The path is taken as it is now. With DefaultFolder "C:\Data\" and DefaultExtension
-            // "cfg" it is "C:\Data\Default.cfg".
-            _FileBackUpHelper = new FileBackUpHelper(DefaultFilePath, ".BackUp");
+            // "cfg" it is "C:\Data\Default.cfg". The unreadable file is kept as "Default.cfg.Unreadable",
+            // apart from the last good copy that a view model keeps as "Default.cfg.BackUp".
+            _FileBackUpHelper = new FileBackUpHelper(DefaultFilePath, ".Unreadable");
         }
 
         /// <summary>

@@ -273,6 +273,7 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
             StreamPositiveCommand = new BelradorCommand(StreamPositiveCommandExecute, false);
             StreamNegativeCommand = new BelradorCommand(StreamNegativeCommandExecute, false);
             AbortCommand = new BelradorCommand(AbortExecute, false);
+            ResetErrorCommand = new BelradorCommand(ResetErrorExecute, false);
             PositionToSet = RotaryValve.CurrentPosition;
             _DiagnosticsPublisher = new RemoteSerialCommandDiagnosticsPublisher(EventAggregator);
             // This same _DiagnosticsData instance is later written by MoveToPositionExecute with
@@ -355,6 +356,7 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
                 if (position == _RotaryPositions.UnknownPosition)
                 {
                     _DiagnosticsData.ErrorMessage = $"Port position {_DataLoggerMoveToPositionHelper.PortPosition} is invalid for channel {_Filter}";
+                    return;
                 }
             }
 
@@ -494,6 +496,14 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
             {
                 RotaryValve.MoveValveXSteps(3000);
             }
+        }
+
+        /// <summary>
+        /// Clears the valve's attempt count, its delay timer and its error message.
+        /// </summary>
+        private void ResetErrorExecute(object arg)
+        {
+            RotaryValve.Reset();
         }
 
         private void StreamPositiveCommandExecute(object arg)
