@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading;
-using System.Threading.Tasks;
 using Belrador.MVVM.Commands;
 using Prism.Events;
 using Xunit;
@@ -64,7 +63,9 @@ namespace Belrador.Tests.Base
                 Thread raisedOn = null;
                 command.CanExecuteChanged += (s, e) => raisedOn = Thread.CurrentThread;
 
-                Task.Run(() => command.RaiseCanExecuteChanged()).Wait();
+                var other = new Thread(() => command.RaiseCanExecuteChanged());
+                other.Start();
+                other.Join();
                 Assert.Null(raisedOn);
 
                 uiContext.RunPosted();

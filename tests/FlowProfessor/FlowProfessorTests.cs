@@ -93,9 +93,9 @@ namespace Belrador.Tests.FlowProfessor
                 .Select(i => calculator.CalculateFlowRate(start.AddMilliseconds(400 * i), 4 + 0.4 * i * 0.4 / 60))
                 .ToList();
 
-            // Nothing until a reading one interval older is at hand.
-            Assert.All(rates.Take(5), q => Assert.Null(q));
-            Assert.All(rates.Skip(5), q => Assert.Equal(3.5, q.Value, 6));
+            // A rate with every reading from the second on.
+            Assert.Null(rates[0]);
+            Assert.All(rates.Skip(1), q => Assert.Equal(3.5, q.Value, 6));
         }
 
         [Fact]
@@ -139,9 +139,10 @@ namespace Belrador.Tests.FlowProfessor
         [Fact]
         public void MeasuringCompletesWithTheAverageOrFlagsATooShortMeasurement()
         {
-            // WaitToMeasureFlowRate: the settle wait (a fixed 5 s, not waited out here) runs first.
+            // WaitToMeasureFlowRate: the settle wait (5 s, not waited out here) runs first while
+            // the pressure is below its 4 psia.
             var wait = new WaitToMeasureHelper(isFlowRateBenchMark: false, maxMeasurePsia: 4d);
-            Assert.False(wait.GetIsCompleted());
+            Assert.False(wait.GetIsCompleted(3));
             Assert.Contains("5", wait.Status);
 
             // 20 cc/min into the assembly and the 100 cc bottle from 20 inHg below 14.7 psia.
@@ -149,10 +150,11 @@ namespace Belrador.Tests.FlowProfessor
             Assert.True(stable.IsCompleted);
             Assert.False(stable.Helper.IsMeasureDurationTooShort);
             Assert.Equal(20, stable.Helper.AverageFlowRate, 6);
-            Assert.InRange(stable.LastPsig, -9, -7);
+            // Ten rates agree after about 4 s, near the start of the rise.
+            Assert.InRange(stable.LastPsig, -9.8, -9.4);
 
-            // 2000 cc/min fills the volume to within 0.7 psig of atmosphere in about 2 s, long
-            // before the first interval (about 39 s) gives a rate.
+            // 2000 cc/min fills the volume to within 0.7 psig of atmosphere in about 2 s, before
+            // ten rates agree.
             var tooFast = Measure(2000, benchmark: false);
             Assert.True(tooFast.IsCompleted);
             Assert.True(tooFast.Helper.IsMeasureDurationTooShort);

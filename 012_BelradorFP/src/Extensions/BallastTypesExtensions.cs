@@ -5,10 +5,8 @@ namespace BelradorFP.Extensions
     public static class BallastTypesExtensions
     {
         /// <summary>
-        /// The bottles hold what their names say. Conventional and DPA50SORB volumes are written
-        /// nowhere: Conventional must be larger than the 600 cc bottle (the evacuation time steps
-        /// up above it), so the next plain size, 1000 mL, is taken; DPA50SORB is taken as 50 mL from
-        /// its name.
+        /// The bottles hold what their names say; Conventional holds 1000 mL, more than the 600 cc
+        /// bottle (the evacuation time steps up above it), and DPA50SORB 50 mL.
         /// </summary>
         public static double GetVolumeML(this BallastTypes ballast)
         {

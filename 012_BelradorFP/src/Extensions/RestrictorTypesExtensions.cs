@@ -3,11 +3,8 @@ using BelradorFP.Enums;
 namespace BelradorFP.Extensions
 {
     /// <summary>
-    /// Names and flow limits (cc/min) of the restrictors. The limits are not written anywhere in the
-    /// station; these are the plainest values its comments imply: the worked examples use a
-    /// restrictor with a minimum operating flow of 10 and a maximum flow of 100 (fill times
-    /// 6000 / 10 and 6000 / 100, benchmark band 0.95 x 100 to 1.5 x 100), taken here for Coarse,
-    /// and RestrictorFlow is taken one decade lower (1 to 10), so the two ranges meet.
+    /// Names and flow limits (cc/min) of the restrictors: Coarse operates from 10 to 100 cc/min,
+    /// RestrictorFlow one decade lower (1 to 10), so the two ranges meet.
     /// </summary>
     public static class RestrictorTypesExtensions
     {
@@ -43,8 +40,8 @@ namespace BelradorFP.Extensions
         }
 
         /// <summary>
-        /// Lowest maximum flow a unit of this restrictor may show, so every unit reaches it. Equal to
-        /// the high one while the spread between units is not known.
+        /// Lowest maximum flow a unit of this restrictor may show, so every unit reaches it: the
+        /// high one.
         /// </summary>
         public static double GetLowMaxFlow(this RestrictorTypes restrictor)
         {

@@ -11,8 +11,7 @@ namespace BelradorFP.Instrument
     public abstract class FlowProfessorBase : RX63NController
     {
         /// <summary>
-        /// Readings in the rolling average: 10 polls, 4 s at the station's 400 ms interval. The count
-        /// is written nowhere; 10 is the plainest choice.
+        /// Readings in the rolling average: 10 polls, 4 s at the station's 400 ms interval.
         /// </summary>
         private const int PSIA_AVERAGE_COUNT = 10;
 

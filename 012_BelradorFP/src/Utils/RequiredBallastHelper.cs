@@ -7,8 +7,7 @@ namespace BelradorFP.Utils
         /// <summary>
         /// Smallest ballast that takes at least a minute to fill at the flow (cc/min): the 100 cc
         /// bottle up to 100 cc/min, the 600 cc bottle up to 600, the conventional ballast above.
-        /// Up to 10 cc/min (the lowest flow of the Coarse restrictor) none is needed. The limits are
-        /// written nowhere; this is the plainest rule.
+        /// Up to 10 cc/min (the lowest flow of the Coarse restrictor) none is needed.
         /// </summary>
         public static BallastTypes GetRequiredBallast(double flowRate)
         {

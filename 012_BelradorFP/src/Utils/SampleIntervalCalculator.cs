@@ -17,7 +17,7 @@ namespace BelradorFP.Utils
         /// time. The rise per minute is atmosphere x flow / volume (standard atmosphere, as no reading
         /// is passed). For example 6000 mL at 66 cc/min with 0.05 gives about 27 s; 5 mL at 2 cc/min
         /// with 0.02 gives under 2 s. The volume is capped at the largest
-        /// expected sample volume. The defaults are the values the callers that pass them use.
+        /// expected sample volume, and the interval is at least minSampleIntervalSeconds.
         /// </summary>
         public static double GetSampleIntervalSeconds(double totalVolumeML, double targetFlowRate, double constantClockLimitPercentOfMaxFlow,
             double maxExpectedSampleVolumeML = 28800, double minSampleIntervalSeconds = 1)

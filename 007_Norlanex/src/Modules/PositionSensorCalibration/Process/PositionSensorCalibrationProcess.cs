@@ -142,6 +142,8 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process
 
                     AddEntryToCalibrationLog(ex.Message);
                 }
+                // The run disabled the items it took; all can be chosen again once it ends.
+                _PositionSensorCalibrationItems.ToList().ForEach(q => q.IsEnabled = true);
                 CleanUp(parameters);
             }
             catch (Exception ex)

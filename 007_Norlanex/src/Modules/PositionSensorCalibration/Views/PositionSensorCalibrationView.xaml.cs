@@ -1,4 +1,8 @@
+using System;
+using System.Linq;
 using System.Windows.Controls;
+using Norlanex.Modules.PositionSensorCalibration.Models;
+using Norlanex.Modules.PositionSensorCalibration.ViewModels;
 
 namespace Norlanex.Modules.PositionSensorCalibration.Views
 {
@@ -10,6 +14,24 @@ namespace Norlanex.Modules.PositionSensorCalibration.Views
         public PositionSensorCalibrationView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The process calibrates the view model's SelectedItems, so they follow the grid's selection.
+        /// </summary>
+        private void radGrid_SelectionChanged(object sender, EventArgs e)
+        {
+            var viewModel = DataContext as PositionSensorCalibrationViewModel;
+            if (viewModel == null)
+            {
+                return;
+            }
+
+            viewModel.SelectedItems.Clear();
+            foreach (var item in radGrid.SelectedItems.OfType<PositionSensorCalibrationItem>())
+            {
+                viewModel.SelectedItems.Add(item);
+            }
         }
     }
 }

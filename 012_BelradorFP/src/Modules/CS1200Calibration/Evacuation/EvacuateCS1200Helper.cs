@@ -11,7 +11,7 @@ namespace BelradorFP.Modules.CS1200Calibration.Evacuation
     public sealed class EvacuateCS1200Helper
     {
         /// <summary>
-        /// The target every caller's messages give.
+        /// Vacuum (inHg) an attempt must reach.
         /// </summary>
         private const double TARGET_INHG = 20;
 

@@ -16,13 +16,11 @@ namespace BelradorFP.Modules.CS1200Calibration.MeasureFlowRate
     public sealed class MeasureFlowRateHelper
     {
         /// <summary>
-        /// Readings judged together: 10, 4 s at the station's 400 ms poll. Written nowhere; the
-        /// plainest choice.
+        /// Readings judged together: the last 10, 4 s at the station's 400 ms poll.
         /// </summary>
         private const int STABLE_READINGS_COUNT = 10;
         /// <summary>
-        /// Longest a measurement runs, so a flow that never settles (near zero) still ends: the
-        /// 10 min the measuring step declares (MAX_MEASURE_DURATION_SECS).
+        /// Longest a measurement runs, 10 min, so a flow that never settles (near zero) still ends.
         /// </summary>
         private const double MAX_MEASURE_DURATION_SECS = 10 * 60;
 

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 namespace BelradorFP.Modules.FlowRate.Models
 {
     /// <summary>
-    /// Flow rate (cc/min at atmosphere) from the pressure rise of a known volume over the sample
-    /// interval: volume x rise / atmosphere / minutes. Each reading is compared with the oldest one
-    /// kept that is at least one interval old, so a rate comes with every reading once the first
-    /// interval has passed.
+    /// Flow rate (cc/min at atmosphere) from the pressure rise of a known volume: volume x rise /
+    /// atmosphere / minutes. Each reading is compared with the oldest one kept, so a rate comes
+    /// with every reading from the second on; the sample interval bounds the window, as readings
+    /// are dropped once a newer one is a full interval old.
     /// </summary>
     public sealed class FlowRateCalculator
     {
@@ -16,8 +16,7 @@ namespace BelradorFP.Modules.FlowRate.Models
         private readonly List<KeyValuePair<DateTimeOffset, double>> _Readings = new List<KeyValuePair<DateTimeOffset, double>>();
 
         /// <summary>
-        /// logDirectory is where the station keeps its logs; nothing routine is written by the
-        /// calculator.
+        /// Nothing is written to logDirectory.
         /// </summary>
         public FlowRateCalculator(double totalVolumeML, double atmospherePsia, double sampleIntervalSecs, string logDirectory)
         {
@@ -29,8 +28,8 @@ namespace BelradorFP.Modules.FlowRate.Models
         public double SampleIntervalSec { get; }
 
         /// <summary>
-        /// Null until a reading one sample interval older is at hand, or when no rate can be formed
-        /// (atmosphere not positive, no time between the readings).
+        /// Null for the first reading, or when no rate can be formed (atmosphere not positive, no
+        /// time between the readings).
         /// </summary>
         public double? CalculateFlowRate(DateTimeOffset timeStamp, double psia)
         {
@@ -45,7 +44,7 @@ namespace BelradorFP.Modules.FlowRate.Models
             var oldest = _Readings[0];
             var minutes = (timeStamp - oldest.Key).TotalMinutes;
 
-            if (_Readings.Count < 2 || minutes <= 0 || minutes * 60 < SampleIntervalSec || _AtmospherePsia <= 0)
+            if (_Readings.Count < 2 || minutes <= 0 || _AtmospherePsia <= 0)
             {
                 return null;
             }

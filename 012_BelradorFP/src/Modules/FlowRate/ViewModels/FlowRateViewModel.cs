@@ -5,8 +5,7 @@ using Prism.Events;
 namespace BelradorFP.Modules.FlowRate.ViewModels
 {
     /// <summary>
-    /// Flow rate (cc/min) shown for one channel. Events for another channel are ignored. Built on
-    /// SubBindableBase: nothing here needs the designer check of SubViewModelBase.
+    /// Flow rate (cc/min) shown for one channel. Events for another channel are ignored.
     /// </summary>
     public sealed class FlowRateViewModel : SubBindableBase<FlowRateDisplayChangedEvent, FlowRateDisplayChangedEventArgs>
     {

@@ -5,8 +5,7 @@ using Prism.Events;
 namespace BelradorFP.Modules.FlowRate.ViewModels
 {
     /// <summary>
-    /// Target flow rate (cc/min) shown for one channel. Events for another channel are ignored. Built on
-    /// SubBindableBase: nothing here needs the designer check of SubViewModelBase.
+    /// Target flow rate (cc/min) shown for one channel. Events for another channel are ignored.
     /// </summary>
     public sealed class TargetFlowRateViewModel : SubBindableBase<TargetFlowRateChangedEvent, TargetFlowRateChangedEventArgs>
     {

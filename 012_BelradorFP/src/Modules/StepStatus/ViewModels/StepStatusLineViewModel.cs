@@ -7,8 +7,7 @@ namespace BelradorFP.Modules.StepStatus.ViewModels
 {
     /// <summary>
     /// One step status line of one channel, fed by StepStatusChangedEvent. A message for the whole
-    /// panel (line 0) shows on line 1 and blanks the others. Built on SubBindableBase: nothing here
-    /// needs the designer check of SubViewModelBase.
+    /// panel (line 0) shows on line 1 and blanks the others.
     /// </summary>
     public sealed class StepStatusLineViewModel : SubBindableBase<StepStatusChangedEvent, StepStatusChangedEventArgs>, IStepStatusLine
     {

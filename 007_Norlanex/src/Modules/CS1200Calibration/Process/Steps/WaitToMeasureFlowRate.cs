@@ -44,7 +44,7 @@ namespace Norlanex.Modules.CS1200Calibration.Process.Steps
     {
       ClearExpiredStepError();
 
-      if (!_FlowRateWaitToMeasureHelper.GetIsCompleted())
+      if (!_FlowRateWaitToMeasureHelper.GetIsCompleted(Pressure))
       {
         SetStepStatus(_FlowRateWaitToMeasureHelper.Status);
         return;
