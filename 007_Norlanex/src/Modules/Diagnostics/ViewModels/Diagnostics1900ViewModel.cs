@@ -29,7 +29,7 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
 		internal Diagnostics1900ViewModel(IEventAggregator eventAggregator, Instrument instrument, SystemLogViewModel systemLogViewModel, IConfiguration configuration) : base(eventAggregator) 
 		{
 			this.IntakePumpControlViewModel = new IntakePumpControlViewModel(eventAggregator, instrument, configuration);
-			this.SystemLogDiagnosticViewModel = new SystemLogDiagnosticViewModel(eventAggregator, systemLogViewModel);
+			this.SystemLogDiagnosticViewModel = new SystemLogDiagnosticViewModel(eventAggregator, systemLogViewModel, configuration);
 			this.LEDsControlViewModel = new LEDsControlViewModel(eventAggregator, instrument, configuration);
 			this.FlowRateVoltageOutputControlViewModel = new FlowRateVoltageOutputControlViewModel(eventAggregator, instrument);
 			this.PressureVoltageOutputControlViewModel = new PressureVoltageOutputControlViewModel(eventAggregator, instrument);

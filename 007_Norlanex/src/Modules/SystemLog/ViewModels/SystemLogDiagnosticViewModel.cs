@@ -1,5 +1,6 @@
 using Norlanex.Infrastructure.Extensions;
 using Norlanex.Infrastructure.ViewModels;
+using Norlanex.Modules.Configuration.Models;
 using Norlanex.Modules.SystemLog.Models.Sub;
 using Prism.Events;
 using Belrador.MVVM.Commands;
@@ -40,14 +41,15 @@ namespace Norlanex.Modules.SystemLog.ViewModels
         }
         /// <summary>
         /// The resets act on the log view model passed in, so it must be the instance that owns and
-        /// saves the live log.
+        /// saves the live log. Configuration starts from the station's configuration and then
+        /// follows its published changes.
         /// </summary>
         internal SystemLogDiagnosticViewModel(IEventAggregator eventAggregator,
-            SystemLogViewModel systemLogViewModel)
+            SystemLogViewModel systemLogViewModel, IConfiguration configuration)
         {
             _SystemLogViewModel = systemLogViewModel;
             SystemLog = new SystemLogSub(eventAggregator);
-            Configuration = new InstrumentConfigurationViewModel(eventAggregator);
+            Configuration = new InstrumentConfigurationViewModel(eventAggregator, configuration);
             InitializeCommands();
         }
 

@@ -1,0 +1,38 @@
+using System.Runtime.Serialization;
+using Xunit;
+
+namespace Belrador.Tests.Issue16Diagnostics
+{
+    using Belrador.Tests.StationB;
+    using Station = Belrador.Tests.StationB.Station;
+
+    /// <summary>
+    /// The CS1200 diagnostics page's model builds an FPCommunicationViewModel, which asks WPF for
+    /// design mode, so it is allocated here with its flow controller and its commands' actions are
+    /// called as the commands call them.
+    /// </summary>
+    public class FPDiagnosticsTests
+    {
+        [Fact]
+        public void TheValveAndSpinCommandsReachTheFlowController()
+        {
+            var station = new Station(Station.NewFolder());
+            var model = FormatterServices.GetUninitializedObject(R.T("Modules.Diagnostics.Models.E1900FlowProfessorDiagnosticModel"));
+            R.Set(model, "FlowProfessor", station.FP1);
+
+            // The valve toggle passes its checked state.
+            R.Call(model, "ValveToggleExecute", true);
+            Assert.True(station.FP1.IsValveOpen);
+            R.Call(model, "ValveToggleExecute", false);
+            Assert.False(station.FP1.IsValveOpen);
+
+            // The spin buttons move the motor by SpinSteps, and the step log follows.
+            R.Set(model, "SpinSteps", 500);
+            R.Call(model, "SpinMotorOpenExecute", new object[] { null });
+            R.Set(model, "SpinSteps", 200);
+            R.Call(model, "SpinMotorCloseExecute", new object[] { null });
+            Assert.Equal(300, station.FP1.MotorPosition);
+            Assert.Equal(300, station.FP1.CurrentStepPosition);
+        }
+    }
+}
