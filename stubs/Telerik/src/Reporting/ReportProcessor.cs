@@ -1,9 +1,10 @@
 // Stand-in for the commercial report renderer of the Telerik.Reporting.Processing namespace. It
-// renders a report's data plainly: PDF as a text-only document, every other format (XLS included)
-// as tab-separated text, one table per data source.
+// renders a report's data plainly: PDF as a text-only document of "Header: value" lines, every other
+// format (XLS included) as tab-separated text, one table per data source.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -46,7 +47,10 @@ namespace Telerik.Reporting.Processing
 
             if (extension == "pdf")
             {
-                var lines = tables.SelectMany(t => Pad(t).Concat(new[] { string.Empty })).ToList();
+                // A table row is wider than the page, so each item is one "Header: value" line per
+                // column, with a blank line after it.
+                var lines = tables.SelectMany(t => t.Skip(1)
+                    .SelectMany(r => t[0].Select((h, c) => h + ": " + r[c]).Concat(new[] { string.Empty }))).ToList();
                 return new RenderingResult(report.DocumentName, extension, RenderPdf(lines));
             }
 
@@ -56,6 +60,7 @@ namespace Telerik.Reporting.Processing
 
         /// <summary>
         /// One table per data source: a header row of property names, then a row per item.
+        /// Properties marked [Browsable(false)] are left out.
         /// </summary>
         private static List<List<string[]>> GetTables(Report report)
         {
@@ -76,7 +81,8 @@ namespace Telerik.Reporting.Processing
                 if (!items.Any()) continue;
 
                 var properties = items[0].GetType().GetProperties()
-                    .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && IsPlain(p.PropertyType))
+                    .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && IsPlain(p.PropertyType)
+                        && p.GetCustomAttribute<BrowsableAttribute>()?.Browsable != false)
                     .ToList();
                 var table = new List<string[]> { properties.Select(p => p.Name).ToArray() };
                 table.AddRange(items.Select(i => properties
@@ -90,16 +96,7 @@ namespace Telerik.Reporting.Processing
         {
             type = Nullable.GetUnderlyingType(type) ?? type;
             return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
-                || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid);
-        }
-
-        /// <summary>
-        /// The rows of a table as text lines with the columns padded to a common width.
-        /// </summary>
-        private static IEnumerable<string> Pad(List<string[]> table)
-        {
-            var widths = Enumerable.Range(0, table[0].Length).Select(c => table.Max(r => (r[c] ?? "").Length)).ToArray();
-            return table.Select(r => string.Join("  ", r.Select((v, c) => (v ?? "").PadRight(widths[c]))).TrimEnd());
+                || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(DateTimeOffset);
         }
 
         /// <summary>

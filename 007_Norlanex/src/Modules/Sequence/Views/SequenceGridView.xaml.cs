@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -43,6 +44,26 @@ namespace Norlanex.Modules.Sequence.Views
             // Loaded can fire again when the control is re-shown, so the handler detaches after
             // configuring the grid once.
             Loaded -= SequenceGridView_Loaded;
+        }
+
+        private void RadGridViewSequence_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // SET AS START ITEM, FILL, CLEAR, ENABLE/DISABLE and Run Selected Item act on the view
+            // model's SelectedItems, so the grid's row selection is copied there. Selection changes
+            // of the editors inside the cells bubble up too and are skipped.
+            if (e.OriginalSource != RadGridViewSequence) return;
+            if (!(DataContext is ViewModels.SequenceViewModel viewModel) || viewModel.SelectedItems == null) return;
+
+            foreach (var item in e.RemovedItems.OfType<Models.SequenceItem>())
+            {
+                viewModel.SelectedItems.Remove(item);
+            }
+
+            foreach (var item in e.AddedItems.OfType<Models.SequenceItem>())
+            {
+                if (!viewModel.SelectedItems.Contains(item))
+                    viewModel.SelectedItems.Add(item);
+            }
         }
 
     }
