@@ -297,7 +297,9 @@ namespace Norlanex.Infrastructure.Maps
             AddMapItem(leakCheckFactory.CreateSingleLineCommand(ch1LeakCheckProcess.LeakCheckViewModel.LeakCheckClearCommand, "CLEAR"));
 
             AddMapItem(leakCheckFactory.CreateSingleLineCommand(GetProcess<Modules.LeakTest.Process.LeakTestProcess>(ProcessType.CH1LeakTestProcess).StartCommand, "LEAK TEST CH1"));
+            AddMapItem(leakCheckFactory.CreateSingleLineCommand(GetProcess<Modules.LeakTest.Process.LeakTestProcess>(ProcessType.CH1LeakTestProcess).StopCommand, "ABORT LEAK TEST CH1"));
             AddMapItem(leakCheckFactory.CreateSingleLineCommand(GetProcess<Modules.LeakTest.Process.LeakTestProcess>(ProcessType.CH2LeakTestProcess).StartCommand, "LEAK TEST CH2", twoChannelConfiguration));
+            AddMapItem(leakCheckFactory.CreateSingleLineCommand(GetProcess<Modules.LeakTest.Process.LeakTestProcess>(ProcessType.CH2LeakTestProcess).StopCommand, "ABORT LEAK TEST CH2", twoChannelConfiguration));
         }
 
         private void AddMethodLeftNavGroup()
@@ -429,7 +431,9 @@ namespace Norlanex.Infrastructure.Maps
             // other diagnostic pages have no monitor.
             AddMapItem(viewFactory.CreateNavigation(Views.DiagnosticRotaryValve, groupId, "ROTARY VALVE", rotaryValveIHideBehaviorMonitor, false, null, false));
             AddMapItem(viewFactory.CreateNavigation(Views.CH1LeakTest, groupId, "LEAK TEST CH1", false, null, false));
-            AddMapItem(viewFactory.CreateNavigation(Views.CH2LeakTest, groupId, "LEAK TEST CH2", false, null, false));
+            // Like the other CH2 pages, LEAK TEST CH2 shows only on a two-channel station.
+            var twoChannelConfiguration = IHideBehaviorMonitorFactory.CreateSingleValueMonitor<NumberOfChannels>(NumberOfChannels.Two, IdMatchBehavior.IdMatches, "NumberOfChannels");
+            AddMapItem(viewFactory.CreateNavigation(Views.CH2LeakTest, groupId, "LEAK TEST CH2", twoChannelConfiguration, false, null, false));
         }
 
         private IEnumerable<ILeftNavBarItemParameters> CreateChannel1ConfigurationNavigation(LeftNavNavigationSectionFactory<Views> parentFactory, Guid groupId, ICommand saveCommand)

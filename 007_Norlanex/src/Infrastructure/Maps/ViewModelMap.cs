@@ -88,8 +88,8 @@ namespace Norlanex.Infrastructure.Maps
             #region LeakCheck
             //................................................LeakCheck...
             base.AddMapItem(Views.LeakCheck, new TabLeakCheckViewModel( parameters.EventAggregator, parameters.ViewModels.LeakCheckViewModel ) );
-            base.AddMapItem(Views.CH1LeakTest, new Modules.LeakTest.ViewModels.TabLeakTestRunViewModel(parameters.EventAggregator, Enums.Channel.One, parameters.ViewModels.ConfigurationViewModel.Channel1Configuration));
-            base.AddMapItem(Views.CH2LeakTest, new Modules.LeakTest.ViewModels.TabLeakTestRunViewModel(parameters.EventAggregator, Enums.Channel.Two, parameters.ViewModels.ConfigurationViewModel.Channel2Configuration));
+            base.AddMapItem(Views.CH1LeakTest, new Modules.LeakTest.ViewModels.TabLeakTestRunViewModel(parameters.EventAggregator, Enums.Channel.One, parameters.ViewModels.ConfigurationViewModel.Channel1Configuration, core.CoreCH1.LeakTestProcess, parameters.ViewModels.LeakTestCollectionViewModel.Collection));
+            base.AddMapItem(Views.CH2LeakTest, new Modules.LeakTest.ViewModels.TabLeakTestRunViewModel(parameters.EventAggregator, Enums.Channel.Two, parameters.ViewModels.ConfigurationViewModel.Channel2Configuration, core.CoreCH2.LeakTestProcess, parameters.ViewModels.LeakTestCollectionViewModel.Collection));
             #endregion
 
             #region Sequence

@@ -149,8 +149,8 @@ namespace Norlanex.Modules.LeakCheck.Process
                     return true;
                 }
 
-                // Queues only selected Blank items on this channel, and disables them so they
-                // cannot be edited while the loop runs.
+                // Queues the selected items on this channel that have not run yet, and disables
+                // them so they cannot be edited while the loop runs.
                 ConvertSelectedBlankItemsToQueued();
 
                 // The loop stops when no items remain or the process is stopped. Each pass must
@@ -209,10 +209,23 @@ namespace Norlanex.Modules.LeakCheck.Process
             return true;
         }
 
+        /// <summary>
+        /// An item has not run yet as created (Waiting, Untested), reset (Undetermined), pending a
+        /// retry after an abort (Pending) or put back by CleanUp (Blank).
+        /// </summary>
         private void ConvertSelectedBlankItemsToQueued()
         {
+            var notRunYet = new[]
+            {
+                Belrador.Common.Modules.Sequence.Enums.SequenceStatus.Blank,
+                Belrador.Common.Modules.Sequence.Enums.SequenceStatus.Waiting,
+                Belrador.Common.Modules.Sequence.Enums.SequenceStatus.Untested,
+                Belrador.Common.Modules.Sequence.Enums.SequenceStatus.Undetermined,
+                Belrador.Common.Modules.Sequence.Enums.SequenceStatus.Pending
+            };
+
             LeakCheckViewModel.SelectedItems
-                              .Where(a => a.Status.Equals(Belrador.Common.Modules.Sequence.Enums.SequenceStatus.Blank) && a.Channel == Core.Channel)
+                              .Where(a => notRunYet.Contains(a.Status) && a.Channel == Core.Channel)
                               .ToList()
                               .ForEach(item =>
                               {

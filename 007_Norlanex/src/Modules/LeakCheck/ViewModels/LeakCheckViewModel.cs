@@ -99,14 +99,32 @@ namespace Norlanex.Modules.LeakCheck.ViewModels
         }
 
         /// <summary>
-        /// These overrides do nothing, so base-class change notifications cause no action here.
+        /// This override and OnModelPropertyChanged do nothing, so those base-class change
+        /// notifications cause no action here.
         /// </summary>
         protected override void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
         }
 
+        /// <summary>
+        /// A row's IsSelected (the grid's select column, SelectAll, DeSelectAll, a reset) is
+        /// mirrored into SelectedItems, which the commands and the leak check runs take.
+        /// </summary>
         protected override void OnCollectionItemPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (e.PropertyName != nameof(LeakCheckItem.IsSelected) || !(sender is LeakCheckItem item))
+            {
+                return;
+            }
+
+            if (!item.IsSelected)
+            {
+                SelectedItems.Remove(item);
+            }
+            else if (!SelectedItems.Contains(item))
+            {
+                SelectedItems.Add(item);
+            }
         }
 
         protected override void OnModelPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -145,10 +163,11 @@ namespace Norlanex.Modules.LeakCheck.ViewModels
 
         private void ClearExecute(object o)
         {
-            // Each selected item goes back to its reset state through ResetItem.
+            // Each selected item goes back to its reset state through ResetItem. A reset deselects
+            // the item, which takes it out of SelectedItems, so a copy is walked.
             if (base.SelectedItems.Any())
             {
-                foreach (LeakCheckItem item in base.SelectedItems)
+                foreach (LeakCheckItem item in base.SelectedItems.ToList())
                 {
                     ResetItem(item);
                 }

@@ -19,6 +19,11 @@ namespace Norlanex.Modules.LeakTest.Process
 	{
 		internal List<LeakTestItem> LeakTestItems { get; } = new List<LeakTestItem>();
 		/// <summary>
+		/// The positions evacuated in this run, in the order they were done; their pressures are
+		/// recorded.
+		/// </summary>
+		internal List<Norlanex.Infrastructure.Enums.ChannelPosition> EvacuatedPositions { get; } = new List<Norlanex.Infrastructure.Enums.ChannelPosition>();
+		/// <summary>
 		/// Each parameter set takes a new id from the global pool when it is created, so every run
 		/// has its own id.
 		/// </summary>

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows.Data;
+using Belrador.IMS.Enums;
+using Belrador.IMS.Extensions;
 using Norlanex.Infrastructure.Directories;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Extensions;
@@ -10,13 +13,15 @@ using Norlanex.Infrastructure.Process.Steps;
 using Norlanex.Models.Core;
 using Norlanex.Modules.LeakTest.Models;
 using Norlanex.Modules.LeakTest.Process.Steps;
+using Norlanex.Modules.LeakTest.Process.SubProcesses;
 using Norlanex.Modules.LeakTest.ViewModels;
 
 namespace Norlanex.Modules.LeakTest.Process
 {
     /// <summary>
-    /// Runs one leak test on a channel: optionally parks the rotary valve at the off-wait position,
-    /// records pressure for the configured duration, then appends and saves the resulting items.
+    /// Runs one leak test on a channel: evacuates each selected position, optionally parks the
+    /// rotary valve at the off-wait position, records pressure for the configured duration, then
+    /// appends and saves the resulting items.
     /// </summary>
     internal sealed class LeakTestProcess : E1900ProcessBase<LeakTestParameters>
     {
@@ -58,6 +63,13 @@ namespace Norlanex.Modules.LeakTest.Process
             // Lets WPF bindings read the log while steps append to it from other threads; anything
             // that writes to the log must take _LeakTestLogLock for this to hold.
             BindingOperations.EnableCollectionSynchronization(LeakTestLog, _LeakTestLogLock);
+
+            // The settings start from the user parameters' defaults.
+            var defaults = new LeakTestUserParameters();
+            LeakTestName = defaults.LeakTestName;
+            LeakTestDurationMins = defaults.LeakTestDurationMins;
+            MaxAttemptsOnFail = defaults.MaxAttemptsOnFail;
+            OffWaitPosition = defaults.OffWaitPosition.ConvertToEightPortPosition().AsString();
         }
 
         public int MaxAttemptsOnFail
@@ -91,12 +103,17 @@ namespace Norlanex.Modules.LeakTest.Process
         public ReadOnlyObservableCollection<LeakTestSelectionItem> LeakTestSelectionItems { get; private set; }
 
         /// <summary>
-        /// Adds one selection item per usable position for the channel layout. A single-position
-        /// layout gets only position One. Multi-position layouts start at Two, which leaves One
-        /// out. A layout that is none of these throws.
+        /// Adds one selection item per position of the channel's valve: a single-position layout
+        /// gets only position One, eight positions One to Eight and sixteen One to Sixteen, as the
+        /// sequence and leak check tables. A disabled channel gets none; any other layout throws.
         /// </summary>
         private void CreateLeakTestSelectionItems()
         {
+            if (ChannelConfiguration.IsNullOrDisabled())
+            {
+                return;
+            }
+
             if (ChannelConfiguration.IsSinglePosition())
             {
                 _LeakTestSelectionItems.Add(new LeakTestSelectionItem(Channel, ChannelPosition.One, GetManifoldVolume(ChannelPosition.One)));
@@ -108,19 +125,18 @@ namespace Norlanex.Modules.LeakTest.Process
             {
                 foreach (ChannelPosition position in Enum.GetValues(typeof(ChannelPosition)))
                 {
-                    // Enum.GetValues returns values in ascending order, so every value below Two
-                    // is skipped.
-                    if (position < ChannelPosition.Two)
+                    // Enum.GetValues returns values in ascending order, so every value below One
+                    // (None) is skipped.
+                    if (position < ChannelPosition.One)
                     {
                         continue;
                     }
 
                     _LeakTestSelectionItems.Add(new LeakTestSelectionItem(Channel, position, GetManifoldVolume(position)));
 
-                    // The check runs after the add, so the value just past Nine is still added
-                    // before the loop stops. This gives Two through Ten, eight positions, which
-                    // assumes the enum values are consecutive.
-                    if (position > ChannelPosition.Nine)
+                    // The check runs after the add, so the loop stops once Eight, the valve's last
+                    // port, is added. This gives One through Eight.
+                    if (position >= ChannelPosition.Eight)
                     {
                         return; // Don't want to grab more positions than exist
                     }
@@ -133,12 +149,12 @@ namespace Norlanex.Modules.LeakTest.Process
             {
                 foreach (ChannelPosition position in Enum.GetValues(typeof(ChannelPosition)))
                 {
-                    if (position < ChannelPosition.Two)
+                    if (position < ChannelPosition.One)
                     {
                         continue;
                     }
 
-                    // No upper bound here: every enum value from Two upward is added.
+                    // No upper bound here: every enum value from One upward is added.
                     // Get1916PositionVolume throws for anything past Sixteen.
                     _LeakTestSelectionItems.Add(new LeakTestSelectionItem(Channel, position,
                         GetManifoldVolume(position)));
@@ -220,6 +236,7 @@ namespace Norlanex.Modules.LeakTest.Process
                 OffWaitPosition = OffWaitPosition,
                 LeakTestName = LeakTestName,
                 MaxAttemptsOnFail = MaxAttemptsOnFail,
+                TestStartTime = DateTime.Now,
                 LeakTestLog = _LeakTestLog
             };
         }
@@ -242,6 +259,23 @@ namespace Norlanex.Modules.LeakTest.Process
 
                 string logEntry = $"Starting CH {ChannelName} Leak Test";
                 parameters.LeakTestLog.Add($"{DateTime.Now} - {logEntry}");
+
+                _ItemsToDo.Clear();
+                _ItemsToDo.AddRange(SelectedItems);
+                while (_ItemsToDo.Any() && !parameters.IsCancelled)
+                {
+                    // Positions are evacuated one at a time in ascending order, whatever order they
+                    // were selected in; only those evacuated are recorded.
+                    var nextPosition = _ItemsToDo.Min(q => q.Position);
+                    var item = _ItemsToDo.First(q => q.Position == nextPosition);
+                    parameters.Position = item.Position;
+                    RunSubProcess(new MoveToPositionAndEvacuateSubProcess(Core), parameters);
+                    if (!parameters.IsCancelled)
+                    {
+                        parameters.EvacuatedPositions.Add(item.Position);
+                    }
+                    _ItemsToDo.Remove(item);
+                }
 
                 if (parameters.ChannelConfiguration.UsesRotaryValve())
                 {

@@ -1,3 +1,5 @@
+using System.Collections.ObjectModel;
+using Belrador.Common.Modules.Process.Commands;
 using Belrador.MVVM.Commands;
 using Belrador.MVVM.ViewModels.Base;
 using Norlanex.Infrastructure.Enums;
@@ -6,12 +8,14 @@ using Norlanex.Modules.Configuration.Models.Channel;
 using Norlanex.Modules.Configuration.ViewModels.Channel;
 using Norlanex.Modules.LeakTest.Events;
 using Norlanex.Modules.LeakTest.Models;
+using Norlanex.Modules.LeakTest.Process;
 using Prism.Events;
 
 namespace Norlanex.Modules.LeakTest.ViewModels
 {
 	/// <summary>
-	/// Tab for running a leak test on one channel; the parameterless constructor only provides
+	/// Tab for running a leak test on one channel: the channel's process settings, positions, log
+	/// and commands, and its stored results. The parameterless constructor only provides
 	/// design-time values.
 	/// </summary>
 	public sealed class TabLeakTestRunViewModel : BelradorViewModelBase
@@ -24,7 +28,9 @@ namespace Norlanex.Modules.LeakTest.ViewModels
 		internal TabLeakTestRunViewModel(
 			IEventAggregator eventAggregator,
 			Channel channel,
-			IChannelConfiguration channelConfiguration)
+			IChannelConfiguration channelConfiguration,
+			LeakTestProcess leakTestProcess,
+			LeakTestCollection leakTestCollection)
 			: base(eventAggregator)
 		{
 			// The title is built from the channel's display name, such as "Channel One Leak Test"
@@ -34,9 +40,50 @@ namespace Norlanex.Modules.LeakTest.ViewModels
 				eventAggregator,
 				channel,
 				channelConfiguration);
+			_Process = leakTestProcess;
+			LeakTestTree = new LeakTestTreeViewModel(eventAggregator, _ChannelConfigurationSub, leakTestCollection);
 		}
 		
 		public string ChannelName { get; }
+
+		public string LeakTestName
+		{
+			get { return _Process.LeakTestName; }
+			set { _Process.LeakTestName = value; }
+		}
+
+		public double LeakTestDurationMins
+		{
+			get { return _Process.LeakTestDurationMins; }
+			set { _Process.LeakTestDurationMins = value; }
+		}
+
+		public int MaxAttemptsOnFail
+		{
+			get { return _Process.MaxAttemptsOnFail; }
+			set { _Process.MaxAttemptsOnFail = value; }
+		}
+
+		public string OffWaitPosition
+		{
+			get { return _Process.OffWaitPosition; }
+			set { _Process.OffWaitPosition = value; }
+		}
+
+		public ReadOnlyObservableCollection<LeakTestSelectionItem> LeakTestSelectionItems { get { return _Process.LeakTestSelectionItems; } }
+
+		/// <summary>
+		/// The process's own collection, so the grid's selection reaches the run directly.
+		/// </summary>
+		public ObservableCollection<LeakTestSelectionItem> SelectedItems { get { return _Process.SelectedItems; } }
+
+		public ReadOnlyObservableCollection<string> LeakTestLog { get { return _Process.LeakTestLog; } }
+
+		public IProcessCommands ProcessCommands { get { return _Process; } }
+
+		public LeakTestTreeViewModel LeakTestTree { get; }
+
+		readonly LeakTestProcess _Process;
 
 		readonly ChannelConfigurationSub _ChannelConfigurationSub;
 	}

@@ -35,7 +35,7 @@ namespace Norlanex.Modules.LeakTest.ViewModels
 
 		readonly List<TreeItem> _TreeItemCache = new List<TreeItem>();
 		internal TreeViewModelBase(
-			EventAggregator eventAggregator,
+			IEventAggregator eventAggregator,
 			ChannelConfigurationSub channelConfiguration,
 			LeakTestCollection leakTestCollection)
 			: base(eventAggregator)
@@ -114,6 +114,7 @@ namespace Norlanex.Modules.LeakTest.ViewModels
 		}
 		protected virtual void GetAllItemsExecute(object o)
 		{
+			RefreshTreeCache();
 			ClearTreeHeaders();
 			if (!AnyCachedTreeItems)
 			{
@@ -136,6 +137,7 @@ namespace Norlanex.Modules.LeakTest.ViewModels
 		}
 		protected virtual void GetFilteredItemsExecute(object o)
 		{
+			RefreshTreeCache();
 			ClearTreeHeaders();
 			if (!AnyCachedTreeItems)
 			{
@@ -204,6 +206,7 @@ namespace Norlanex.Modules.LeakTest.ViewModels
 		}
 		protected virtual void GetRecentItemsExecute(object obj)
 		{
+			RefreshTreeCache();
 			ClearTreeHeaders();
 
 			if (!AnyCachedTreeItems)
@@ -266,8 +269,9 @@ namespace Norlanex.Modules.LeakTest.ViewModels
 				DateTime? lastCachedDate = null;
 				foreach (var leakTest in leakTests)
 				{
-					// Tests already cached by id are skipped, so refilling never adds duplicates.
-					if (!_TreeItemCache.Any(q => q.Id == leakTest.TestId))
+					// Tests already cached by id are skipped, so refilling never adds duplicates; the
+					// tree holds only its own channel's tests.
+					if (leakTest.Channel == _ChannelConfiguration.Channel && !_TreeItemCache.Any(q => q.Id == leakTest.TestId))
 					{
 						_TreeItemCache.Add(new TreeItem(EventAggregator, leakTest));
 						// Tracks the newest start time among the newly added tests, used as the
@@ -290,6 +294,14 @@ namespace Norlanex.Modules.LeakTest.ViewModels
 				Trace.WriteLine(exception.Message);
 				Trace.WriteLine(exception.StackTrace);
 			}
+		}
+		/// <summary>
+		/// Adds the tests stored since the last fill on the caller's thread, so the command that
+		/// follows also shows a run made after the start.
+		/// </summary>
+		private void RefreshTreeCache()
+		{
+			PopulateTreeCache(GetAllLeakTestsWithATestStartTimeGreaterThan(_LastCachedDate));
 		}
 		private void SubscribeToTreeItemSelected()
 		{

@@ -6,8 +6,9 @@ using Norlanex.Models.Core.Base;
 namespace Norlanex.Modules.LeakTest.Process.Steps
 {
     /// <summary>
-    /// Opens the vacuum valve and watches channel vacuum until the helper reports success. A failed
-    /// attempt closes the valve and restarts on the next tick. After five attempts the step throws.
+    /// Opens the vacuum valve and watches the position's vacuum until the helper reports success. A
+    /// failed attempt closes the valve and restarts on the next tick. After five attempts the step
+    /// throws.
     /// </summary>
     internal sealed class EvacuatePosition : LeakTestStepBase
     {
@@ -84,7 +85,9 @@ namespace Norlanex.Modules.LeakTest.Process.Steps
             // once and adds one to the count.
             StartEvacuation();
 
-            _EvacuateCS1200Helper.MonitorEvacuation(ChannelPressure.InHgVacuum);
+            // The evacuated position's own vacuum, not that of the channel's current position,
+            // which the leak test does not set.
+            _EvacuateCS1200Helper.MonitorEvacuation(ChannelPressure.GetInHgVacuum(Parameters.Position));
 
             if (_EvacuateCS1200Helper.IsEvacuating)
             {

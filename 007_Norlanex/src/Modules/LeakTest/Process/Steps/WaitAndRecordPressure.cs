@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Belrador.Common.Modules.Navigation.Utils;
 using Belrador.Common.Utils;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Extensions;
@@ -41,9 +42,6 @@ namespace Norlanex.Modules.LeakTest.Process.Steps
             }
             else
             {
-                // Items are stored once, at the end of the run, before the timer stops; a run that
-                // stops earlier stores nothing here.
-                StoreLeakTestItems();
                 StopTimer();
             }
         }
@@ -54,12 +52,40 @@ namespace Norlanex.Modules.LeakTest.Process.Steps
             SetStatus(ex.Message);
         }
 
+        /// <summary>
+        /// One template item per evacuated position: the run's channel, test and start time, and a
+        /// series of its own named after the position. Each position's last id starts at 0.
+        /// </summary>
         private void InitializeLeakTestPositionDictionaries()
         {
+            foreach (var position in Parameters.EvacuatedPositions)
+            {
+                _CommonLeakTestValuesByPosition[position] = new LeakTestItem
+                {
+                    Channel = Channel,
+                    Position = position,
+                    TestId = Parameters.TestId,
+                    TestName = Parameters.LeakTestName,
+                    TestStartTime = Parameters.TestStartTime,
+                    SeriesId = GlobalGuidPool.Instance.GetNextUniqueGuid(),
+                    SeriesName = $"Position {position.GetDisplayName()}"
+                };
+                _LastIdUsedByPosition[position] = 0;
+            }
         }
 
+        /// <summary>
+        /// Reads each position's pressure into its template, then stores a point per position, so
+        /// every tick adds one point to each series.
+        /// </summary>
         private void RecordLeakTestPressures()
         {
+            foreach (var entry in _CommonLeakTestValuesByPosition)
+            {
+                entry.Value.Pressure = ChannelPressure.GetPressure(entry.Key);
+            }
+
+            StoreLeakTestItems();
         }
     }
 }
