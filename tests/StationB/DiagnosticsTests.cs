@@ -1,0 +1,44 @@
+using System.Runtime.Serialization;
+using System.Threading.Tasks;
+using Belrador.IMS.RotaryValvePositions;
+using Belrador.IMS.Valves.Interfaces;
+using Norlanex.Infrastructure.Enums;
+using Norlanex.Infrastructure.ViewModels;
+using Norlanex.Modules.Diagnostics.ViewModels;
+using Prism.Events;
+using Xunit;
+using ZenoLogger.Diagnostics;
+using ZenoLogger.Utils;
+
+namespace Belrador.Tests.StationB
+{
+    /// <summary>
+    /// The ROTARY VALVE diagnostics page's view model asks WPF for design mode when built, so it is
+    /// allocated without its constructor and given the parts its move reads.
+    /// </summary>
+    public class DiagnosticsTests
+    {
+        [Fact]
+        public void DataLoggerMoveToAPositionTheValveLacksIsRecordedAndEnds()
+        {
+            var station = new Station(Station.NewFolder(), config => config.CH1.NumberOfPositions = NumberOfPositions.Eight);
+            var valve = R.Get<IRotaryValveController>(station.Instrument1900, "CH1RotaryValve");
+            var viewModel = FormatterServices.GetUninitializedObject(typeof(RotaryValveControlViewModel));
+            var diagnostics = new RemoteSerialCommandDiagnosticsData();
+            // The data logger's ".403 1 12 !" asks channel 1 for port 12, which passes the helper's 0-16 check.
+            var request = new DataLoggerMoveToPositionHelper(new EventAggregator(), "1");
+            R.Set(request, "PortPosition", "12");
+            R.Set(viewModel, "RotaryValve", valve);
+            R.Set(viewModel, "_RotaryPositions", (RotaryValvePositionCollectionBase)R.Get(valve, "RotaryPositions"));
+            R.Set(viewModel, "CHIsBusyViewModel", FormatterServices.GetUninitializedObject(typeof(CHIsBusyViewModel)));
+            R.Set(viewModel, "_DiagnosticsData", diagnostics);
+            R.Set(viewModel, "_DataLoggerMoveToPositionHelper", request);
+            R.Set(viewModel, "_Filter", "1");
+
+            var move = Task.Run(() => R.Call(viewModel, "MoveToPositionExecute", "DataLogger"));
+
+            Assert.True(move.Wait(3000), "the move to a missing position never ended");
+            Assert.Equal("Port position 12 is invalid for channel 1", diagnostics.ErrorMessage);
+        }
+    }
+}
