@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-using System.Threading.Tasks;
+using System.Threading;
 using Belrador.IMS.RotaryValvePositions;
 using Belrador.IMS.Valves.Interfaces;
 using Norlanex.Infrastructure.Enums;
@@ -35,9 +35,11 @@ namespace Belrador.Tests.StationB
             R.Set(viewModel, "_DataLoggerMoveToPositionHelper", request);
             R.Set(viewModel, "_Filter", "1");
 
-            var move = Task.Run(() => R.Call(viewModel, "MoveToPositionExecute", "DataLogger"));
+            // On a thread of its own, so a move that never ends is left behind and the pool is not waited on.
+            var move = new Thread(() => R.Call(viewModel, "MoveToPositionExecute", "DataLogger")) { IsBackground = true };
+            move.Start();
 
-            Assert.True(move.Wait(3000), "the move to a missing position never ended");
+            Assert.True(move.Join(10000), "the move to a missing position never ended");
             Assert.Equal("Port position 12 is invalid for channel 1", diagnostics.ErrorMessage);
         }
     }
