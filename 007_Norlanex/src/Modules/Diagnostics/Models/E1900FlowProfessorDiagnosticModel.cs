@@ -56,16 +56,10 @@ namespace Norlanex.Modules.Diagnostics.Models
         }
 
         /// <summary>
-        /// The parameter is the toggle's checked state: true opens the valve, false closes it, null
-        /// does nothing.
+        /// The parameter is the toggle's checked state: true opens the valve, false closes it.
         /// </summary>
         private void ValveToggleExecute(object arg)
         {
-            if (arg == null)
-            {
-                return;
-            }
-
             if (Convert.ToBoolean(arg))
             {
                 FlowProfessor.OpenValve();

@@ -260,21 +260,23 @@ namespace Norlanex.Modules.LeakTest.Process
                 string logEntry = $"Starting CH {ChannelName} Leak Test";
                 parameters.LeakTestLog.Add($"{DateTime.Now} - {logEntry}");
 
+                // Positions are evacuated one at a time in ascending order, whatever order they
+                // were selected in; only those evacuated are recorded.
                 _ItemsToDo.Clear();
-                _ItemsToDo.AddRange(SelectedItems);
-                while (_ItemsToDo.Any() && !parameters.IsCancelled)
+                _ItemsToDo.AddRange(SelectedItems.OrderBy(q => q.Position));
+                foreach (var item in _ItemsToDo)
                 {
-                    // Positions are evacuated one at a time in ascending order, whatever order they
-                    // were selected in; only those evacuated are recorded.
-                    var nextPosition = _ItemsToDo.Min(q => q.Position);
-                    var item = _ItemsToDo.First(q => q.Position == nextPosition);
+                    if (parameters.IsCancelled)
+                    {
+                        break;
+                    }
+
                     parameters.Position = item.Position;
                     RunSubProcess(new MoveToPositionAndEvacuateSubProcess(Core), parameters);
                     if (!parameters.IsCancelled)
                     {
                         parameters.EvacuatedPositions.Add(item.Position);
                     }
-                    _ItemsToDo.Remove(item);
                 }
 
                 if (parameters.ChannelConfiguration.UsesRotaryValve())

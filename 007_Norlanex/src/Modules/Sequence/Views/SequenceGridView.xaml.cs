@@ -52,7 +52,7 @@ namespace Norlanex.Modules.Sequence.Views
             // model's SelectedItems, so the grid's row selection is copied there. Selection changes
             // of the editors inside the cells bubble up too and are skipped.
             if (e.OriginalSource != RadGridViewSequence) return;
-            if (!(DataContext is ViewModels.SequenceViewModel viewModel) || viewModel.SelectedItems == null) return;
+            if (!(DataContext is ViewModels.SequenceViewModel viewModel)) return;
 
             foreach (var item in e.RemovedItems.OfType<Models.SequenceItem>())
             {
