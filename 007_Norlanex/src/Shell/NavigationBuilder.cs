@@ -70,6 +70,14 @@ namespace Norlanex.Shell
 
         protected override void BuildTabControlViewModel() => TabControl = new TabControlViewModel(_BootUpParameters.EventAggregator, _ViewModelMap);
 
-        protected override void Finish() => TopNavBar.SelectDefaultSelectedButton();
+        /// <summary>
+        /// A top button may already be selected when it is built, before the left nav and the tab
+        /// control listen, so each button's selection is raised and published again.
+        /// </summary>
+        protected override void Finish()
+        {
+            TopNavBar.SelectDefaultSelectedButton();
+            TopNavBar.Refresh();
+        }
     }
 }

@@ -40,7 +40,6 @@ namespace Norlanex.Modules.Sampling.Process.SubProcesses
                     parameters.CurrentSamplingAdjustmentData = BuildNewSamplingAdjustmentData(parameters);
 
                     using (var monitorSample = new MonitorSample(Core, parameters))
-                    using (var adjustCS1200 = new AdjustCS1200(Core, parameters, false))
                     {
                         SetStatus($"Channel {ChannelName} Sampling");
                         RunStep(monitorSample);
@@ -52,9 +51,11 @@ namespace Norlanex.Modules.Sampling.Process.SubProcesses
                             RunStep(new DetermineSampleAdjustment(Core, parameters));
                         }
 
+                        // The adjust step is built after the determination, from the steps and
+                        // direction it found.
                         if (parameters.IsAdjustmentNeeded && !parameters.ChannelConfiguration.IsGrabSampleModeEnabled)
                         {
-                            RunStep(adjustCS1200);
+                            RunStep(new AdjustCS1200(Core, parameters, false));
                         }
                     }
 
