@@ -15,6 +15,7 @@ using Norlanex.Modules.Configuration.Models.Channel;
 using Norlanex.Modules.LeakCheck.Models;
 using Norlanex.Modules.LeakCheck.ViewModels;
 using Norlanex.Modules.LeakTest.Models;
+using Norlanex.Modules.PositionSensorCalibration.Models;
 using Xunit;
 
 namespace Belrador.Tests.Issue15Leak
@@ -73,6 +74,26 @@ namespace Belrador.Tests.Issue15Leak
             Assert.Equal(new object[] { "Pass", "Leak Check Complete", 3.2, 3.2, 0.0, SequenceStatus.Completed },
                 new object[] { ch1.Result, ch1.Detail, ch1.StartPressure, ch1.EndPressure, ch1.LeakRatePsiPerMinute, ch1.Status });
             Assert.Equal(0, R.Call(viewModel, "ItemsToComplete", Channel.One));
+        }
+
+        [Fact]
+        public void ClearTakesARowsLeakRateWithItsOtherResults()
+        {
+            var rows = new LeakCheckCollection();
+            var model = Uninitialized<LeakCheckModel>();
+            R.Set(model, "Collection", rows);
+            var viewModel = Uninitialized<LeakCheckViewModel>();
+            R.Set(viewModel, "SelectedItems", new ObservableCollection<LeakCheckItem>());
+            R.Set(viewModel, "Model", model);
+            var row = LeakCheckItemFactory.CreateSinglePositionItem(Channel.One);
+            ((Collection<LeakCheckItem>)rows).Add(row);
+
+            // A row a run failed, ticked; CLEAR resets the selected rows.
+            row.Result = "Fail";
+            row.LeakRatePsiPerMinute = 0.8;
+            row.IsSelected = true;
+            R.Call(viewModel, "ClearExecute", (object)null);
+            Assert.Equal(new object[] { "", 0.0, SequenceStatus.Undetermined }, new object[] { row.Result, row.LeakRatePsiPerMinute, row.Status });
         }
 
         [Fact]
@@ -156,6 +177,25 @@ namespace Belrador.Tests.Issue15Leak
 
             R.Call(process, "CreateLeakTestSelectionItems");
             Assert.Empty(positions);
+        }
+
+        [Fact]
+        public void PositionSensorCalibrationWithTheToolOnOneSensorWaitsForTheTubingOnItsPosition()
+        {
+            var station = new Station(Station.NewFolder());
+            var item = (PositionSensorCalibrationItem)R.New("Modules.PositionSensorCalibration.Models.PositionSensorCalibrationItem",
+                ChannelPosition.Three, R.Get(R.Get(station.Instrument1900, "PressureSensors"), "Position3Pressure"));
+            var process = Uninitialized("Modules.PositionSensorCalibration.Process.PositionSensorCalibrationProcess");
+            R.Set(process, "Core", station.Core(Channel.One));
+            R.Set(process, "SelectedItems", new ObservableCollection<PositionSensorCalibrationItem> { item });
+            var log = new ObservableCollection<string>();
+            var parameters = R.New("Modules.PositionSensorCalibration.Process.PositionSensorCalibrationParameters", station.Config, station.Publisher(Channel.One, "PositionSensorCalibrationProcess"), log);
+
+            // The tool ticked and one sensor: the run goes on to wait for the tubing on position 3
+            // (that sub-process is WPF-bound when built, so under Mono the run stops there).
+            Record.Exception(() => R.Call(process, "PerformPositionSensorCalibrationWithCalibrationTool", parameters));
+            Assert.Equal(new object[] { ChannelPosition.Three, "3", "Starting Calibration of Position 3 Sensor" },
+                new object[] { R.Get(parameters, "Position"), R.Get(parameters, "RotaryValveTargetPosition"), log.Last() });
         }
 
         private static bool Finished(Task<bool> run) => run.Wait(5000) && run.Result;

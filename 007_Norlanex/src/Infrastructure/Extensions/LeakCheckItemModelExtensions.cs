@@ -20,6 +20,7 @@ namespace Norlanex.Infrastructure.Extensions
             item.PositionVoltage = 0;
             item.StartPressure = 0;
             item.EndPressure = 0;
+            item.LeakRatePsiPerMinute = 0;
 
             item.Result = string.Empty;
             item.Detail = string.Empty;

@@ -279,7 +279,8 @@ namespace Norlanex.Modules.LeakTest.Process
                     }
                 }
 
-                if (parameters.ChannelConfiguration.UsesRotaryValve())
+                // Only eight-position channels park: the sixteen-position valve has no off position.
+                if (parameters.ChannelConfiguration.IsEightPosition())
                 {
                     if (!parameters.IsCancelled)
                     {

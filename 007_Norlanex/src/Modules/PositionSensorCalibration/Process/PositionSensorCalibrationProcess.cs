@@ -314,6 +314,8 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process
 
             // All selected items are calibrated together in a single DoNextItem call.
             parameters.CalibrationItems.AddRange(SelectedItems);
+            // With one item DoNextItem waits for the tubing on that item's position.
+            parameters.Position = SelectedItems.First().Position;
             parameters.CalibrationItems.ForEach(q => q.IsEnabled = false);
             DoNextItem(parameters);
             parameters.CalibrationItems.ForEach(q => summaryReport.Add(q.ToString()));
