@@ -141,6 +141,8 @@ namespace Belrador.Tests.Issue15Leak
                 R.Set(parameters, "Position", position);
                 var evacuation = Task.Run(() => ((TimerBase)R.New("Modules.LeakTest.Process.Steps.EvacuatePosition", core, parameters)).DoWork());
                 Assert.True(Finished(evacuation), $"position {position} was not seen evacuated");
+                Assert.EndsWith($"Position {(int)position} Evacuation Finished", R.Get<ObservableCollection<string>>(parameters, "LeakTestLog").Last());
+                Assert.False(station.FP1.IsValveOpen);
                 R.Get<List<ChannelPosition>>(parameters, "EvacuatedPositions").Add(position);
             }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Xunit;
 
@@ -14,7 +15,7 @@ namespace Belrador.Tests.Issue16Diagnostics
     public class FPDiagnosticsTests
     {
         [Fact]
-        public void TheValveAndSpinCommandsReachTheFlowController()
+        public void TheValveAndSpinCommandsReachTheFlowControllerWithinItsLoggedRange()
         {
             var station = new Station(Station.NewFolder());
             var model = FormatterServices.GetUninitializedObject(R.T("Modules.Diagnostics.Models.E1900FlowProfessorDiagnosticModel"));
@@ -26,13 +27,20 @@ namespace Belrador.Tests.Issue16Diagnostics
             R.Call(model, "ValveToggleExecute", false);
             Assert.False(station.FP1.IsValveOpen);
 
-            // The spin buttons move the motor by SpinSteps, and the step log follows.
-            R.Set(model, "SpinSteps", 500);
+            // The spin buttons move the motor by SpinSteps; the board is told every step, the
+            // step log stops at the configured maximum (30000) and at 0.
+            station.StepLog1.CurrentStepPosition = 29500;
+            var changed = new List<string>();
+            station.FP1.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            R.Set(model, "SpinSteps", 1000);
             R.Call(model, "SpinMotorOpenExecute", new object[] { null });
-            R.Set(model, "SpinSteps", 200);
+            Assert.Equal(30000, station.FP1.CurrentStepPosition);
+            Assert.True(station.FP1.IsMotorBusy);
+            R.Set(model, "SpinSteps", 31000);
             R.Call(model, "SpinMotorCloseExecute", new object[] { null });
-            Assert.Equal(300, station.FP1.MotorPosition);
-            Assert.Equal(300, station.FP1.CurrentStepPosition);
+            Assert.Equal(0, station.FP1.CurrentStepPosition);
+            Assert.Equal(-30000, station.FP1.MotorPosition);
+            Assert.Contains("CurrentStepPosition", changed);
         }
     }
 }

@@ -12,27 +12,11 @@ namespace Belrador.Tests.StationB
     public class CalibrationTests
     {
         [Fact]
-        public void OpeningAndClosingTheCS1200KeepsTheLoggedPositionWithinItsRange()
+        public void TheCalibratedAndAdjustedPositionsStayWithinTheRange()
         {
+            // The step log stops at the configured maximum (30000) and at 0.
             var station = new Station(Station.NewFolder());
             var fp = station.FP1;
-            var board = (RX63NController)fp;
-            station.StepLog1.CurrentStepPosition = 29500;
-            var changed = new List<string>();
-            fp.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
-
-            // The board is told every step; the log stops at the configured maximum (30000) and at 0.
-            fp.SpinMotorOpen(1000);
-            Assert.Equal(30000, fp.CurrentStepPosition);
-            Assert.True(board.IsMotorBusy);
-            fp.SpinMotorClose(31000);
-            Assert.Equal(0, fp.CurrentStepPosition);
-            fp.SpinMotorClose(10);
-            fp.SpinMotorOpen(0);
-            Assert.Equal(0, fp.CurrentStepPosition);
-            Assert.Equal(-30010, board.MotorPosition);
-            Assert.Contains("CurrentStepPosition", changed);
-
             fp.SetPositionAsCalibrated(40000);
             Assert.Equal(30000, station.StepLog1.CalibratedStepPosition);
             fp.SetPositionAsCalibrated(-5);

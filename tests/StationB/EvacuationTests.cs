@@ -18,15 +18,15 @@ namespace Belrador.Tests.StationB
     }
 
     /// <summary>
-    /// The evacuation steps the station can run here (CS1200 calibration's EvacuateCS1200 keeps its
-    /// run in CS1200CalibrationParameters, which Mono cannot load): a leak test's and the position
-    /// sensor calibration's. Each gives EvacuateCS1200Helper the vacuum in inHg against its 20 inHg target.
+    /// The position sensor calibration's evacuation step (CS1200 calibration's EvacuateCS1200 keeps
+    /// its run in CS1200CalibrationParameters, which Mono cannot load; the leak test's is run with
+    /// the leak test). It gives EvacuateCS1200Helper the vacuum in inHg against its 20 inHg target.
     /// </summary>
     [Collection("Station folders")]
     public class EvacuationTests
     {
         [Fact]
-        public void LeakTestAndSensorCalibrationEvacuateToTwentyInchesOfMercuryAndCloseTheValve()
+        public void SensorCalibrationEvacuatesToTwentyInchesOfMercuryAndClosesTheValve()
         {
             var folder = Station.NewFolder();
             var previous = Directory.GetCurrentDirectory();
@@ -38,22 +38,16 @@ namespace Belrador.Tests.StationB
                 var station = new Station(folder);
                 var core = station.Core(Channel.One);
                 var board = (RX63NController)station.FP1;
-                var leakTest = R.New("Modules.LeakTest.Process.LeakTestParameters", station.Config, Channel.One, station.Publisher(Channel.One, "LeakTestProcess"));
-                var leakTestLog = new ObservableCollection<string>();
-                R.Set(leakTest, "LeakTestLog", leakTestLog);
-                R.Set(leakTest, "Position", ChannelPosition.One);
                 var sensorLog = new ObservableCollection<string>();
                 var calibration = R.New("Modules.PositionSensorCalibration.Process.PositionSensorCalibrationParameters", station.Config, station.Publisher(Channel.One, "PositionSensorCalibrationProcess"), sensorLog);
 
                 // 21.4 inHg (10.5 psi below 14.7 psia): the first attempt succeeds, which it would
-                // not if either step passed the vacuum in psi.
+                // not if the step passed the vacuum in psi.
                 station.SetPsia(Channel.One, Station.ATMOSPHERE - 10.5);
                 Assert.True(SpinWait.SpinUntil(() => { station.FP1.Refresh(); return R.Get<double>(R.Get(core, "ChannelPressure"), "InHgVacuum") < -21; }, 2000));
-                Assert.True(Evacuate(R.New("Modules.LeakTest.Process.Steps.EvacuatePosition", core, leakTest)));
                 Assert.True(Evacuate(R.New("Modules.PositionSensorCalibration.Process.Steps.EvacuatePosition", core, calibration)));
                 Assert.False(board.IsValveOpen);
-                Assert.DoesNotContain(leakTestLog.Concat(sensorLog), q => q.Contains("failed"));
-                Assert.EndsWith("Position 1 Evacuation Finished", leakTestLog.Last());
+                Assert.DoesNotContain(sensorLog, q => q.Contains("failed"));
                 Assert.Equal("Evacuation Finished", sensorLog.Last());
                 var file = Directory.GetFiles(folder, "*PositionSensorCalibrationLog.txt", SearchOption.AllDirectories).Single();
                 Assert.EndsWith("Evacuation Finished", File.ReadAllLines(file).Last());
