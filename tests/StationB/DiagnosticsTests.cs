@@ -42,5 +42,31 @@ namespace Belrador.Tests.StationB
             Assert.True(move.Join(10000), "the move to a missing position never ended");
             Assert.Equal("Port position 12 is invalid for channel 1", diagnostics.ErrorMessage);
         }
+
+        [Fact]
+        public void UIMoveToAPositionTheValveLacksEndsWhenAbortIsExecuted()
+        {
+            var station = new Station(Station.NewFolder(), config => config.CH1.NumberOfPositions = NumberOfPositions.Eight);
+            var valve = R.Get<IRotaryValveController>(station.Instrument1900, "CH1RotaryValve");
+            var viewModel = FormatterServices.GetUninitializedObject(typeof(RotaryValveControlViewModel));
+            R.Set(viewModel, "RotaryValve", valve);
+            R.Set(viewModel, "CHIsBusyViewModel", FormatterServices.GetUninitializedObject(typeof(CHIsBusyViewModel)));
+            // The valve's starting position before a good read, which SetPosition refuses.
+            R.Set(viewModel, "PositionToSet", valve.RotaryPositions.UnknownPosition);
+
+            // The UI thread clicks Move, then Abort while the move retries.
+            var running = false;
+            var ui = new Thread(() =>
+            {
+                R.Call(viewModel, "MoveToPositionCommandExecute", new object[] { null });
+                running = SpinWait.SpinUntil(() => R.Get<bool>(viewModel, "_IsRunning"), 5000);
+                R.Call(viewModel, "AbortExecute", new object[] { null });
+            }) { IsBackground = true };
+            ui.Start();
+
+            Assert.True(ui.Join(10000), "the move held the UI thread");
+            Assert.True(running, "the move did not start");
+            Assert.True(SpinWait.SpinUntil(() => !R.Get<bool>(viewModel, "_IsRunning"), 5000), "Abort did not end the move");
+        }
     }
 }

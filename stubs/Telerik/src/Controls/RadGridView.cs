@@ -1,7 +1,9 @@
 // Stand-in for the commercial grid control of the Telerik.Windows.Controls namespace, built on the
 // plain WPF DataGrid. Only what the project's XAML and code use: Columns, CommitEdit, CurrentItem,
-// GridViewDataColumn.CellEditTemplate and the clipboard copy/paste modes.
+// GridViewDataColumn.CellEditTemplate, the clipboard copy/paste modes and a RowStyleSelector that
+// follows its items' changes.
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -61,6 +63,31 @@ namespace Telerik.Windows.Controls
         }
 
         public GridViewClipboardPasteMode ClipboardPasteMode { get; set; } = GridViewClipboardPasteMode.None;
+
+        /// <summary>
+        /// A row's style is selected again when its item raises PropertyChanged (from any thread),
+        /// so a RowStyleSelector that reads the item's state stays current. The subscription is weak.
+        /// </summary>
+        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
+        {
+            base.PrepareContainerForItemOverride(element, item);
+            if (RowStyleSelector != null && item is INotifyPropertyChanged source) PropertyChangedEventManager.AddHandler(source, OnItemPropertyChanged, string.Empty);
+        }
+
+        protected override void ClearContainerForItemOverride(DependencyObject element, object item)
+        {
+            base.ClearContainerForItemOverride(element, item);
+            if (item is INotifyPropertyChanged source) PropertyChangedEventManager.RemoveHandler(source, OnItemPropertyChanged, string.Empty);
+        }
+
+        private void OnItemPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (ItemContainerGenerator.ContainerFromItem(sender) is DataGridRow row)
+                    row.Style = RowStyleSelector.SelectStyle(sender, row);
+            }));
+        }
 
         private void OnPaste(object sender, ExecutedRoutedEventArgs e)
         {

@@ -234,6 +234,14 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
             return false;
         }
         /// <summary>
+        /// Go To All runs on a worker thread, so the UI stays free to execute Abort while it retries.
+        /// </summary>
+        private void GoToAllPositionsCommandExecute(object obj)
+        {
+            Task.Run(() => GoToAllPositionsExecute(obj));
+        }
+
+        /// <summary>
         /// Visits PositionOptions in order and passes "GoToAllPositions", so each move leaves
         /// _IsRunning and _IsAborted alone. Both are cleared once, after the last position or an
         /// abort.
@@ -268,8 +276,8 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
             CHIsBusyViewModel = new CHIsBusyViewModel(EventAggregator, chConfiguration.Channel);
             // Move and all-positions are disabled while the channel is busy. Stream and abort have
             // no CanExecute, so the stream handlers check readiness themselves.
-            MoveToPositionCommand = new BelradorCommand(MoveToPositionExecute, CanRotaryValveExecute, false);
-            GoToAllPositionsCommand = new BelradorCommand(GoToAllPositionsExecute, CanRotaryValveExecute, false);
+            MoveToPositionCommand = new BelradorCommand(MoveToPositionCommandExecute, CanRotaryValveExecute, false);
+            GoToAllPositionsCommand = new BelradorCommand(GoToAllPositionsCommandExecute, CanRotaryValveExecute, false);
             StreamPositiveCommand = new BelradorCommand(StreamPositiveCommandExecute, false);
             StreamNegativeCommand = new BelradorCommand(StreamNegativeCommandExecute, false);
             AbortCommand = new BelradorCommand(AbortExecute, false);
@@ -315,6 +323,15 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
 
             return true;
         }
+        /// <summary>
+        /// A move from the UI runs on a worker thread, so the UI stays free to execute Abort while
+        /// it retries.
+        /// </summary>
+        private void MoveToPositionCommandExecute(object arg)
+        {
+            Task.Run(() => MoveToPositionExecute(arg));
+        }
+
         /// <summary>
         /// arg selects the caller. "GoToAllPositions" keeps the run flags for the outer loop.
         /// "DataLogger" uses the logger's requested port and records outcome messages. Anything

@@ -320,7 +320,7 @@ namespace Norlanex.Modules.Sequence.ViewModels
 
             // Sample states let the designer show the running and disabled row styles. Eight
             // positions guarantee that indexes 0 and 1 exist.
-            Collection[0].Status = SequenceStatus.Running;
+            Collection[0].ChannelStatus = Infrastructure.Enums.ChannelStatus.Sampling;
             Collection[1].IsEnabled = false;
         }
 

@@ -46,6 +46,14 @@ namespace Norlanex.Modules.Sequence.Views
             Loaded -= SequenceGridView_Loaded;
         }
 
+        private void RadGridViewSequence_BeginningEdit(object sender, DataGridBeginningEditEventArgs e)
+        {
+            // Disabled, queued, running and ended rows are not enabled: a run reads their start
+            // time and duration, so they are not edited. They stay selectable, so ENABLE and CLEAR
+            // still reach them.
+            if (e.Row.Item is Models.SequenceItem item && !item.IsEnabled) e.Cancel = true;
+        }
+
         private void RadGridViewSequence_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // SET AS START ITEM, FILL, CLEAR, ENABLE/DISABLE and Run Selected Item act on the view

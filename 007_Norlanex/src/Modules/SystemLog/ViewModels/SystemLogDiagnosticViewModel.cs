@@ -41,14 +41,14 @@ namespace Norlanex.Modules.SystemLog.ViewModels
         }
         /// <summary>
         /// The resets act on the log view model passed in, so it must be the instance that owns and
-        /// saves the live log. Configuration starts from the station's configuration and then
-        /// follows its published changes.
+        /// saves the live log. SystemLog starts from that log, and Configuration from the station's
+        /// configuration; both then follow their published changes.
         /// </summary>
         internal SystemLogDiagnosticViewModel(IEventAggregator eventAggregator,
             SystemLogViewModel systemLogViewModel, IConfiguration configuration)
         {
             _SystemLogViewModel = systemLogViewModel;
-            SystemLog = new SystemLogSub(eventAggregator);
+            SystemLog = new SystemLogSub(eventAggregator, systemLogViewModel);
             Configuration = new InstrumentConfigurationViewModel(eventAggregator, configuration);
             InitializeCommands();
         }

@@ -48,14 +48,18 @@ namespace Norlanex.Modules.SystemLog.Models.Sub
         }
 
         /// <summary>
+        /// Starts from initial's values, the reboot times included, which no event carries.
         /// Throws if initial or either of its channel entries is null.
         /// </summary>
-        internal SystemLogSub(EventAggregator eventAggregator, ISystemLog initial,
+        internal SystemLogSub(IEventAggregator eventAggregator, ISystemLog initial,
             bool ignoreRepublishEvents = false)
             : base(eventAggregator, true)
         {
             CH1SystemLog = new SystemLogItemSub(eventAggregator, initial.CH1SystemLog, ignoreRepublishEvents);
             CH2SystemLog = new SystemLogItemSub(eventAggregator, initial.CH2SystemLog, ignoreRepublishEvents);
+            IntakePumpAmbientVoltage = initial.IntakePumpAmbientVoltage;
+            LastReBootTime = initial.LastReBootTime;
+            ReBootTime = initial.ReBootTime;
             _IgnoreRepublishEvents = ignoreRepublishEvents;
             SubscribeToPropertyChangedEvents();
             _IsReady = true;
