@@ -66,6 +66,7 @@ namespace Belrador.Tests.Base
             Assert.Equal("7", move.PortPosition);
             Assert.True(dump.IsDataDumpRequested);
 
+            // DataLogSequenceViewModel answers with its log's CSV rows (read through WPF's lock).
             dump.SendDataDump("rows");
             Assert.Equal(".500 rows !", reply);
             Assert.False(dump.IsDataDumpRequested);

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Threading;
 using Belrador.Common.Extensions.Scientific;
 using BelradorFP.Enums;
@@ -14,6 +15,7 @@ using BelradorFP.Modules.StepStatus.Models;
 using BelradorFP.Modules.StepStatus.ViewModels;
 using BelradorFP.Utils;
 using BelradorFP.Utils.TargetFlowRate;
+using Belrador.Tests.StationB;
 using Prism.Events;
 using Xunit;
 
@@ -30,23 +32,11 @@ namespace Belrador.Tests.FlowProfessor
         private const double ASSEMBLY_ML = 5.1;
 
         [Fact]
-        public void CanisterSetupGivesTargetFlowIntervalRestrictorAndBallast()
+        public void SampleIntervalIsLongEnoughForOneConverterCountToBeItsShareOfTheRise()
         {
-            // ChannelConfigurationViewModel: 6 L canister, 60 min, half an atmosphere as end psia.
-            var parameters = new TargetFlowRateParameters { SampleTempCelsius = 25, SampleDurationMins = 60, CanisterVolumeCC = 6000, TargetEndPsia = 7.348 };
-            var target = TargetFlowRateCalculator.CalculateTargetFlowRate(parameters);
-            var restrictor = RestrictorClassifier.GetBestRestrictorForTargetFlowRate(target);
-
             // SamplingProcess: canister plus assembly, 5 % precision. One converter count
             // (15/4095 psi) is 5 % of the rise 50 cc/min makes in 6005.1 mL over about 36 s.
-            var interval = SampleIntervalCalculator.GetSampleIntervalSeconds(6000 + ASSEMBLY_ML, target, 0.05);
-
-            Assert.Equal(50, target, 6);
-            Assert.InRange(interval, 35.5, 36.5);
-            Assert.Equal(RestrictorTypes.Coarse, restrictor.RestrictorValue);
-            // The configuration follows the restrictor's high maximum flow, the benchmarks the target.
-            Assert.Equal(BallastTypes.Bottle_100cc, RequiredBallastHelper.GetRequiredBallast(restrictor.RestrictorValue.GetHiMaxFlow()));
-            Assert.Equal(BallastTypes.Bottle_100cc, RequiredBallastHelper.GetRequiredBallast(target));
+            Assert.InRange(SampleIntervalCalculator.GetSampleIntervalSeconds(6000 + ASSEMBLY_ML, 50, 0.05), 35.5, 36.5);
         }
 
         [Fact]
@@ -68,14 +58,15 @@ namespace Belrador.Tests.FlowProfessor
             Assert.Equal(SampleIntervalCalculator.GetSampleIntervalSeconds(28800, 2, 0.02, 28800, 1),
                 SampleIntervalCalculator.GetSampleIntervalSeconds(50000, 2, 0.02, 28800, 1));
 
-            // EvacuateCS1200 picks 120, 60 or 30 s by comparing the total volume with the
-            // conventional ballast and the type below it (the enum decremented).
+            // EvacuateCS1200 picks 120, 60 or 30 s from its parameters' total volume (both allocated
+            // bare: CS1200CalibrationParameters' constructor needs WPF).
             Func<double, double> evacuationSecs = totalML =>
             {
-                var ballast = BallastTypes.Conventional;
-                if (totalML > ballast.GetVolumeML()) return 120;
-                ballast--;
-                return totalML > ballast.GetVolumeML() ? 60 : 30;
+                var parameters = FormatterServices.GetUninitializedObject(R.T("Modules.CS1200Calibration.Process.Parameters.CS1200CalibrationParameters"));
+                var step = FormatterServices.GetUninitializedObject(R.T("Modules.CS1200Calibration.Process.Steps.EvacuateCS1200"));
+                R.Set(parameters, "TotalVolumeML", totalML);
+                R.Set(step, "Parameters", parameters);
+                return (double)R.Call(step, "GetEvacuationDurationFromTotalVolume");
             };
             var total = new[] { BallastTypes.Bottle_100cc, BallastTypes.Bottle_600cc, BallastTypes.Conventional }
                 .Select(q => evacuationSecs(FlowProfessorMethods.GetTotalInstrumentVolume(ASSEMBLY_ML, q.GetVolumeML())));
@@ -140,10 +131,12 @@ namespace Belrador.Tests.FlowProfessor
         public void MeasuringCompletesWithTheAverageOrFlagsATooShortMeasurement()
         {
             // WaitToMeasureFlowRate: the settle wait (5 s, not waited out here) runs first while
-            // the pressure is below its 4 psia.
+            // the pressure is below its 4 psia; the volume evacuated to 20 inHg is above it, so the
+            // wait ends at once.
             var wait = new WaitToMeasureHelper(isFlowRateBenchMark: false, maxMeasurePsia: 4d);
             Assert.False(wait.GetIsCompleted(3));
             Assert.Contains("5", wait.Status);
+            Assert.True(wait.GetIsCompleted(14.7 - 20.0.ConvertToPsiFromInchHg()));
 
             // 20 cc/min into the assembly and the 100 cc bottle from 20 inHg below 14.7 psia.
             var stable = Measure(20, benchmark: false);
@@ -164,10 +157,13 @@ namespace Belrador.Tests.FlowProfessor
         [Fact]
         public void MeasurementRules()
         {
-            // A benchmark is flagged too, without the warning (MeasureFlowRate records the flag).
-            var benchmark = Measure(2000, benchmark: true);
+            // A benchmark's first measurement, 100 cc/min into the assembly alone (full in about
+            // 2 s), is flagged too, without the warning (MeasureFlowRate records the flag), and
+            // keeps the rate of the readings it had.
+            var benchmark = Measure(100, benchmark: true, ASSEMBLY_ML);
             Assert.True(benchmark.Helper.IsMeasureDurationTooShort);
             Assert.DoesNotContain("too short", benchmark.Helper.Status);
+            Assert.InRange(benchmark.Helper.AverageFlowRate, 99, 101);
 
             // A flow still varying by 2 % does not complete while the volume is far from atmosphere.
             var helper = new MeasureFlowRateHelper(2, 0.01, 0.7, -3, false);
@@ -272,13 +268,14 @@ namespace Belrador.Tests.FlowProfessor
         }
 
         /// <summary>
-        /// MeasureFlowRate fed every 400 ms: the assembly and the 100 cc bottle, the interval of
-        /// CS1200CalibrationProcess (target 2 cc/min, 2 % precision), starting 20 inHg below 14.7 psia.
+        /// MeasureFlowRate fed every 400 ms: the volume (the assembly and the 100 cc bottle unless
+        /// given), the interval of CS1200CalibrationProcess (target 2 cc/min, 2 % precision),
+        /// starting 20 inHg below 14.7 psia.
         /// </summary>
-        private static Run Measure(double flowCCMin, bool benchmark)
+        private static Run Measure(double flowCCMin, bool benchmark, double? volumeML = null)
         {
             const double atmosphere = 14.7;
-            var volume = FlowProfessorMethods.GetTotalInstrumentVolume(ASSEMBLY_ML, BallastTypes.Bottle_100cc.GetVolumeML());
+            var volume = volumeML ?? FlowProfessorMethods.GetTotalInstrumentVolume(ASSEMBLY_ML, BallastTypes.Bottle_100cc.GetVolumeML());
             var interval = SampleIntervalCalculator.GetSampleIntervalSeconds(volume, 2, 0.02, 28800, 1);
             var calculator = new FlowRateCalculator(totalVolumeML: volume, atmospherePsia: atmosphere, sampleIntervalSecs: interval, logDirectory: Path());
             var run = new Run { Helper = new MeasureFlowRateHelper(calculator.SampleIntervalSec, 0.01, 0.7, -3, false) };

@@ -1,14 +1,17 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Threading;
 using Belrador.Common.Modules.ApplicationStatus.Events;
 using Belrador.Common.Modules.ApplicationStatus.Publishers;
+using Belrador.Common.Modules.ApplicationStatus.ViewModels;
 using Belrador.Common.Modules.Process;
 using Belrador.Common.Modules.Process.Commands;
 using Belrador.Common.Modules.StepStatus.Enums;
 using Belrador.Common.Modules.StepStatus.Events;
 using Belrador.Common.Modules.Timers;
+using Belrador.Tests.StationB;
 using Prism.Events;
 using Xunit;
 
@@ -57,6 +60,26 @@ namespace Belrador.Tests.Modules
         }
     }
 
+    // A process as 007 writes them: PerformProcess runs its steps (here the start's parameter)
+    // through PerformWork.
+    internal sealed class CountProcess : ProcessBase
+    {
+        // Not called: ProcessBase's constructors build WPF view models (see NewProcess).
+        private CountProcess() : base(null) { }
+
+        internal CountStep Current { get; private set; }
+        internal ConcurrentQueue<bool> Results { get; private set; }
+        internal int ThreadId { get; private set; }
+
+        protected override bool PerformProcess(object arg)
+        {
+            ThreadId = Thread.CurrentThread.ManagedThreadId;
+            Results = new ConcurrentQueue<bool>();
+            foreach (var step in (CountStep[])arg) { Current = step; Results.Enqueue(PerformWork(step)); }
+            return true;
+        }
+    }
+
     public class ProcessTests
     {
         internal static void WaitFor(Func<bool> condition)
@@ -68,57 +91,39 @@ namespace Belrador.Tests.Modules
         public void ProcessRunsItsStepsOffTheCallerAndObeysSkipContinueAndStop()
         {
             var eventAggregator = new EventAggregator();
-            var publisher = new ProcessStatusPublisher(eventAggregator, "LeakCheck", "Norlanex");
             var statuses = new ConcurrentQueue<StatusChangedEventArgs>();
             var stepStates = new ConcurrentQueue<StepChangedEventArgs>();
             eventAggregator.GetEvent<StatusChangedEvent>().Subscribe(statuses.Enqueue);
             eventAggregator.GetEvent<StepChangedEvent>().Subscribe(stepStates.Enqueue);
-
-            var steps = new[] { new CountStep(publisher, "S1", 3), new CountStep(publisher, "S2", 0), new CountStep(publisher, "S3", 0, canContinue: true), new CountStep(publisher, "S4", 0) };
-            var results = new ConcurrentQueue<bool>();
-            CountStep current = null;
-            var processThread = 0;
-            var commands = new ProcessCommands(arg =>
-            {
-                processThread = Thread.CurrentThread.ManagedThreadId;
-                foreach (var step in steps)
-                {
-                    current = step;
-                    results.Enqueue(step.DoWork());
-                }
-                return true;
-            });
-
-            // As ProcessBase joins its commands to the running step (SkipStep, ContinueStep, StopStep,
-            // Continue enabled by the step's message); ProcessBase itself builds WPF view models.
-            commands.SkipCommandExecuting += (s, e) => current.IsSkipped = true;
-            commands.ContinueCommandExecuted += (s, e) => current.IsContinued = true;
-            commands.StopCommandExecuting += (s, e) => current.IsStopped = true;
-            eventAggregator.GetEvent<IsContinueEnabledEvent>().Subscribe(e => { if (e.Value) { commands.EnableContinue(); } else { commands.DisableContinue(); } });
+            var process = NewProcess(eventAggregator);
+            var publisher = R.Get<ProcessStatusPublisher>(process, "ProcessStatusPublisher");
+            var steps = new[] { new CountStep(publisher, "S1", 3), new CountStep(publisher, "S2", 0), new CountStep(publisher, "S3", 0, canContinue: true), new CountStep(publisher, "S4", 0), new CountStep(publisher, "S5", 1) };
             var completed = new ManualResetEventSlim();
-            commands.Completed += (s, e) => completed.Set();
+            process.Completed += (s, e) => completed.Set();
 
-            Assert.False(commands.ContinueCommand.CanExecute(null));
-            commands.StartCommand.Execute(null);
-            Assert.False(commands.StartCommand.CanExecute(null));
+            Assert.False(process.ContinueCommand.CanExecute(null));
+            process.StartCommand.Execute(steps);
+            Assert.False(process.StartCommand.CanExecute(null));
 
-            WaitFor(() => current == steps[1]);
-            commands.SkipCommand.Execute(null);
-            WaitFor(() => current == steps[2] && commands.ContinueCommand.CanExecute(null));
-            commands.ContinueCommand.Execute(null);
-            WaitFor(() => current == steps[3]);
-            commands.StopCommand.Execute(null);
+            // ProcessBase passes skip, continue (once the step's message enables it) and stop to
+            // the running step; after the stopped step PerformWork runs no more.
+            WaitFor(() => process.Current == steps[1]);
+            process.SkipCommand.Execute(null);
+            WaitFor(() => process.Current == steps[2] && process.ContinueCommand.CanExecute(null));
+            process.ContinueCommand.Execute(null);
+            WaitFor(() => process.Current == steps[3]);
+            process.StopCommand.Execute(null);
 
             Assert.True(completed.Wait(5000));
-            Assert.Equal(new[] { true, true, true, false }, results);
+            Assert.Equal(new[] { true, true, true, false, false }, process.Results);
             Assert.True(steps[1].WasSkipped);
-            Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, processThread);
+            Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, process.ThreadId);
             Assert.Contains(statuses, e => e.Value == "S1 tick 3" && e.Filter == "LeakCheck" && e.ProcessGroup == "Norlanex");
             Assert.Equal(new[] { "S1", "S2", "S3", "S4" }, stepStates.Where(e => e.Status == StepStatusTypes.Running && e.Filter == "LeakCheck").Select(e => e.Id));
             Assert.True(publisher.Elapsed > TimeSpan.Zero);
-            Assert.True(commands.StartCommand.CanExecute(null));
-            Assert.False(commands.StopCommand.CanExecute(null));
-            Assert.False(commands.ContinueCommand.CanExecute(null));
+            Assert.True(process.StartCommand.CanExecute(null));
+            Assert.False(process.StopCommand.CanExecute(null));
+            Assert.False(process.ContinueCommand.CanExecute(null));
         }
 
         [Fact]
@@ -161,6 +166,28 @@ namespace Belrador.Tests.Modules
             Assert.True(completed.Wait(5000));
             Assert.Equal(1, runs);
             Assert.True(commands.StartCommand.CanExecute(null));
+        }
+
+        /// <summary>
+        /// ProcessBase's constructor but its group-busy view model: its own InitializePublishers and
+        /// InitializeProcessCommands, and its continue-enabled view model (allocated bare, as it asks
+        /// WPF for design mode, so listening unfiltered).
+        /// </summary>
+        private static CountProcess NewProcess(EventAggregator eventAggregator)
+        {
+            var process = (CountProcess)FormatterServices.GetUninitializedObject(typeof(CountProcess));
+            R.Set(process, "EventAggregator", eventAggregator);
+            R.Set(process, "Name", "LeakCheck");
+            R.Set(process, "ProcessGroup", "Norlanex");
+            R.Set(process, "ProcessStatusPublisher", new ProcessStatusPublisher(eventAggregator, "LeakCheck", "Norlanex"));
+            R.Call(process, "InitializePublishers");
+            R.Call(process, "InitializeProcessCommands");
+            var isContinueEnabled = FormatterServices.GetUninitializedObject(typeof(IsContinueEnabledViewModel));
+            R.Set(isContinueEnabled, "EventAggregator", eventAggregator);
+            R.Call(isContinueEnabled, "SubscribeToEventAggregator", ThreadOption.BackgroundThread);
+            R.Set(process, "_IsContinueEnabledViewModel", isContinueEnabled);
+            R.Call(process, "SubscribeToIsContinueEnabledPropertyChanged");
+            return process;
         }
     }
 }

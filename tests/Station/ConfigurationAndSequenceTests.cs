@@ -1,57 +1,48 @@
 using System;
 using System.Linq;
+using System.Runtime.Serialization;
 using Belrador.Common.Enums;
+using Belrador.MVVM.Models.Base;
+using Belrador.Tests.StationB;
 using BelradorFP.Enums;
-using BelradorFP.Extensions;
-using BelradorFP.Modules.Restrictors;
-using BelradorFP.Utils;
 using BelradorFP.Utils.TargetFlowRate;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Extensions;
+using Norlanex.Models.Instruments;
+using Norlanex.Modules.Configuration.Models.Channel;
+using Norlanex.Modules.Configuration.ViewModels.Channel;
 using Norlanex.Modules.Sequence.Models;
 using Xunit;
 
 namespace Belrador.Tests.Station
 {
     /// <summary>
-    /// Configuration and Sequence jobs, through the rules under their view models (which need WPF).
+    /// Configuration and Sequence jobs: the channel page's own update, and the sequence rows' rules
+    /// under their view models (which need WPF).
     /// </summary>
     public class ConfigurationAndSequenceTests
     {
         [Fact]
         public void ChannelPageWorksOutTargetFlowRestrictorAndBallastFromTheChannelSetup()
         {
-            // ChannelConfigurationViewModel: end pressure at the flow professor's atmosphere, the
-            // canister's volume and the duration give the setpoint; it recommends the restrictor
-            // that holds the setpoint and asks for the ballast of the configured restrictor.
-            Func<ChannelSetup, double, (double Target, RestrictorTypes Recommended, BallastTypes Ballast)> page = (setup, atmPsia) =>
-            {
-                var target = TargetFlowRateCalculator.CalculateTargetFlowRate(new TargetFlowRateParameters
-                {
-                    SampleTempCelsius = 25,
-                    TargetEndPsia = setup.TargetEndPressureAsPsia(atmPsia),
-                    CanisterVolumeCC = setup.SampleVolumeML(),
-                    SampleDurationMins = setup.DefaultSampleDurationMins
-                });
-                return (target, RestrictorClassifier.GetBestRestrictorForTargetFlowRate(target).RestrictorValue, RequiredBallastHelper.GetRequiredBallast(setup.Restrictor.GetHiMaxFlow()));
-            };
-
+            // The page's setpoint comes from the end pressure at the flow professor's atmosphere, the
+            // canister's volume and the duration; it recommends the restrictor that holds the
+            // setpoint and asks for the ballast of the configured restrictor.
             // 6 L for an hour, ending 5 inHg below atmosphere (12.24 psia at sea level).
-            var vacuum = new ChannelSetup { EndPressureTarget = EndPressureTargets.InHgBelowAtm, CustomTargetVacuumRemainingInHg = 5, Restrictor = RestrictorTypes.Coarse };
-            var seaLevel = page(vacuum, 14.696);
+            Action<ChannelConfiguration> vacuum = q => { q.EndPressureTarget = EndPressureTargets.InHgBelowAtm; q.CustomTargetVacuumRemainingInHg = 5; };
+            var seaLevel = Page(14.696, vacuum);
             Assert.Equal(6000 * (14.696 - 5 / 2.036021) / 14.696 / 60, seaLevel.Target, 6);
             Assert.Equal((RestrictorTypes.Coarse, BallastTypes.Bottle_100cc), (seaLevel.Recommended, seaLevel.Ballast));
 
             // Up a hill the same vacuum ends lower, so less is drawn; a psia target does not move.
-            var psia = new ChannelSetup { EndPressureTarget = EndPressureTargets.Psia, TargetEndPsia = 14.696 - 5 / 2.036021, Restrictor = RestrictorTypes.Coarse };
-            Assert.Equal(seaLevel.Target - 6000 * 2.696 / 14.696 / 60, page(vacuum, 12).Target, 6);
-            Assert.Equal(seaLevel.Target, page(psia, 12).Target, 6);
+            Assert.Equal(seaLevel.Target - 6000 * 2.696 / 14.696 / 60, Page(12, vacuum).Target, 6);
+            Assert.Equal(seaLevel.Target, Page(12, q => { q.EndPressureTarget = EndPressureTargets.Psia; q.TargetEndPsia = 14.696 - 5 / 2.036021; }).Target, 6);
 
-            // A custom canister over eight hours: the fine restrictor, which needs no ballast.
-            var custom = new ChannelSetup { EndPressureTarget = EndPressureTargets.InHgBelowAtm, CustomTargetVacuumRemainingInHg = 5, SampleVolume = VolumeTypes.Custom, CustomSampleVolumeML = 1400, DefaultSampleDurationMins = 480, Restrictor = RestrictorTypes.RestrictorFlow };
-            var small = page(custom, 14.696);
+            // A custom canister over eight hours: the fine restrictor is recommended, the ballast
+            // still follows the coarse one configured.
+            var small = Page(14.696, q => { vacuum(q); q.SampleVolume = VolumeTypes.Custom; q.CustomSampleVolumeML = 1400; q.DefaultSampleDurationMins = 480; });
             Assert.Equal(seaLevel.Target * 1400 / 6000 / 8, small.Target, 6);
-            Assert.Equal((RestrictorTypes.RestrictorFlow, BallastTypes.Unknown), (small.Recommended, small.Ballast));
+            Assert.Equal((RestrictorTypes.RestrictorFlow, BallastTypes.Bottle_100cc), (small.Recommended, small.Ballast));
         }
 
         [Fact]
@@ -142,5 +133,31 @@ namespace Belrador.Tests.Station
             Assert.False(row.CanRun(false));
             Assert.True(row.CanRun(true));
         }
+
+        /// <summary>
+        /// ChannelConfigurationViewModel's own updates, as its constructor runs them, on settings of
+        /// 6 L, 60 min and the coarse restrictor, then as set up. The view model, the settings and
+        /// the flow professor ask WPF for design mode when built, so they are given what is read.
+        /// </summary>
+        private static (double Target, RestrictorTypes Recommended, BallastTypes Ballast) Page(double atmPsia, Action<ChannelConfiguration> setup)
+        {
+            var settings = Uninitialized<ChannelConfiguration>();
+            R.Set(settings, "_BindableValidator", new BindableValidator(settings));
+            settings.SampleVolume = VolumeTypes.Canister6L;
+            settings.DefaultSampleDurationMins = 60;
+            settings.Restrictor = RestrictorTypes.Coarse;
+            setup(settings);
+            var flowProfessor = Uninitialized<E1900FlowProfessor>();
+            flowProfessor.AtmospherePsia = atmPsia;
+            var page = Uninitialized<ChannelConfigurationViewModel>();
+            R.Set(page, "ChannelConfiguration", settings);
+            R.Set(page, "_FlowProfessor", flowProfessor);
+            R.Set(page, "_TargetFlowRateParameters", new TargetFlowRateParameters { SampleTempCelsius = 25 });
+            R.Call(page, "UpdateTargetFlowRateParameters");
+            R.Call(page, "UpdateRequiredBallast");
+            return (page.CalibratedFlowRateSetpoint, R.Get<RestrictorTypes>(page, "_RecommendedRestrictorType"), page.RequiredBallast);
+        }
+
+        private static T Uninitialized<T>() => (T)FormatterServices.GetUninitializedObject(typeof(T));
     }
 }

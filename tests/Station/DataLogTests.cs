@@ -9,17 +9,14 @@ using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Extensions;
 using Norlanex.Modules.DataLog.Models;
 using Norlanex.Modules.Sequence.Models;
-using Prism.Events;
 using Xunit;
-using ZenoLogger.Enums;
-using ZenoLogger.Events;
-using ZenoLogger.Utils;
 
 namespace Belrador.Tests.Station
 {
     /// <summary>
-    /// Data log job: its entries, the hourly CSV export and the data dump, as CSVExportHelper and
-    /// DataLogSequenceViewModel join them (both need WPF to be built).
+    /// Data log job: its entries and the hourly CSV export, as CSVExportHelper joins them (its
+    /// ExportToDisk copies the log through DataLogModel's constructor and collection lock, both
+    /// WPF's). The data dump is DataLoggerTests'.
     /// </summary>
     [Collection("Working directory")]
     public class DataLogTests
@@ -65,31 +62,6 @@ namespace Belrador.Tests.Station
 
                 Assert.Equal(report(), File.ReadAllLines(Internals.Written(folder, "Reports.csv")));
             });
-        }
-
-        [Fact]
-        public void TheDataLoggersDumpRequestIsAnsweredWithTheLogRows()
-        {
-            // DataLogSequenceViewModel.SendDataDump: one CSV row per line, nothing for an empty log.
-            var eventAggregator = new EventAggregator();
-            var replies = new List<string>();
-            eventAggregator.GetEvent<DataLoggerCommandFinishedEvent>().Subscribe(e => replies.Add(e.Parameters));
-            var log = Log();
-            var dump = new DataLoggerDataDumpHelper(eventAggregator);
-            dump.PropertyChanged += (s, e) =>
-            {
-                if (dump.IsDataDumpRequested)
-                {
-                    dump.SendDataDump(string.Concat(log.Select(q => q.ConvertToCSVString() + "\n")));
-                }
-            };
-
-            var received = eventAggregator.GetEvent<DataLoggerCommandReceivedEvent>();
-            received.Publish(new DataLoggerCommandReceivedEventArgs(ZenoLoggerCommand.DataDump, null));
-            log.Clear();
-            received.Publish(new DataLoggerCommandReceivedEventArgs(ZenoLoggerCommand.DataDump, null));
-
-            Assert.Equal(new[] { ".500 " + string.Concat(Log().Select(q => q.ConvertToCSVString() + "\n")) + " !", ".500  !" }, replies);
         }
 
         [Fact]

@@ -1,6 +1,9 @@
 using System;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Threading;
+using System.Threading.Tasks;
+using Belrador.Common.Utils;
 using BelradorFP.Enums;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.Extensions;
@@ -13,10 +16,8 @@ using Xunit;
 namespace Belrador.Tests.StationB
 {
     /// <summary>
-    /// Sampling's steps keep their run in SamplingParameters, whose FlowRateBenchmarksViewModel
-    /// field makes Mono load PresentationFramework, so the steps cannot be built here. What they
-    /// drive underneath is driven in their order: the channel core's sampling LED and
-    /// channel-active output, the sample's DataLog entry (SampleDataLogHelper) and the sample states.
+    /// Sampling's steps on the channel core: the sampling LED and channel-active output, the
+    /// sample's DataLog entry (SampleDataLogHelper) and the sample states.
     /// </summary>
     public class SamplingTests
     {
@@ -30,14 +31,12 @@ namespace Belrador.Tests.StationB
             var start = DateTime.Now.AddMinutes(-31);
             var sample = new SequenceItem { Channel = Channel.One, Position = ChannelPosition.One, CanisterId = "C-17", Name = "North fence", DurationMinutes = 60, StartTime = start, Pressure = 2.346 };
             var entry = new DataLogItem();
-            // SamplingProcess: a new entry, and the calibrated flow as the first average.
-            var log = R.New("Infrastructure.Utils.SampleDataLogHelper", entry, sample, 50.0);
+            var parameters = Parameters(station, sample, entry);
+            var log = R.Get(parameters, "SampleDataLogHelper");
 
-            // SetSampleAsActive.
-            R.Call(log, "LoadInitialSamplingParameters", station.Config.CH1, 12.0, 50.0);
-            sample.SetSamplingState();
-            R.Set(core, "IsSamplingLEDOn", true);
-            R.Set(core, "IsChannelActive", true);
+            // PrepareSampleSubProcess: SetSampleAsActive, then CheckMaxStartPsia at the canister's pressure.
+            station.SetPsia(Channel.One, 2.346);
+            Station.RunStep(Step(core, parameters, "SetSampleAsActive"), parameters);
             Assert.True(leds.IsCH1SamplingLightOn);
             Assert.False(leds.IsCH2SamplingLightOn);
             Assert.True(R.Get<bool>(outputs, "CH1ActiveOut"));
@@ -45,19 +44,26 @@ namespace Belrador.Tests.StationB
             Assert.Equal(new object[] { start, 2.346, 60.0, 6000.0, 12.0, 50.0, RestrictorTypes.Coarse, Channel.One, ChannelPosition.One, "C-17", "North fence", 0 },
                 new object[] { entry.StartTime, entry.StartPsia, entry.SampleDurationMinutes, entry.SampleVolumeML, entry.SampleTargetEndPsia, entry.SampleCalibratedFlowRate,
                     entry.Restrictor, entry.Channel, entry.Position, entry.CanisterId, entry.Name, entry.AdjustCount });
+            Station.RunStep(Step(core, parameters, "CheckMaxStartPsia"), parameters);
 
-            // CheckMaxStartPsia, then MonitorSample past the midpoint (recorded once) and at the end.
-            R.Call(log, "RecordStartPsia", 2.346);
+            // MonitorSample reads the instrument's communication and flow output view models
+            // (WPF's), so what it records is recorded here: past the midpoint (once), then the end.
             R.Call(log, "RecordMidPsia", 6.789);
             R.Call(log, "RecordMidPsia", 8.0);
             sample.SetEndTime(false);
             R.Call(log, "RecordEndTimeAndDuration", false);
-            // SetSampleAsFinished, then ProcessSampleSubProcess's clean-up of a completed sample.
-            R.Call(log, "RecordEndPsia", 11.006);
-            R.Set(core, "IsSamplingLEDOn", false);
-            R.Set(core, "IsChannelActive", false);
-            sample.SetCompletedState();
-            R.Call(log, "Cleanup");
+            R.Set(parameters, "IsSampleCompleted", true);
+
+            // ProcessSampleSubProcess: SetSampleAsFinished (its 5 s settle wait moved on), then its
+            // clean-up of a completed sample.
+            station.SetPsia(Channel.One, 11.006);
+            var finish = Step(core, parameters, "SetSampleAsFinished");
+            var finished = Task.Run(() => Station.RunStep(finish, parameters, true));
+            var settle = R.Get<BelradorStopwatch>(finish, "_WaitTimer");
+            Assert.True(SpinWait.SpinUntil(() => settle.IsRunning, 5000));
+            R.Set(settle, "StartTime", settle.StartTime.Value.AddSeconds(-5));
+            Assert.True(SpinWait.SpinUntil(() => finished.IsCompleted, 5000));
+            R.Call(Bare("Modules.Sampling.Process.SubProcesses.ProcessSampleSubProcess"), "CleanUpSample", parameters);
 
             Assert.Equal(new object[] { 2.35, 6.79, 11.01, start.AddMinutes(60), TimeSpan.FromMinutes(60), ChannelStatus.Completed, 50.0 },
                 new object[] { entry.StartPsia, entry.MidPsia, entry.EndPsia, entry.EndTime, entry.Duration, entry.ChannelState, R.Get(log, "AverageFlowRate") });
@@ -95,5 +101,41 @@ namespace Belrador.Tests.StationB
             Assert.Equal(new[] { SampleRunType.RestartSequence, SampleRunType.RestartSequence, SampleRunType.RestartSingle },
                 helpers.Take(3).Select(q => R.Get<SampleRunType>(q, "RestartType")).ToArray());
         }
+
+        /// <summary>
+        /// SamplingProcess's parameters: channel one, the sample, its entry (the calibrated 50 cc/min
+        /// as first average), a 12 psia end target. The constructor stores the benchmarks' view model
+        /// (WPF fields), so they are allocated bare, which Mono does only while no code has tried to
+        /// load that view model.
+        /// </summary>
+        private static object Parameters(Station station, SequenceItem sample, DataLogItem entry)
+        {
+            var parameters = Bare("Modules.Sampling.Process.Parameters.SamplingParameters");
+            foreach (var (name, value) in new (string, object)[]
+            {
+                ("Configuration", station.Config), ("Channel", Channel.One), ("ProcessStatusPublisher", station.Publisher(Channel.One, "SamplingProcess")),
+                ("Sample", sample), ("SampleDataLogHelper", R.New("Infrastructure.Utils.SampleDataLogHelper", entry, sample, 50.0)), ("SystemLogItem", new SystemLogItem()),
+                ("MotorStallDetector", R.New("Modules.Sampling.Models.MotorStall.MotorStallDetector", false)),
+                ("SamplingDiagnosticData", Bare("Modules.Sampling.Models.Diagnostics.SamplingDiagnosticData")),
+                ("SampleTargetEndPsia", 12.0), ("TargetFlowRate", 50.0)
+            })
+            {
+                R.Set(parameters, name, value);
+            }
+
+            return parameters;
+        }
+
+        /// <summary>
+        /// A sampling step on the channel core, ticking every 10 ms rather than 500.
+        /// </summary>
+        private static object Step(object core, object parameters, string name)
+        {
+            var step = R.New("Modules.Sampling.Process.Steps." + name, core, parameters);
+            R.Get<System.Timers.Timer>(step, "Tmr").Interval = 10;
+            return step;
+        }
+
+        private static object Bare(string type) => FormatterServices.GetUninitializedObject(R.T(type));
     }
 }
