@@ -15,7 +15,7 @@ using BelradorFP.Modules.StepStatus.Models;
 using BelradorFP.Modules.StepStatus.ViewModels;
 using BelradorFP.Utils;
 using BelradorFP.Utils.TargetFlowRate;
-using Belrador.Tests.StationB;
+using Belrador.Tests.Station;
 using Prism.Events;
 using Xunit;
 

@@ -11,7 +11,7 @@ using Belrador.Common.Modules.Process.Commands;
 using Belrador.Common.Modules.StepStatus.Enums;
 using Belrador.Common.Modules.StepStatus.Events;
 using Belrador.Common.Modules.Timers;
-using Belrador.Tests.StationB;
+using Belrador.Tests.Station;
 using Prism.Events;
 using Xunit;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Belrador.Common.Enums;
 using Belrador.MVVM.Models.Base;
-using Belrador.Tests.StationB;
 using BelradorFP.Enums;
 using BelradorFP.Utils.TargetFlowRate;
 using Norlanex.Infrastructure.Enums;
@@ -49,7 +48,7 @@ namespace Belrador.Tests.Station
         public void ValidatedRowsAreQueuedForARunAndDisabledRowsStayOut()
         {
             // An eight-position channel's rows, as SequenceCollection builds them.
-            var setup = new ChannelSetup { NumberOfPositions = NumberOfPositions.Eight };
+            var setup = new ChannelConfig { NumberOfPositions = NumberOfPositions.Eight, MaxAllowedStartPsia = 15 };
             var rows = Enumerable.Range(1, 8).Select(q => SequenceItemFactory.CreateDefault(Channel.One, (ChannelPosition)q)).ToList();
             Action validate = () => rows.ForEach(q => q.Validate(setup.DefaultSampleDurationMins, setup.MaxAllowedStartPsia));
 

@@ -2,55 +2,11 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Belrador.Common.Enums;
-using BelradorFP.Enums;
-using Norlanex.Infrastructure.Enums;
-using Norlanex.Infrastructure.Extensions;
-using Norlanex.Modules.Configuration.Models.Channel;
 using Norlanex.Modules.Sequence.Models;
 using Xunit;
 
 namespace Belrador.Tests.Station
 {
-    /// <summary>
-    /// One channel's settings as the configuration file holds them. The program's
-    /// ChannelConfiguration asks WPF for design mode when built, so the jobs get these instead.
-    /// </summary>
-    public sealed class ChannelSetup : IChannelConfiguration
-    {
-        public double AutoSampleIntervalDuration { get; set; }
-        public UnitOfTime AutoSampleIntervalUnitOfTime { get; set; }
-        public DateTime AutoSampleStartTime { get; set; }
-        public double CalibratedFlowRateCCMin { get; set; }
-        public Channel Channel { get; set; }
-        public int MaxStepPosition { get; set; }
-        public double CustomSampleVolumeML { get; set; }
-        public double CustomTargetVacuumRemainingInHg { get; set; }
-        public int DefaultSampleDurationMins { get; set; } = 60;
-        public EndPressureTargets EndPressureTarget { get; set; }
-        public double FlowRangeMax { get; set; }
-        public double FlowRangeMin { get; set; }
-        public bool EnableContinuousSampling { get; set; }
-        public string FormattedCalibratedFlowRate { get; set; }
-        public bool IsAutoSampleIntervalEnabled { get; set; }
-        public bool IsEnabled { get; set; } = true;
-        public bool IsGrabSampleModeEnabled { get; set; }
-        public bool IsVerifyPositiveOffEnabled { get; set; }
-        public double MaxAllowedStartPsia { get; set; } = 15;
-        public double MaxEndPsia { get; set; }
-        public double MinEndPsia { get; set; }
-        public NumberOfPositions NumberOfPositions { get; set; } = NumberOfPositions.One;
-        public double PostFlushDurationMins { get; set; }
-        public double PreFlushDurationMins { get; set; }
-        public RestrictorTypes Restrictor { get; set; }
-        public VolumeTypes SampleVolume { get; set; } = VolumeTypes.Canister6L;
-        public bool StopSampleAtTargetPressure { get; set; }
-        public double TargetEndPsia { get; set; }
-        public TargetVacuumTypes TargetVacuumValue { get; set; }
-        public bool UsesPositionPressureSensors => ChannelConfigurationExtensions.UsesPositionPressureSensors(this);
-        public bool UsesRotaryValve => ChannelConfigurationExtensions.UsesRotaryValve(this);
-    }
-
     /// <summary>
     /// Tests that change the process's working folder run alone, so no other test's files land there.
     /// </summary>

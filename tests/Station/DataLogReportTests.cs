@@ -14,7 +14,7 @@ using Telerik.Reporting;
 using Telerik.Reporting.Processing;
 using Xunit;
 
-namespace Belrador.Tests.Issue13Reports
+namespace Belrador.Tests.Station
 {
     /// <summary>
     /// The data-log PDF report, filled and rendered as DataLogSequenceViewModel's GenerateReport and

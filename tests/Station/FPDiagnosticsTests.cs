@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Xunit;
 
-namespace Belrador.Tests.Issue16Diagnostics
+namespace Belrador.Tests.Station
 {
-    using Belrador.Tests.StationB;
-    using Station = Belrador.Tests.StationB.Station;
-
     /// <summary>
     /// The CS1200 diagnostics page's model builds an FPCommunicationViewModel, which asks WPF for
     /// design mode, so it is allocated here with its flow controller and its commands' actions are

@@ -4,7 +4,7 @@ using Norlanex.Models.Instruments;
 using Norlanex.Modules.StepLog.Models;
 using Xunit;
 
-namespace Belrador.Tests.StationB
+namespace Belrador.Tests.Station
 {
     /// <summary>
     /// Instrument's start after InstrumentParametersFactory chose the ports (that factory reports

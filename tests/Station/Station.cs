@@ -20,7 +20,7 @@ using Norlanex.Modules.StepLog.Models;
 using Prism.Events;
 using Xunit;
 
-namespace Belrador.Tests.StationB
+namespace Belrador.Tests.Station
 {
     /// <summary>Reaches Norlanex's internal types by name.</summary>
     internal static class R

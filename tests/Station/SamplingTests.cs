@@ -13,7 +13,7 @@ using Norlanex.Modules.Sequence.Models;
 using Norlanex.Modules.SystemLog.Models;
 using Xunit;
 
-namespace Belrador.Tests.StationB
+namespace Belrador.Tests.Station
 {
     /// <summary>
     /// Sampling's steps on the channel core: the sampling LED and channel-active output, the

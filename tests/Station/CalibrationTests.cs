@@ -7,7 +7,7 @@ using Norlanex.Infrastructure.Events;
 using Norlanex.Modules.FlowRateBenchmarks.Models;
 using Xunit;
 
-namespace Belrador.Tests.StationB
+namespace Belrador.Tests.Station
 {
     public class CalibrationTests
     {

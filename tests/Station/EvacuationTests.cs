@@ -9,20 +9,14 @@ using BelradorFP.Modules.RX63N;
 using Norlanex.Infrastructure.Enums;
 using Xunit;
 
-namespace Belrador.Tests.StationB
+namespace Belrador.Tests.Station
 {
-    /// <summary>Tests that make the station write to its own (Windows) folders, one at a time.</summary>
-    [CollectionDefinition("Station folders", DisableParallelization = true)]
-    public class StationFolders
-    {
-    }
-
     /// <summary>
     /// The position sensor calibration's evacuation step (CS1200 calibration's EvacuateCS1200 keeps
     /// its run in CS1200CalibrationParameters, which Mono cannot load; the leak test's is run with
     /// the leak test). It gives EvacuateCS1200Helper the vacuum in inHg against its 20 inHg target.
     /// </summary>
-    [Collection("Station folders")]
+    [Collection("Working directory")]
     public class EvacuationTests
     {
         [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 using ZenoLogger.Diagnostics;
 using ZenoLogger.Utils;
 
-namespace Belrador.Tests.StationB
+namespace Belrador.Tests.Station
 {
     /// <summary>
     /// The ROTARY VALVE diagnostics page's view model asks WPF for design mode when built, so it is

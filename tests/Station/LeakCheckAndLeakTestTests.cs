@@ -9,7 +9,6 @@ using Belrador.Common.Modules.Sequence.Enums;
 using Belrador.Common.Modules.Timers;
 using Belrador.MVVM.Models.Base;
 using Belrador.SL2.Models.Base;
-using Belrador.Tests.StationB;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Modules.Configuration.Models.Channel;
 using Norlanex.Modules.LeakCheck.Models;
@@ -18,10 +17,8 @@ using Norlanex.Modules.LeakTest.Models;
 using Norlanex.Modules.PositionSensorCalibration.Models;
 using Xunit;
 
-namespace Belrador.Tests.Issue15Leak
+namespace Belrador.Tests.Station
 {
-    using Station = StationB.Station;
-
     /// <summary>
     /// The leak check and leak test jobs of one channel. Their processes, view models and the
     /// configuration they read are WPF-bound when built (ProcessBase's busy view models, design-mode
@@ -35,18 +32,9 @@ namespace Belrador.Tests.Issue15Leak
         {
             var station = new Station(Station.NewFolder(), config => config.LeakCheck.LeakCheckDurationMinutes = 0.005);
             var core = station.Core(Channel.One);
-            var rows = new LeakCheckCollection();
-            var model = Uninitialized<LeakCheckModel>();
-            R.Set(model, "Collection", rows);
-            var viewModel = Uninitialized<LeakCheckViewModel>();
-            R.Set(viewModel, "SelectedItems", new ObservableCollection<LeakCheckItem>());
-            R.Set(viewModel, "Model", model);
-            // Rows as the table builds them (Waiting); CollectionBase.Add takes WPF's lock, so they
-            // go in through ObservableCollection's Add.
             var ch1 = LeakCheckItemFactory.CreateSinglePositionItem(Channel.One);
             var ch2 = LeakCheckItemFactory.CreateSinglePositionItem(Channel.Two);
-            ((Collection<LeakCheckItem>)rows).Add(ch1);
-            ((Collection<LeakCheckItem>)rows).Add(ch2);
+            var viewModel = LeakCheckTable(ch1, ch2);
 
             // Ticked in the grid's select column.
             ch1.IsSelected = true;
@@ -79,14 +67,8 @@ namespace Belrador.Tests.Issue15Leak
         [Fact]
         public void ClearTakesARowsLeakRateWithItsOtherResults()
         {
-            var rows = new LeakCheckCollection();
-            var model = Uninitialized<LeakCheckModel>();
-            R.Set(model, "Collection", rows);
-            var viewModel = Uninitialized<LeakCheckViewModel>();
-            R.Set(viewModel, "SelectedItems", new ObservableCollection<LeakCheckItem>());
-            R.Set(viewModel, "Model", model);
             var row = LeakCheckItemFactory.CreateSinglePositionItem(Channel.One);
-            ((Collection<LeakCheckItem>)rows).Add(row);
+            var viewModel = LeakCheckTable(row);
 
             // A row a run failed, ticked; CLEAR resets the selected rows.
             row.Result = "Fail";
@@ -198,6 +180,22 @@ namespace Belrador.Tests.Issue15Leak
             Record.Exception(() => R.Call(process, "PerformPositionSensorCalibrationWithCalibrationTool", parameters));
             Assert.Equal(new object[] { ChannelPosition.Three, "3", "Starting Calibration of Position 3 Sensor" },
                 new object[] { R.Get(parameters, "Position"), R.Get(parameters, "RotaryValveTargetPosition"), log.Last() });
+        }
+
+        /// <summary>
+        /// The leak check table's view model over its rows as the table builds them (Waiting);
+        /// CollectionBase.Add takes WPF's lock, so they go in through ObservableCollection's Add.
+        /// </summary>
+        private static LeakCheckViewModel LeakCheckTable(params LeakCheckItem[] items)
+        {
+            var rows = new LeakCheckCollection();
+            var model = Uninitialized<LeakCheckModel>();
+            R.Set(model, "Collection", rows);
+            var viewModel = Uninitialized<LeakCheckViewModel>();
+            R.Set(viewModel, "SelectedItems", new ObservableCollection<LeakCheckItem>());
+            R.Set(viewModel, "Model", model);
+            foreach (var item in items) { ((Collection<LeakCheckItem>)rows).Add(item); }
+            return viewModel;
         }
 
         private static bool Finished(Task<bool> run) => run.Wait(5000) && run.Result;
