@@ -13,7 +13,7 @@ namespace Belrador.Tests.Station
 {
     /// <summary>
     /// The position sensor calibration's evacuation step (CS1200 calibration's EvacuateCS1200 keeps
-    /// its run in CS1200CalibrationParameters, which Mono cannot load; the leak test's is run with
+    /// its run in CS1200CalibrationParameters, whose constructor needs WPF; the leak test's is run with
     /// the leak test). It gives EvacuateCS1200Helper the vacuum in inHg against its 20 inHg target.
     /// </summary>
     [Collection("Working directory")]
