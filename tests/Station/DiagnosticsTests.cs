@@ -1,7 +1,10 @@
+using System.ComponentModel;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading;
 using Belrador.IMS.RotaryValvePositions;
 using Belrador.IMS.Valves.Interfaces;
+using Belrador.MVVM.Commands;
 using Norlanex.Infrastructure.Enums;
 using Norlanex.Infrastructure.ViewModels;
 using Norlanex.Modules.Diagnostics.ViewModels;
@@ -44,22 +47,29 @@ namespace Belrador.Tests.Station
         }
 
         [Fact]
-        public void UIMoveToAPositionTheValveLacksEndsWhenAbortIsExecuted()
+        public void ASecondMoveWhileOneRunsStartsNothingAndOneAbortEndsTheMove()
         {
             var station = new Station(Station.NewFolder(), config => config.CH1.NumberOfPositions = NumberOfPositions.Eight);
             var valve = R.Get<IRotaryValveController>(station.Instrument1900, "CH1RotaryValve");
             var viewModel = FormatterServices.GetUninitializedObject(typeof(RotaryValveControlViewModel));
             R.Set(viewModel, "RotaryValve", valve);
             R.Set(viewModel, "CHIsBusyViewModel", FormatterServices.GetUninitializedObject(typeof(CHIsBusyViewModel)));
-            // The valve's starting position before a good read, which SetPosition refuses.
-            R.Set(viewModel, "PositionToSet", valve.RotaryPositions.UnknownPosition);
+            R.Set(viewModel, "_RunLock", new object());
+            R.Set(viewModel, "MoveToPositionCommand", new BelradorCommand(_ => { }));
+            R.Set(viewModel, "GoToAllPositionsCommand", new BelradorCommand(_ => { }));
+            // A position the valve can't reach without its board: every attempt raises IsMoving.
+            R.Set(viewModel, "PositionToSet", valve.RotaryPositions.Positions.Last());
+            var attempts = 0;
+            ((INotifyPropertyChanged)valve).PropertyChanged += (s, e) => { if (e.PropertyName == "IsMoving") Interlocked.Increment(ref attempts); };
 
-            // The UI thread clicks Move, then Abort while the move retries.
+            // The UI thread clicks Move, clicks it again while the move retries, then Abort.
             var running = false;
             var ui = new Thread(() =>
             {
                 R.Call(viewModel, "MoveToPositionCommandExecute", new object[] { null });
-                running = SpinWait.SpinUntil(() => R.Get<bool>(viewModel, "_IsRunning"), 5000);
+                running = SpinWait.SpinUntil(() => attempts > 0, 5000);
+                R.Call(viewModel, "MoveToPositionCommandExecute", new object[] { null });
+                Thread.Sleep(300);
                 R.Call(viewModel, "AbortExecute", new object[] { null });
             }) { IsBackground = true };
             ui.Start();
@@ -67,6 +77,9 @@ namespace Belrador.Tests.Station
             Assert.True(ui.Join(10000), "the move held the UI thread");
             Assert.True(running, "the move did not start");
             Assert.True(SpinWait.SpinUntil(() => !R.Get<bool>(viewModel, "_IsRunning"), 5000), "Abort did not end the move");
+            var seen = attempts;
+            Thread.Sleep(1500);
+            Assert.Equal(seen, attempts);
         }
     }
 }

@@ -48,6 +48,7 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
         private IRotaryValvePosition _PositionToSet;
         private PressureSensorsViewModel _PressureSensors;
         private double _Psia;
+        private readonly object _RunLock = new object();
         #endregion
 
 
@@ -185,9 +186,23 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
 
             _IsAborted = false;
         }
+        /// <summary>
+        /// Move and Go To All are also refused while a move of this page or of the data logger runs.
+        /// </summary>
         private bool CanRotaryValveExecute(object arg)
         {
-            return IsRotaryValveReady();
+            return !_IsRunning && IsRotaryValveReady();
+        }
+
+        /// <summary>
+        /// Frees the valve for the next move however the run ended, and drops an abort that came
+        /// too late to be seen.
+        /// </summary>
+        private void EndRun()
+        {
+            _IsAborted = false;
+            _IsRunning = false;
+            RaiseRunCommandsCanExecuteChanged();
         }
 
         private bool GetIsEightPortPositionValid(CommonValvePosition portPosition)
@@ -235,10 +250,26 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
         }
         /// <summary>
         /// Go To All runs on a worker thread, so the UI stays free to execute Abort while it retries.
+        /// Nothing starts while another move runs.
         /// </summary>
         private void GoToAllPositionsCommandExecute(object obj)
         {
-            Task.Run(() => GoToAllPositionsExecute(obj));
+            if (!TryStartRun())
+            {
+                return;
+            }
+
+            Task.Run(() =>
+            {
+                try
+                {
+                    GoToAllPositionsExecute(obj);
+                }
+                finally
+                {
+                    EndRun();
+                }
+            });
         }
 
         /// <summary>
@@ -325,11 +356,26 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
         }
         /// <summary>
         /// A move from the UI runs on a worker thread, so the UI stays free to execute Abort while
-        /// it retries.
+        /// it retries. Nothing starts while another move runs.
         /// </summary>
         private void MoveToPositionCommandExecute(object arg)
         {
-            Task.Run(() => MoveToPositionExecute(arg));
+            if (!TryStartRun())
+            {
+                return;
+            }
+
+            Task.Run(() =>
+            {
+                try
+                {
+                    MoveToPositionExecute(arg);
+                }
+                finally
+                {
+                    EndRun();
+                }
+            });
         }
 
         /// <summary>
@@ -504,6 +550,15 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
         }
 
         /// <summary>
+        /// Move and Go To All are asked again whenever a run starts or ends.
+        /// </summary>
+        private void RaiseRunCommandsCanExecuteChanged()
+        {
+            MoveToPositionCommand.RaiseCanExecuteChanged();
+            GoToAllPositionsCommand.RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
         /// Moves a fixed 3000 steps. It does nothing while the channel is busy, because this
         /// command has no CanExecute.
         /// </summary>
@@ -546,9 +601,29 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
             _PressureSensors.MFCPressureSensors.Position8Pressure.PropertyChanged += Position8Pressure_PropertyChanged;
         }
         /// <summary>
+        /// Claims the valve for one run: false while a move, a Go To All or a data-logger move runs.
+        /// </summary>
+        private bool TryStartRun()
+        {
+            lock (_RunLock)
+            {
+                if (_IsRunning)
+                {
+                    return false;
+                }
+
+                _IsRunning = true;
+            }
+
+            RaiseRunCommandsCanExecuteChanged();
+            return true;
+        }
+
+        /// <summary>
         /// Acts only on a pending request that is not already being handled. EnableIsSettingPort
         /// marks it in progress, so a repeated property change cannot start a second move. If the
-        /// command is busy or disabled nothing moves, but the finished event is still published.
+        /// command is busy or disabled, or another move runs, nothing moves, but the finished event
+        /// is still published.
         /// </summary>
         private void TryDataLoggerMoveToPosition()
         {
@@ -564,9 +639,16 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
 
             _DataLoggerMoveToPositionHelper.EnableIsSettingPort();
 
-            if (!MoveToPositionCommand.IsBusy && MoveToPositionCommand.IsEnabled)
+            if (!MoveToPositionCommand.IsBusy && MoveToPositionCommand.IsEnabled && TryStartRun())
             {
-                MoveToPositionExecute("DataLogger");
+                try
+                {
+                    MoveToPositionExecute("DataLogger");
+                }
+                finally
+                {
+                    EndRun();
+                }
             }
 
             RaiseDataLoggerMoveToPositionCommandFinished();
