@@ -11,6 +11,8 @@ using Norlanex.Modules.Diagnostics.ViewModels;
 using Prism.Events;
 using Xunit;
 using ZenoLogger.Diagnostics;
+using ZenoLogger.Enums;
+using ZenoLogger.Events;
 using ZenoLogger.Utils;
 
 namespace Belrador.Tests.Station
@@ -22,28 +24,35 @@ namespace Belrador.Tests.Station
     public class DiagnosticsTests
     {
         [Fact]
-        public void DataLoggerMoveToAPositionTheValveLacksIsRecordedAndEnds()
+        public void DataLoggerMoveToAPositionTheValveLacksIsRecordedAnsweredAndLeavesTheValveFree()
         {
             var station = new Station(Station.NewFolder(), config => config.CH1.NumberOfPositions = NumberOfPositions.Eight);
             var valve = R.Get<IRotaryValveController>(station.Instrument1900, "CH1RotaryValve");
             var viewModel = FormatterServices.GetUninitializedObject(typeof(RotaryValveControlViewModel));
             var diagnostics = new RemoteSerialCommandDiagnosticsData();
-            // The data logger's ".403 1 12 !" asks channel 1 for port 12, which passes the helper's 0-16 check.
-            var request = new DataLoggerMoveToPositionHelper(new EventAggregator(), "1");
-            R.Set(request, "PortPosition", "12");
+            var events = new EventAggregator();
+            var request = new DataLoggerMoveToPositionHelper(events, "1");
+            R.Set(viewModel, "EventAggregator", events);
             R.Set(viewModel, "RotaryValve", valve);
             R.Set(viewModel, "_RotaryPositions", (RotaryValvePositionCollectionBase)R.Get(valve, "RotaryPositions"));
             R.Set(viewModel, "CHIsBusyViewModel", FormatterServices.GetUninitializedObject(typeof(CHIsBusyViewModel)));
             R.Set(viewModel, "_DiagnosticsData", diagnostics);
             R.Set(viewModel, "_DataLoggerMoveToPositionHelper", request);
             R.Set(viewModel, "_Filter", "1");
+            R.Set(viewModel, "_RunLock", new object());
+            R.Set(viewModel, "MoveToPositionCommand", new BelradorCommand(_ => { }));
+            R.Set(viewModel, "GoToAllPositionsCommand", new BelradorCommand(_ => { }));
 
+            // The data logger's ".403 1 12 !" asks channel 1 for port 12, which passes the helper's 0-16 check.
+            events.GetEvent<DataLoggerCommandReceivedEvent>().Publish(new DataLoggerCommandReceivedEventArgs(ZenoLoggerCommand.MoveToPosition, new[] { "1", "12" }));
             // On a thread of its own, so a move that never ends is left behind and the pool is not waited on.
-            var move = new Thread(() => R.Call(viewModel, "MoveToPositionExecute", "DataLogger")) { IsBackground = true };
+            var move = new Thread(() => R.Call(viewModel, "TryDataLoggerMoveToPosition")) { IsBackground = true };
             move.Start();
 
             Assert.True(move.Join(10000), "the move to a missing position never ended");
             Assert.Equal("Port position 12 is invalid for channel 1", diagnostics.ErrorMessage);
+            Assert.False(request.IsMoveToPostionRequested, "the request was not answered");
+            Assert.False(R.Get<bool>(viewModel, "_IsRunning"), "the valve was left claimed");
         }
 
         [Fact]
