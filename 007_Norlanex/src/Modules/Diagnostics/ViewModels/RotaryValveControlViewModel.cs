@@ -248,28 +248,9 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
 
             return false;
         }
-        /// <summary>
-        /// Go To All runs on a worker thread, so the UI stays free to execute Abort while it retries.
-        /// Nothing starts while another move runs.
-        /// </summary>
         private void GoToAllPositionsCommandExecute(object obj)
         {
-            if (!TryStartRun())
-            {
-                return;
-            }
-
-            Task.Run(() =>
-            {
-                try
-                {
-                    GoToAllPositionsExecute(obj);
-                }
-                finally
-                {
-                    EndRun();
-                }
-            });
+            RunOnWorkerThread(() => GoToAllPositionsExecute(obj));
         }
 
         /// <summary>
@@ -354,28 +335,9 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
 
             return true;
         }
-        /// <summary>
-        /// A move from the UI runs on a worker thread, so the UI stays free to execute Abort while
-        /// it retries. Nothing starts while another move runs.
-        /// </summary>
         private void MoveToPositionCommandExecute(object arg)
         {
-            if (!TryStartRun())
-            {
-                return;
-            }
-
-            Task.Run(() =>
-            {
-                try
-                {
-                    MoveToPositionExecute(arg);
-                }
-                finally
-                {
-                    EndRun();
-                }
-            });
+            RunOnWorkerThread(() => MoveToPositionExecute(arg));
         }
 
         /// <summary>
@@ -556,6 +518,30 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
         {
             MoveToPositionCommand.RaiseCanExecuteChanged();
             GoToAllPositionsCommand.RaiseCanExecuteChanged();
+        }
+
+        /// <summary>
+        /// A move or Go To All from the UI runs on a worker thread, so the UI stays free to execute
+        /// Abort while it retries. Nothing starts while another move runs.
+        /// </summary>
+        private void RunOnWorkerThread(Action run)
+        {
+            if (!TryStartRun())
+            {
+                return;
+            }
+
+            Task.Run(() =>
+            {
+                try
+                {
+                    run();
+                }
+                finally
+                {
+                    EndRun();
+                }
+            });
         }
 
         /// <summary>
