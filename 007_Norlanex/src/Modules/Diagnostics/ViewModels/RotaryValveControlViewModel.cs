@@ -254,13 +254,12 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
         }
 
         /// <summary>
-        /// Visits PositionOptions in order and passes "GoToAllPositions", so each move leaves
-        /// _IsRunning and _IsAborted alone. Both are cleared once, after the last position or an
+        /// Visits PositionOptions in order and passes "GoToAllPositions". It runs claimed by
+        /// TryStartRun, and EndRun clears _IsRunning and _IsAborted after the last position or an
         /// abort.
         /// </summary>
         private void GoToAllPositionsExecute(object obj)
         {
-            _IsRunning = true;
             foreach (var position in PositionOptions)
             {
                 // Checked before each position. An abort also ends the retry loop of the move
@@ -272,9 +271,6 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
                 PositionToSet = position;
                 MoveToPositionExecute("GoToAllPositions");
             }
-
-            _IsAborted = false;
-            _IsRunning = false;
         }
 
         private void Initialize(IChannelConfiguration chConfiguration)
@@ -341,19 +337,12 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
         }
 
         /// <summary>
-        /// arg selects the caller. "GoToAllPositions" keeps the run flags for the outer loop.
-        /// "DataLogger" uses the logger's requested port and records outcome messages. Anything
-        /// else is a single UI move to PositionToSet.
+        /// Runs claimed by TryStartRun. arg selects the caller. "GoToAllPositions" is one move of
+        /// the outer loop. "DataLogger" uses the logger's requested port and records outcome
+        /// messages. Anything else is a single UI move to PositionToSet.
         /// </summary>
         private void MoveToPositionExecute(object arg)
         {
-            _IsRunning = true;
-            bool singleMove = true;
-            if (arg != null && arg.ToString() == "GoToAllPositions")
-            {
-                singleMove = false;
-            }
-
             bool isDataLogger = false;
             isDataLogger = arg != null && arg.ToString() == "DataLogger";
 
@@ -424,14 +413,6 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
             if (isDataLogger && isSet)
             {
                 _DiagnosticsData.StatusMessage = $"Move to Position {_DataLoggerMoveToPositionHelper.PortPosition} on channel {_Filter} was successful";
-            }
-
-            // Single and data-logger moves clear the run flags here. GoToAllPositions clears them
-            // itself after its loop.
-            if (singleMove)
-            {
-                _IsAborted = false;
-                _IsRunning = false;
             }
         }
 
