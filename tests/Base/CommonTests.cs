@@ -15,7 +15,7 @@ namespace Belrador.Tests.Base
         public void FlowRateComesFromThePressureRiseOverTheWindow()
         {
             var tracker = new FlowRateTracker(2, 6.0, 14.7);
-            // the first reading alone gives no rate; the window of two drops it
+            // the first reading alone gives no rate, so none is recorded
             foreach (var pressure in new[] { 14.7, 22.05, 29.4 })
             {
                 tracker.Enqueue(new FlowRateItem(pressure));

@@ -23,8 +23,8 @@ namespace Belrador.Common.Collections
         {
             get
             {
-                // Average throws on an empty queue, so read FlowRate only after at least one
-                // Enqueue.
+                // Average throws on an empty queue, so read FlowRate only after at least two
+                // readings with different times have been enqueued.
                 return _FlowRates.Average();
             }
         }
@@ -40,9 +40,11 @@ namespace Belrador.Common.Collections
         {
             // Pressure rise across the window, e.g. 14.7 to 29.4 gives 14.7.
             double q = this.Last().Value - this.First().Value;
-            // With a single reading First and Last are the same item, so t is 0 and the rate
-            // becomes NaN or infinity.
+            // With a single reading First and Last are the same item, so t is 0 and no rate
+            // can be computed; nothing is recorded then.
             double t = this.Last().DT.Subtract(this.First().DT).TotalSeconds;
+            if (t == 0)
+                return;
 
 
             //q = PSIA*(V/14.7)
