@@ -42,8 +42,9 @@ namespace Belrador.Common.DTO
         public BelradorTimestampUTC LastChanged
         {
             get { return _LastChanged; }
-            // HasChanged turns on only when a different timestamp instance is assigned. Stamp() on
-            // the existing instance does not raise it again.
+            // This setter turns HasChanged on only when the assigned timestamp differs in value.
+            // Stamp() on the existing instance does not pass through here, so the Value setter
+            // sets HasChanged itself.
             set { if (SetProperty(ref _LastChanged, value)) { HasChanged = true; } }
         }
 
@@ -79,6 +80,7 @@ namespace Belrador.Common.DTO
                     }
 
                     LastChanged.Stamp();
+                    HasChanged = true;
                 }
             }
         }
