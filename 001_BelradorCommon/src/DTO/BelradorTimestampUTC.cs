@@ -84,7 +84,7 @@ namespace Belrador.Common.DTO
 
             if (ReferenceEquals(this, other)) { return true; }
 
-            return this.GetHashCode() == other.GetHashCode();
+            return this.TimestampUTC == other.TimestampUTC;
         }
         public override bool Equals(object obj)
         {
