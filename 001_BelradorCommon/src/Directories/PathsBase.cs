@@ -55,6 +55,7 @@ namespace Belrador.Common.Directories
             this.CreateDirectory(this.Data);
             this.CreateDirectory(this.ApplicationData);
             this.CreateDirectory(this.Methods);
+            this.CreateDirectory(this.Sequences);
             this.CreateDirectory(this.Calibration);
             this.CreateDirectory(this.Configuration);
             this.CreateDirectory(this.Database);
