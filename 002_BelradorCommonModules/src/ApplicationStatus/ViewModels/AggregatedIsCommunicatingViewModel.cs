@@ -65,9 +65,9 @@ namespace Belrador.Common.Modules.ApplicationStatus.ViewModels
         {
             get
             {
-                // True only when every listener is communicating; with no listeners All returns
-                // true.
-                return _Listeners.All(x => x.IsCommunicating);
+                // True only when there is a listener and every listener is communicating; with no
+                // listeners it is false.
+                return _Listeners.Count > 0 && _Listeners.All(x => x.IsCommunicating);
             }
         }
 
