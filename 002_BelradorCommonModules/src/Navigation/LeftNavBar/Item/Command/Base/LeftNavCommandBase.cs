@@ -85,8 +85,8 @@ namespace Belrador.Common.Modules.Navigation.LeftNavBar.Item.Command.Base
 
         void Command_CanExecuteChanged(object sender, EventArgs e)
         {
-            // CanExecute is always asked with null, not with CommandParameter.
-            if (this.Command.CanExecute(null))
+            // CanExecute is asked with CommandParameter.
+            if (this.Command.CanExecute(this.CommandParameter))
             {
                 ShowButtonDueToCommandDisable();
             }
@@ -116,7 +116,7 @@ namespace Belrador.Common.Modules.Navigation.LeftNavBar.Item.Command.Base
 
             // Checks the current state once, because CanExecuteChanged only reports later changes.
             // A null Command throws here.
-            if (!this.Command.CanExecute(null))
+            if (!this.Command.CanExecute(this.CommandParameter))
             {
                 HideButtonDueToCommandDisable();
             }
