@@ -138,10 +138,8 @@ namespace Belrador.Common.Modules.Override
 
             hash = (hash * 486187739) + IsParent.GetHashCode();
 
-            // Children are folded in list order; SetChildren sorts them by Index, so equal parents
-            // built the same way hash the same.
-            Children.ForEach(q => hash = (hash * 486187739) + q.GetHashCode());
-
+            // Children are left out, as in OverrideItem.GetHashCode: Equals compares them as a set,
+            // so equal entries, also an OverrideItem and its parameters, share a bucket.
             return hash;
         }
     }
