@@ -192,8 +192,8 @@ namespace Belrador.Common.Modules.Process
 
         /// <summary>
         /// Counts 1-based positions because OpenFileDialog.FilterIndex starts at 1. Keys are
-        /// compared against the upper-cased argument, so lower-case keys never match, the loop runs
-        /// to the end, and the last extension is chosen.
+        /// compared ignoring case; if none matches, the loop runs to the end, and the last
+        /// extension is chosen.
         /// </summary>
         protected void SetExtensionIndex(string @extension)
         {
@@ -207,7 +207,7 @@ namespace Belrador.Common.Modules.Process
             foreach (var pair in _Extensions)
             {
                 count++;
-                if (pair.Key.Equals(@extension.ToUpper()))
+                if (pair.Key.Equals(@extension, StringComparison.OrdinalIgnoreCase))
                 {
                     break;
                 }
@@ -299,7 +299,7 @@ namespace Belrador.Common.Modules.Process
             }
 
             var ext = string.Empty;
-            var splitFileNames = fileName.Split('.');
+            var splitFileNames = System.IO.Path.GetFileName(fileName).Split('.');
             var splitFileVals = splitFileNames.Length;
 
             if (splitFileVals <= 0)
@@ -321,7 +321,7 @@ namespace Belrador.Common.Modules.Process
 
             ext = splitFileNames[splitFileVals - 1];
 
-            if (hasMultiPartFormat && splitFileVals > 1)
+            if (hasMultiPartFormat && splitFileVals > 2)
             {
                 ext = splitFileNames[splitFileVals - 2] + "." + ext;
             }
