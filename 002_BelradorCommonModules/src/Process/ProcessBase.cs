@@ -410,21 +410,28 @@ namespace Belrador.Common.Modules.Process
             }
 
 			// The sub-process's busy flag and start time cover only this call and are reset
-			// afterwards. If PerformProcess throws, that reset does not happen.
+			// afterwards, also if PerformProcess throws.
 			_SubProcess.SetProcessStartTime(DateTime.Now);
 			_SubProcess.SetIsBusy(true);
 
-			var retVal = _SubProcess.PerformProcess(args);
+			bool retVal;
 
-			if(_SubProcess?.Exception != null)
+			try
 			{
-				Exception = _SubProcess.Exception;
+				retVal = _SubProcess.PerformProcess(args);
+
+				if(_SubProcess?.Exception != null)
+				{
+					Exception = _SubProcess.Exception;
+				}
 			}
+			finally
+			{
+				_SubProcess.SetIsBusy(false);
+				_SubProcess.SetProcessStartTime(null);
 
-			_SubProcess.SetIsBusy(false);
-			_SubProcess.SetProcessStartTime(null);
-
-			_SubProcess = null;
+				_SubProcess = null;
+			}
 
 			return retVal;
 		}
@@ -549,12 +556,14 @@ namespace Belrador.Common.Modules.Process
         }
 
         /// <summary>
-        /// Resets the stop flag and the last exception so a new run starts clean.
+        /// Resets the stop flag, the last exception and the last step, so a step stopped in the
+        /// previous run does not block the new one.
         /// </summary>
         private void ProcessCommand_StartCommandExecuting(object sender, EventArgs e)
 		{
 			IsStopped = false;
 			Exception = null;
+			_Step = null;
 
 			_ProcessStartTimePub.SetValue(DateTime.Now);
 
