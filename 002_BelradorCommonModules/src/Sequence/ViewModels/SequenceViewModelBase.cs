@@ -565,6 +565,12 @@ namespace Belrador.Common.Modules.Sequence.ViewModels
             return selectedItemList;
         }
 
+        private bool IsPasteTarget(TItem item)
+        {
+            return !CachedItems.Contains(item) &&
+                (item.Status == SequenceStatus.Blank || item.Status == SequenceStatus.Queue);
+        }
+
         private List<TItem> IndexCachedItems()
         {
             return IndexAndOrderItems(CachedItems);
@@ -659,6 +665,17 @@ namespace Belrador.Common.Modules.Sequence.ViewModels
                 var extendedList = false;
                 foreach (var item in cachedItems)
                 {
+                    // Existing rows that are not valid paste targets are passed over.
+                    while (firstSelectedIndex <= firstCollectionIndex && !IsPasteTarget(Collection[firstSelectedIndex]))
+                    {
+                        firstSelectedIndex++;
+                    }
+
+                    if (firstSelectedIndex > firstCollectionIndex)
+                    {
+                        extendedList = true;
+                    }
+
                     if (extendedList == true)
                     {
                         base.Collection.Add(new TItem());
