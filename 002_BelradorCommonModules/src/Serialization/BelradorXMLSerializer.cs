@@ -67,7 +67,7 @@ namespace Belrador.Common.Modules.Serialization
             {
                 // The inner try separates XmlSerializer failures (wasSerializationError) from
                 // failures opening the file (wasStreamFileError).
-                using (var fileStreamObject = new FileStream(path, FileMode.Open))
+                using (var fileStreamObject = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     try
                     {
@@ -169,7 +169,7 @@ namespace Belrador.Common.Modules.Serialization
         /// </returns>
         public SerializeResult Serialize(string path, TPayload payload)
         {
-            // The outer catch covers creating the writer (for example a bad path or denied
+            // The outer catch covers writing the file (for example a bad path or denied
             // access). The inner catch covers XmlSerializer failures.
             var wasSuccessful = false;
             var errorMessage = "";
@@ -177,13 +177,15 @@ namespace Belrador.Common.Modules.Serialization
             var wasSerializationError = false;
             try
             {
+                byte[] serializedBytes = null;
                 // ReSharper disable once UsingStatementResourceInitialization
-                using (var streamWriterObject = new StreamWriter(path))
+                using (var streamWriterObject = new StreamWriter(new MemoryStream()))
                 {
                     try
                     {
                         GetSerializer().Serialize(streamWriterObject, payload);
-                        wasSuccessful = true;
+                        streamWriterObject.Flush();
+                        serializedBytes = ((MemoryStream)streamWriterObject.BaseStream).ToArray();
                     }
                     catch (Exception exception)
                     {
@@ -193,6 +195,12 @@ namespace Belrador.Common.Modules.Serialization
                         System.Diagnostics.Trace.WriteLine(errorMessage);
                         System.Diagnostics.Trace.WriteLine(exception.StackTrace);
                     }
+                }
+
+                if (serializedBytes != null)
+                {
+                    File.WriteAllBytes(path, serializedBytes);
+                    wasSuccessful = true;
                 }
             }
             catch (Exception exception)
