@@ -226,8 +226,8 @@ namespace Belrador.Common.Modules.Timers
         /// </exception>
         protected virtual void OnErrorThrown(Exception ex)
         {
-            // This escapes from TickWrapper into the timer's elapsed handler. IsErrored is not set
-            // here, and _rp stays true, so every later tick returns early.
+            // This escapes from TickWrapper into the timer's elapsed handler, which stops the timer,
+            // sets IsErrored and clears _rp before passing it on.
             throw new Exception($@"{GetType().Name}", ex);
         }
 
@@ -292,7 +292,18 @@ namespace Belrador.Common.Modules.Timers
                 return;
             }
 
-            TickWrapper();
+            try
+            {
+                TickWrapper();
+            }
+            catch
+            {
+                Tmr.Stop();
+                IsErrored = true;
+                IsTimerRunning = false;
+                _rp = false;
+                throw;
+            }
 
             // The timeout is checked only after a tick, and never once IsErrored is set. A tick
             // that itself takes long pushes the detection later.
