@@ -24,6 +24,7 @@ namespace Belrador.IMS.Controllers
         private readonly IMSModel _IMS;
         private readonly MForce _MForce;
         private readonly string _Filter;
+        private int _WritesInProgress;
 
         /// <summary>
         /// Blank constructor.
@@ -284,8 +285,8 @@ namespace Belrador.IMS.Controllers
             get { return this._IMS.IsMoving; }
         }
         /// <summary>
-        /// Every WriteCommand call sets this to true when it finishes, even if it was false before
-        /// the call.
+        /// Set by the constructor or the caller; WriteCommand pauses the polls while it writes
+        /// without changing this value.
         /// </summary>
         public bool IsPolling { get; set; }
 
@@ -312,7 +313,7 @@ namespace Belrador.IMS.Controllers
                     this._IMS.Process(this._MForce.ReadExisting);
                 }
 
-                if (this.IsPolling)
+                if (this.IsPolling && this._WritesInProgress == 0)
                 {
                     // EX M1
                     this.WriteCommand(IMSCommands.EX, "M1");
@@ -363,7 +364,7 @@ namespace Belrador.IMS.Controllers
         {
             // Polling is paused while the command goes out so that a poll doesn't interleave with
             // it, then resumed after the delay.
-            this.IsPolling = false;
+            Interlocked.Increment(ref this._WritesInProgress);
 
             try
             {
@@ -381,8 +382,7 @@ namespace Belrador.IMS.Controllers
             // Small delay is needed for sending a follow up command.
             Thread.Sleep(25);
 
-            // This runs even if polling was off before the call.
-            this.IsPolling = true;
+            Interlocked.Decrement(ref this._WritesInProgress);
         }
 
         /// <summary>
@@ -392,7 +392,7 @@ namespace Belrador.IMS.Controllers
         /// <param name="value">Command of the value.</param>
         public void WriteCommand(IMSCommands command, IMSCommands value)
         {
-            this.IsPolling = false;
+            Interlocked.Increment(ref this._WritesInProgress);
             
             try
             {
@@ -410,7 +410,7 @@ namespace Belrador.IMS.Controllers
             // Small delay is needed for sending a follow up command.
             Thread.Sleep(25);
 
-            this.IsPolling = true;
+            Interlocked.Decrement(ref this._WritesInProgress);
         }
         #endregion
 
