@@ -59,8 +59,8 @@ namespace Belrador.IMS.RotaryValvePositions
 
         public override int GetHashCode()
         {
-            // Mixing in Position keeps the hash in line with equality on the typed position.
-            return base.GetHashCode() * 397 ^ Position.GetHashCode();
+            // Hashing on Position alone keeps the hash in line with equality on the typed position.
+            return Position.GetHashCode();
         }
 
         #endregion Public Methods
