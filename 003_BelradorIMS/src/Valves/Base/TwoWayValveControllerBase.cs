@@ -37,9 +37,8 @@ namespace Belrador.IMS.Valves.Base
             : base(valveParameters)
         {
             // Backlash is set first so validation can replace a non-positive value;
-            // SetBackLashOffset already lifts anything below 1 to 1, so the 18000 fallback is
-            // never reached here.
-            SetBackLashOffset(valveParameters.BackLashOffset);
+            // it is stored as configured so the 18000 fallback can apply.
+            BackLashOffset = valveParameters.BackLashOffset;
 
             LowerFlowVoltage = valveParameters.LowerFlowVoltage;
             LowerOffVoltage = valveParameters.LowerOffVoltage;
@@ -60,8 +59,7 @@ namespace Belrador.IMS.Valves.Base
 
         private void ValidateTwoWayValveParameters()
         {
-            // Because SetBackLashOffset clamps values below 1, BackLashOffset is always at least 1
-            // when this runs.
+            // BackLashOffset holds the configured value as given when this runs.
             if (BackLashOffset <= 0)
             {
                 SetBackLashOffset(18000);
@@ -361,16 +359,15 @@ namespace Belrador.IMS.Valves.Base
         {
             switch (position)
             {
-                // Unknown falls through to the upper voltage name, so a failed read is labelled
-                // like the upper position.
                 case TwoWayValvePositions.Unknown:
+                    return "Unknown";
                 case TwoWayValvePositions.UpperVoltage:
                     return ValveParameters.UpperVoltageName;
                 case TwoWayValvePositions.Off:
                     return "Off";
                 case TwoWayValvePositions.LowerVoltage:
                     return ValveParameters.LowerVoltageName;
-                // Only values outside the enum reach the literal "Unknown" label.
+                // Values outside the enum also get the literal "Unknown" label.
                 default:
                     return "Unknown";
             }
