@@ -37,11 +37,11 @@ namespace Belrador.MVVM.Events
         public virtual TValue Value { get; private set; }
 
         /// <summary>
-        /// Throws when Value is null.
+        /// Returns an empty string when Value is null.
         /// </summary>
         public override string ToString()
         {
-            return Value.ToString();
+            return Value?.ToString() ?? string.Empty;
         }
     }
 }
