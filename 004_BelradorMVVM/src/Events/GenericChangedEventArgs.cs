@@ -38,11 +38,11 @@ namespace Belrador.MVVM.Events
         public virtual TFilter Filter { get; private set; }
 
         /// <summary>
-        /// Throws if Value or Filter is null, since ToString is called on each.
+        /// Formats Value and Filter; a null one is shown as empty text.
         /// </summary>
         public override string ToString()
         {
-            return String.Format("Value: {0} - Filter: {1}", this.Value.ToString(), this.Filter.ToString());
+            return String.Format("Value: {0} - Filter: {1}", this.Value, this.Filter);
         }
     }
 }
