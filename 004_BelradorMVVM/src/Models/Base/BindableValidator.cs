@@ -323,9 +323,9 @@ namespace Belrador.MVVM.Models.Base
             var rangeAttribute = propertyInfo.GetCustomAttribute<RangeAttribute>();
 
             // Check: Is the current value out of range?
-            double currentValue = (double)propertyInfo.GetValue(_EntityToValidate);
-            // Unboxing straight to double requires the property's value to be a boxed double. The
-            // bounds go through Convert, so int or double bounds both work. Example: with
+            double currentValue = Convert.ToDouble(propertyInfo.GetValue(_EntityToValidate));
+            // The value and the bounds go through Convert, so int or double values and bounds
+            // both work. Example: with
             // [Range(1, 10)], 11 becomes 10, 0 becomes 1, and 5 is left alone.
             double minimumValue = Convert.ToDouble(rangeAttribute.Minimum);
             double maximumValue = Convert.ToDouble(rangeAttribute.Maximum);
