@@ -466,7 +466,7 @@ namespace Belrador.MVVM.Models.Base
         private void DataModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             // If in the ToDataModel then proceed to publishing.
-            if (_DataModelWrapper.DataModelPropertyInfoByName.ContainsKey(e.PropertyName))
+            if (e.PropertyName != null && _DataModelWrapper.DataModelPropertyInfoByName.ContainsKey(e.PropertyName))
             {
                 // Only cached names are published. Rebroadcast below still uses every raised name.
                 PublishPropertyChanged(e.PropertyName);
