@@ -364,6 +364,7 @@ namespace Belrador.MVVM.Utils.FileHandler
             }
             catch (Exception exception)
             {
+                IsFileLoading = false;
                 FileErrorMessage = $"LoadFromPath {path} Error: {exception.Message}";
                 Trace.WriteLine(FileErrorMessage);
                 Trace.WriteLine(exception.StackTrace);
@@ -424,7 +425,7 @@ namespace Belrador.MVVM.Utils.FileHandler
             bool wasSuccessful = false;
             try
             {
-                SerializeResult serializationResult = _SerializationHelper.Serialize(path, dataModel);
+                SerializeResult serializationResult = _SerializationHelper.Serialize(trimmedPath, dataModel);
                 if (!serializationResult.WasSuccessful)
                 {
                     throw new Exception($"Serialization Failed.  Was StreamWriter: {serializationResult.WasStreamWriterError}, " +
@@ -673,7 +674,7 @@ namespace Belrador.MVVM.Utils.FileHandler
         /// <summary>
         /// Makes the first registered extension found in the name appear once, at the end. Example:
         /// "report.xml.xml" with key "xml" becomes "report.xml". The match is a substring test, and
-        /// the first key in enumeration order wins.
+        /// the first key in enumeration order wins. Only the file name is searched, not the folders.
         /// </summary>
         private string TrimDuplicateFileExtensions(string fileName)
         {
@@ -688,11 +689,15 @@ namespace Belrador.MVVM.Utils.FileHandler
                 return fileName;
             }
 
+            int nameStart = fileName.LastIndexOfAny(new[] { '\\', '/' }) + 1;
+            string folder = fileName.Substring(0, nameStart);
+            string name = fileName.Substring(nameStart);
+
             bool contains = false;
             string foundExtension = "";
             foreach(var ext in _Extensions.Keys)
             {
-                if(fileName.Contains(ext) )
+                if(name.Contains(ext) )
                 {
                     contains = true;
                     foundExtension = ext;
@@ -712,7 +717,7 @@ namespace Belrador.MVVM.Utils.FileHandler
 
             string dot = "." + foundExtension;
 
-            return fileName.Replace(dot, "") + dot;
+            return folder + name.Replace(dot, "") + dot;
         }
 
         #region IDisposable
