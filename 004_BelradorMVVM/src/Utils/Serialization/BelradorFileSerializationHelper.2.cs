@@ -8,14 +8,14 @@ namespace Belrador.MVVM.Utils.Serialization
 {
     /// <summary>
     /// Reads and writes one model type as XML and reports failures through result objects rather
-    /// than exceptions. The serializer is built once per instance, on first use.
+    /// than exceptions. The serializer is built once per model type, on first use, and shared by all instances.
     /// </summary>
     public sealed class BelradorFileSerializationHelper<TModel> where TModel : class, new()
     {
         #region Private Field(s)
 
         private const string ERROR_LOG_PATH = @"C:\ZennoNor\Data\ErrorLogs\BelradorFileSerializationHelperErrorLog.txt";
-        private XmlSerializer _Serializer = null;
+        private static XmlSerializer _Serializer = null;
 
         #endregion Private Field(s)
 
