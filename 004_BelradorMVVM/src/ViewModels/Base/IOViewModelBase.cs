@@ -1596,7 +1596,8 @@ namespace Belrador.MVVM.ViewModels.Base
         private string TrimDuplicateFileExtensions(string fileName)
         {
             
-            // The first registered key found anywhere in the name is used, not just at the end.
+            // Only the file name (not the folders) is searched and trimmed; the first registered key
+            // found anywhere in it is used, not just at the end.
             // Each period-separated part of that key is removed and the full key is appended once.
             // For example, the key "tar.gz" turns "a.tar.gz.tar.gz" into "a.tar.gz".
             if (string.IsNullOrWhiteSpace(fileName))
@@ -1609,12 +1610,16 @@ namespace Belrador.MVVM.ViewModels.Base
                 return fileName;
             }
 
+            int nameStart = fileName.LastIndexOfAny(new[] { '\\', '/' }) + 1;
+            string folder = fileName.Substring(0, nameStart);
+            string name = fileName.Substring(nameStart);
+
             bool foundExtension = false;
             string foundExt = "";
 
             foreach (var ext in Extensions.Keys)
             {
-                if (fileName.Contains(ext))
+                if (name.Contains(ext))
                 {
                     foundExtension = true;
                     foundExt = ext;
@@ -1640,7 +1645,7 @@ namespace Belrador.MVVM.ViewModels.Base
             string extensionWithPeriod = $".{foundExt}";
 
 
-            string fileNameUnchanged = fileName;
+            string fileNameUnchanged = name;
 
             //trim periods from found ext
             var extensionParts = foundExt.Split('.');
@@ -1657,10 +1662,10 @@ namespace Belrador.MVVM.ViewModels.Base
             else
             {
                 //rid the ext from the file name
-                fileNameUnchanged =  fileName.Replace(extensionWithPeriod, "");
+                fileNameUnchanged =  name.Replace(extensionWithPeriod, "");
             }
 
-            return $"{fileNameUnchanged}{extensionWithPeriod}";
+            return $"{folder}{fileNameUnchanged}{extensionWithPeriod}";
         }
 
         /// <summary>
