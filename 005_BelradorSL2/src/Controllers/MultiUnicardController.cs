@@ -473,8 +473,8 @@ namespace Belrador.SL2.Controllers
     /// <summary>
     /// Timer callbacks run on thread pool threads; a tick that arrives while the last Communicate
     /// is still running is skipped rather than queued. The flag is an unlocked bool, so two ticks
-    /// that start together can still both pass the check. If Communicate throws, the flag stays
-    /// true and every later tick returns early.
+    /// that start together can still both pass the check. If Communicate throws, the exception is
+    /// dropped, the flag is cleared and the next tick runs again.
     /// </summary>
     private void MainRunTime(object state)
     {
@@ -482,8 +482,17 @@ namespace Belrador.SL2.Controllers
       if (_Working) { return; }
 
       _Working = true;
-      Communicate();
-      _Working = false;
+      try
+      {
+        Communicate();
+      }
+      catch (Exception)
+      {
+      }
+      finally
+      {
+        _Working = false;
+      }
     }
 
     #region idisposable
@@ -506,7 +515,7 @@ namespace Belrador.SL2.Controllers
     #region protected methods
     /// <summary>
     /// Managed members are released only when disposing is true; the flag makes repeated calls do
-    /// nothing. The timer is not disposed here, so it can keep firing after disposal.
+    /// nothing. The timer is disposed first, so no new ticks start after disposal.
     /// </summary>
     protected virtual void Dispose(bool disposing)
     {
@@ -517,6 +526,8 @@ namespace Belrador.SL2.Controllers
 
       if (disposing)
       {
+        _Tmr?.Dispose();
+        _AutoEvent?.Dispose();
         _MultiUnicardCommunication?.Dispose();
         _MultiUnicardDataEvents?.Dispose();
         _SafetyTrips?.Dispose();
