@@ -38,8 +38,8 @@ namespace Belrador.SL2.Models
         public int TemperatureReadingsSize { get; private set; }
         public void SetTemperatureReadingsSize(int value)
         {
-            // If this shrinks the window, the existing readings are not trimmed. AddValue removes
-            // only one reading per call, so the queue shrinks back gradually.
+            // If this shrinks the window, the existing readings are not trimmed here. The next
+            // AddValue call removes readings until the queue fits the new size.
             TemperatureReadingsSize = value;
         }
 
@@ -60,7 +60,7 @@ namespace Belrador.SL2.Models
 
         private void AddValue(double value)
         {
-            if (_Readings.Count >= TemperatureReadingsSize)
+            while (_Readings.Count >= TemperatureReadingsSize)
                 _Readings.Dequeue();
 
             _Readings.Enqueue(value);
@@ -71,8 +71,8 @@ namespace Belrador.SL2.Models
             Rise = p2.Y - p1.Y;
             Run = p2.X - p1.X;
 
-            // Example: first reading 100, last 110, 20 readings gives Rise 10, Run 20 and Slope
-            // 0.5. A zero Rise gives Slope 0.
+            // Example: first reading 100, last 110, 20 readings gives Rise 10, Run 19 and Slope
+            // 10/19. A zero Rise gives Slope 0.
             return (Rise == 0) ? 0 : (double)Rise / (double)Run;
         }
 
@@ -84,8 +84,8 @@ namespace Belrador.SL2.Models
                 return;
             
             var p1 = new Point(0, _Readings.First());
-            // X is the reading count, not count minus one, so Run equals the window size.
-            var p2 = new Point(_Readings.Count, _Readings.Last());
+            // X is the index of the last reading, so Run is the window size minus one.
+            var p2 = new Point(_Readings.Count - 1, _Readings.Last());
             Slope = CalcSlope(p1, p2);           
         }
 
