@@ -90,7 +90,7 @@ namespace Belrador.SL2.Controllers
             }
             catch (Exception e)
             {
-                DebugLog.WriteToLog(LogDirectory, e, $"Unicard{BoardNumber}");
+                DebugLog.WriteToLog(LogDirectory, e, $"Unicard{parameters.BoardNumber}");
             }
         }
 
@@ -122,7 +122,7 @@ namespace Belrador.SL2.Controllers
             }
             catch (Exception e)
             {
-                DebugLog.WriteToLog(LogDirectory, e, $"Unicard{BoardNumber}");
+                DebugLog.WriteToLog(LogDirectory, e, $"Unicard{boardNumber}");
             }
         }
 

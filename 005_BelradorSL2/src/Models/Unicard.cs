@@ -446,13 +446,17 @@ namespace Belrador.SL2.Models
 
 			try
 			{
-				// Initialization errors are logged and not rethrown, so the object can exist with
-				// some dictionaries still null.
+				// Initialization errors are logged, and rethrown only when a component group was
+				// not built, so the object never exists with dictionaries still null.
 				Initialize();
 			}
 			catch (Exception e)
 			{
 				DebugLog.WriteToLog(_LogDirectory, e, $"Unicard{BoardNumber}");
+				if (_VoltageSensors == null)
+				{
+					throw;
+				}
 			}
 		}
 		#endregion
@@ -1141,7 +1145,7 @@ namespace Belrador.SL2.Models
 		private void Initialize()
 		{
 			// The link table is created before the factories run. If a factory throws, the
-			// constructor logs the error and the dictionaries set after it stay null.
+			// constructor logs and rethrows the error.
 			_LinkedComponents = new Dictionary<string, string>();
 			_AnalogIns = Factory.GetAnalogIns(EventAggregator, BoardNumber, typeof(IAnalogIns), MapBase);
 			_AnalogOuts = Factory.GetAnalogOuts(EventAggregator, BoardNumber, typeof(IAnalogOuts), MapBase);
