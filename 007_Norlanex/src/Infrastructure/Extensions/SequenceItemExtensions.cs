@@ -897,7 +897,11 @@ public static class SequenceItemExtensions {
         }
 
         if (sample.ChannelError == ChannelError.StartTimePassed) {
-            sample.ClearErrorAndErrorMessage();
+            if (sample.ChannelStatus == ChannelStatus.AttachCan) {
+                sample.ChannelError = ChannelError.None;
+            } else {
+                sample.ClearErrorAndErrorMessage();
+            }
         }
     }
     #endregion
