@@ -231,7 +231,8 @@ namespace Norlanex.Infrastructure.Extensions
             // An item is missed when it is not running, its start time has passed and no elapsed
             // time has been recorded. An item with no StartTime falls back to the current time, so
             // it is never counted as missed.
-            return sequence.Collection.FirstOrDefault((SequenceItem q) => q.Channel == channel && !q.IsRunning() && q.StartTime.GetValueOrDefault(DateTime.Now) < DateTime.Now && !q.Elapsed.HasValue);
+            DateTime now = DateTime.Now;
+            return sequence.Collection.FirstOrDefault((SequenceItem q) => q.Channel == channel && !q.IsRunning() && q.StartTime.GetValueOrDefault(now) < now && !q.Elapsed.HasValue);
         }
 
         internal static SequenceItem GetFirstItemQueued(this SequenceViewModel sequence, Channel channel)
