@@ -28,6 +28,7 @@ namespace Norlanex.Infrastructure.Utils.AutoSample
         private readonly BelradorStopwatch _AutoSampleCheckTimer = new BelradorStopwatch();
         private readonly Channel _Channel;
         private AutoSampleAction _CurrentAction;
+        private bool _IsRestamping;
         /// <summary>
         /// Holds the channel display name; auto-sample events for other channels are ignored by
         /// comparing against it.
@@ -132,10 +133,21 @@ namespace Norlanex.Infrastructure.Utils.AutoSample
                 return;
             }
 
-            if (GetCanAutoSampleBeScheduled(enableContinousSampling) == false) { return; }
+            if (_Scheduler.IsAutoSampleEnabled == false) { return; }
 
-            SequenceItem sequenceItem = _SequenceViewModel.GetFirstAutoSampleItemThatCanRun(_Channel, enableContinousSampling);
-            ScheduleAutoSampleRun(sequenceItem);
+            // Restamping moves NextAutoSampleTime, whose change calls back here; the nested call
+            // returns, so the restamp runs once.
+            if (_IsRestamping) { return; }
+            _IsRestamping = true;
+            try
+            {
+                SequenceItem sequenceItem = _SequenceViewModel.GetFirstAutoSampleItemThatCanRun(_Channel, enableContinousSampling);
+                ScheduleAutoSampleRun(sequenceItem);
+            }
+            finally
+            {
+                _IsRestamping = false;
+            }
         }
 
         /// <summary>
