@@ -41,12 +41,14 @@ namespace Norlanex.Models.Core
     protected override void Tick()
     {
       // Reentrancy guard: a tick that overlaps a running one is skipped. If a step throws,
-      // _Working stays true and every later tick is skipped.
+      // _Working is still cleared, but the exception reaches AbstractTimer, which stops the timer.
       if (_Working)
       {
         return;
       }
       _Working = true;
+      try
+      {
 
       // The watchdog file is written first on every tick, even when config failed to load or the
       // instrument is busy.
@@ -72,7 +74,11 @@ namespace Norlanex.Models.Core
       _CSVExportHelper.ExportCSVReport();
      
 
-      _Working = false;
+      }
+      finally
+      {
+        _Working = false;
+      }
     }
     public void DisableFPPowerReset ()
     {
