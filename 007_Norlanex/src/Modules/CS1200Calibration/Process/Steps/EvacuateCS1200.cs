@@ -127,8 +127,8 @@ namespace Norlanex.Modules.CS1200Calibration.Process.Steps
     {
       int maxAttempts = 5;
 
-      // Allows five attempts. This returns true once the count reaches five.
-      if (_EvacuationAttempts > (maxAttempts - 1))
+      // Allows five attempts. This returns true once the count reaches five and no attempt is running.
+      if (_EvacuationAttempts > (maxAttempts - 1) && !_IsEvacuationStarted)
       {
         return true;
       }
