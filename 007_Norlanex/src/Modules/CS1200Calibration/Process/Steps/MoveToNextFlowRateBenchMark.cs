@@ -123,9 +123,8 @@ namespace Norlanex.Modules.CS1200Calibration.Process.Steps
 				return 0;
 			}
 
-			// Throws if no position is still unmeasured; the seeding aborts when everything is
-			// already measured.
-			return Parameters.IsBenchmarkMeasuredByPosition.Where(q => q.Value == false).ToList().Max(q => q.Key);
+			// Returns zero if no position is still unmeasured, which ends the loop.
+			return Parameters.IsBenchmarkMeasuredByPosition.Where(q => q.Value == false).Select(q => q.Key).DefaultIfEmpty(0).Max();
 		}
 
 		private void RaiseProgressChanged(int value)
