@@ -83,7 +83,7 @@ namespace Norlanex.Modules.Configuration.ViewModels.Channel
                 return;
             }
 
-            _HideBehaviorPublisher.SetValue(DataModel.NumberOfPositions);
+            _HideBehaviorPublisher.SetValue(DataModel.IsEnabled ? DataModel.NumberOfPositions : NumberOfPositions.None);
         }
 
         private void RepublishNumberOfPositionsOnIsEnabledChanged()
