@@ -182,8 +182,8 @@ namespace Norlanex.Modules.DataLog.ViewModels
         /// <returns></returns>
         public override bool LoadDefaultFile()
         {
-            // When the main file fails and a backup is restored, this still returns the failed
-            // result. Autosave is enabled anyway.
+            // When the main file fails and a backup is restored, the restored file is loaded and
+            // that result is returned.
             var result = base.LoadDefaultFile();
 
             // if load fails, try the backup
@@ -194,7 +194,10 @@ namespace Norlanex.Modules.DataLog.ViewModels
 
                 // bail of if restoring the file doesn't work
                 if (!_BackUpHelper.Restore()) return false;
-                base.LoadDefaultFile();
+
+                // load the restored file into the collection
+                result = base.LoadDefaultFile();
+                if (!result) return false;
             }
 
             // we only want to save back to file if the data loads properly otherwise it could get overwritten
@@ -269,10 +272,15 @@ namespace Norlanex.Modules.DataLog.ViewModels
             // kept in the backup.
             _Working = true;
 
-            _BackUpHelper.BackUp();
-            base.SaveDefaultExecute(null);
-
-            _Working = false;
+            try
+            {
+                _BackUpHelper.BackUp();
+                base.SaveDefaultExecute(null);
+            }
+            finally
+            {
+                _Working = false;
+            }
         }
 
         /// <summary>
