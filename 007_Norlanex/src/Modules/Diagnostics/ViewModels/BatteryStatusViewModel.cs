@@ -82,7 +82,10 @@ namespace Norlanex.Modules.Diagnostics.ViewModels
         /// </summary>
         private void AddPowerStatusToPowerStatusLog()
         {
-            PowerStatusLog.Add(Battery.PowerStatus);
+            lock (_PowerStatusLogLock)
+            {
+                PowerStatusLog.Add(Battery.PowerStatus);
+            }
             WriteToPowerStatusLog(Battery.PowerStatus);
         }
         private void Battery_PropertyChanged(object sender, PropertyChangedEventArgs e)
