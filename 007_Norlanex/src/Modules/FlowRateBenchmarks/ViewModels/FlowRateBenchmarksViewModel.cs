@@ -183,12 +183,11 @@ namespace Norlanex.Modules.FlowRateBenchmarks.ViewModels
                     return false;
                 }
 
-                if (!_BackUpHelper.Restore())
+                if (!_BackUpHelper.Restore() || !base.LoadDefaultFile())
                 {
                     this.OnFileLoaded();
                     return false;
                 }
-                base.LoadDefaultFile();
             }
 
             // Saving is only allowed after this point, so an empty collection cannot overwrite a
@@ -307,6 +306,12 @@ namespace Norlanex.Modules.FlowRateBenchmarks.ViewModels
             // Property names are matched by text: they must contain "Restrictor" and start with
             // the channel digit, for example a name starting "1" refilters channel 1.
             if (!e.PropertyName.Contains("Restrictor"))
+            {
+                return;
+            }
+
+            // The views do not exist until a file has loaded; OnFileLoaded applies the filters then.
+            if (_CH1CollectionViewSource == null || _CH2CollectionViewSource == null)
             {
                 return;
             }
