@@ -107,7 +107,7 @@ namespace Norlanex.Modules.LeakTest.Process.Steps
         {
             // The count is raised when an attempt starts, so this becomes true only after a fifth
             // attempt has run and failed.
-            if (_EvacuationAttempts > 4)
+            if (_EvacuationAttempts > 4 && !_IsEvacuationStarted)
             {
                 return true;
             }
