@@ -118,8 +118,9 @@ namespace Norlanex.Modules.LeakTest.ViewModels
 		{
 			var result = base.LoadDefaultFile();
 
-			// On a failed load the backup is restored if present; the result stays false even
-			// after a restore, but the load counts as done and saving is allowed.
+			// On a failed load the backup is restored and loaded if present; the result stays false even
+			// after a good restore, but the load counts as done and saving is allowed. If the restored
+			// file does not load either, saving stays refused.
 			if (!result)
 			{
 				if (! _BackUpHelper.DoesBackUpExist)
@@ -127,11 +128,10 @@ namespace Norlanex.Modules.LeakTest.ViewModels
 					return false;
 				}
 
-				if (!_BackUpHelper.Restore())
+				if (!_BackUpHelper.Restore() || !base.LoadDefaultFile())
 				{
 					return false;
 				}
-				base.LoadDefaultFile();
 			}
 
 			_IsInitialLoadDone = true;
