@@ -577,10 +577,10 @@ namespace Norlanex.Modules.PositionSensorCalibration.Models
         {
             var duration = EndTime - StartTime;
 
-            var successString = "Calibration Successful";
+            var successString = IsCalibrationSuccessful ? "Calibration Successful" : IsCalibrationDone ? "Calibration Failed" : "Calibration Aborted";
 
             var durationString = $"{duration.Hours.ToString()} hr {duration.Minutes.ToString()} min {duration.Seconds.ToString()} sec";
-            // Always reports success text whatever the outcome; an unset psid average prints as
+            // Reports success, failure or an aborted run; an unset psid average prints as
             // 0.000.
             return $"{DisplayName} {successString} - Avg. Psid: {VerificationPsidAverage.GetValueOrDefault().ToString("N3")} Start: {StartTime.ToString()} End: {EndTime.ToString()} Duration: {durationString} Start Gain: {StartGain.ToString()} End Gain: {EndGain.ToString()} Start Zero: {StartZero.ToString()} End Zero: {EndZero.ToString()}";
         }
