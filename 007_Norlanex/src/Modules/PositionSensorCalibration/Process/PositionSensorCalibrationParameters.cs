@@ -56,14 +56,18 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process
         /// </summary>
         internal void AddEntryToLog(string text)
         {
-            if (_CalibrationLog.Count()>=15)
+            // The process registers the log's SyncRoot as its lock for the WPF binding.
+            lock (((System.Collections.ICollection)_CalibrationLog).SyncRoot)
             {
-                _CalibrationLog.RemoveAt(_FirstItemIndex);
-                string firstItem = _CalibrationLog.FirstOrDefault();
-                if (firstItem != null)
-                    _FirstItemIndex = _CalibrationLog.IndexOf(firstItem);
+                if (_CalibrationLog.Count()>=15)
+                {
+                    _CalibrationLog.RemoveAt(_FirstItemIndex);
+                    string firstItem = _CalibrationLog.FirstOrDefault();
+                    if (firstItem != null)
+                        _FirstItemIndex = _CalibrationLog.IndexOf(firstItem);
+                }
+                _CalibrationLog.Add(text);
             }
-            _CalibrationLog.Add(text);
             // DateTime.Now.ToString() follows the current culture, so the timestamp format depends
             // on machine settings.
             string message = string.Format("{0} - {1}", DateTime.Now.ToString(), text);

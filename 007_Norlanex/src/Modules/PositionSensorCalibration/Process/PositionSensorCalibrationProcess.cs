@@ -25,7 +25,7 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process
         #region Private Fields
         private const int MAX_CALIBRATION_ATTEMPTS = 3;
         private readonly ObservableCollection<string> _CalibrationLog = new ObservableCollection<string>();
-        private readonly object _CalibrationLogLock = new object();
+        private readonly object _CalibrationLogLock;
         private readonly BelradorCommand _SaveUnicardCalibrationCommand;
         private readonly object _FileWriteLock = new object();
         private readonly string _LogPath = Paths.Current.Logs + "PositionSensorCalibrationLog.txt";
@@ -42,6 +42,8 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process
 
             PositionSensorCalibrationItems = new ReadOnlyObservableCollection<PositionSensorCalibrationItem>(_PositionSensorCalibrationItems);
             CalibrationLog = new ReadOnlyObservableCollection<string>(_CalibrationLog);
+            // The parameters write to the same log, so the lock is the collection's own SyncRoot.
+            _CalibrationLogLock = ((System.Collections.ICollection)_CalibrationLog).SyncRoot;
             // Lets WPF bindings observe the log while entries are added from the process thread.
             // Writers of _CalibrationLog are expected to hold _CalibrationLogLock.
             BindingOperations.EnableCollectionSynchronization(CalibrationLog, _CalibrationLogLock);
@@ -54,7 +56,10 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process
             // The same timestamped text goes to the screen log and the file, while the status
             // shows the text without the timestamp.
             var msg = $"{DateTime.Now.ToString()} - {text}";
-            _CalibrationLog.Add(msg);
+            lock (_CalibrationLogLock)
+            {
+                _CalibrationLog.Add(msg);
+            }
             WriteToCalibrationLog(msg);
             SetStatus(text);
         }
