@@ -71,7 +71,7 @@ namespace Norlanex.Modules.PositionSensorCalibration.Process.Steps
         {
             // Checked before starting a new attempt: attempts 1 to 5 run, and a sixth start throws
             // instead.
-            if (GetIsMaxAttemptsExceeded())
+            if (!_IsEvacuationStarted && GetIsMaxAttemptsExceeded())
                 throw new Exception(
                     $"Could not evacuate manifold to target of {20.ToString()} inHg\rPlease change to a new vacuum source");
 
