@@ -137,6 +137,8 @@ namespace Norlanex.Modules.Sampling.Process
             // the system log item.
             _SystemLogItem.LastSampleRunType = runType;
 
+            try
+            {
             switch (runType)
             {
                 case SampleRunType.Sequence:
@@ -185,7 +187,11 @@ namespace Norlanex.Modules.Sampling.Process
                     break;
             }
 
-            CleanUp();
+            }
+            finally
+            {
+                CleanUp();
+            }
             return true;
         }
 
