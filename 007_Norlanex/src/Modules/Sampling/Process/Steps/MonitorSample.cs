@@ -151,13 +151,13 @@ namespace Norlanex.Modules.Sampling.Process.Steps
             var isDurationElapsed = GetHasSampleDurationElapsed();
             var abortSample = isMaxPsiaReached || isDurationElapsed;
 
-            Parameters.IsAdjustmentNeeded = GetIsAdjustmentNeeded();
+            Parameters.IsAdjustmentNeeded = GetIsAdjustmentNeeded() && !abortSample;
             // Either outcome is final for this step: the timer stops and pressure updates end
             // after this tick.
             var isInFinalState = Parameters.IsAdjustmentNeeded || abortSample;
 
-            // Ending the sample comes before any adjustment, so the zero setpoint goes out before
-            // a new adjusted setpoint on the same tick.
+            // Ending the sample takes the place of any adjustment, so no new adjusted setpoint
+            // follows the zero setpoint on the same tick.
             if (abortSample)
             {
                 EndSample(isMaxPsiaReached);
