@@ -42,6 +42,7 @@ namespace Norlanex.Modules.StepLog.ViewModels
         private readonly IEventAggregator _EventAggregator;
         private bool _IsPublishEnabled;
         private bool _Working;
+        private readonly object _SaveLock = new object();
         private bool _Disposed;
         private bool _IsInitialLoadDone;
         #endregion Fileds
@@ -110,9 +111,9 @@ namespace Norlanex.Modules.StepLog.ViewModels
         }
 
         /// <summary>
-        /// If the default file fails to load, the backup is restored. Initial load then counts as
-        /// done, but the return value still reflects only the default file. With no backup, or a
-        /// failed restore, saving stays disabled.
+        /// If the default file fails to load, the backup is restored and loaded. Initial load then
+        /// counts as done, but the return value still reflects only the default file. With no
+        /// backup, or a restore that fails or does not load, saving stays disabled.
         /// </summary>
         public override bool LoadDefaultFile()
         {
@@ -121,11 +122,10 @@ namespace Norlanex.Modules.StepLog.ViewModels
             {
                 if (_BackUpHelper.DoesBackUpExist)
                 {
-                    if (!_BackUpHelper.Restore())
+                    if (!_BackUpHelper.Restore() || !base.LoadDefaultFile())
                     {
                         return false;
                     }
-                    base.LoadDefaultFile();
                 }
                 else
                 {
@@ -210,18 +210,26 @@ namespace Norlanex.Modules.StepLog.ViewModels
             if (!_IsInitialLoadDone)
                 return;
 
-            // Guards against a save starting while another one is still running.
-            if (_Working)
-                return;
+            lock (_SaveLock)
+            {
+                // Guards against a save starting while another one is still running.
+                if (_Working)
+                    return;
 
-            _Working = true;
+                _Working = true;
 
-            // The backup is taken before the save overwrites the default file.
-            _BackUpHelper.BackUp();
+                try
+                {
+                    // The backup is taken before the save overwrites the default file.
+                    _BackUpHelper.BackUp();
 
-            base.SaveDefaultExecute(null);
-
-            _Working = false;
+                    base.SaveDefaultExecute(null);
+                }
+                finally
+                {
+                    _Working = false;
+                }
+            }
         }
 
         private void SaveFileAndUpdateTimeStamp(Channel channel)
