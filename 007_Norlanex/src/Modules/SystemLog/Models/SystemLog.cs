@@ -40,6 +40,8 @@ namespace Norlanex.Modules.SystemLog.Models
             CH1SystemLog = other.CH1SystemLog.ShallowClone();
             CH2SystemLog = other.CH2SystemLog.ShallowClone();
             IntakePumpAmbientVoltage = other.IntakePumpAmbientVoltage;
+            LastReBootTime = other.LastReBootTime;
+            ReBootTime = other.ReBootTime;
         }
 
         #endregion Constructors
