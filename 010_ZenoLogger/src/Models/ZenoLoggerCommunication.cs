@@ -438,8 +438,8 @@ namespace ZenoLogger.Models
         }
 
         /// <summary>
-        /// The timer starts only if the first Connect succeeds. Without an open port here, polling
-        /// and reconnecting never run.
+        /// The timer starts for any comport above 0, so a port that is absent here is reconnected
+        /// on later ticks.
         /// </summary>
         private void Initialize()
         {
@@ -450,7 +450,7 @@ namespace ZenoLogger.Models
             SubscribeToZenoLoggerCommandFinished();
             try
             {
-                if (_SerialPort != null && _SerialPort.IsOpen)
+                if (_SerialPort != null && Comport > 0)
                 {
                     // Period of 4000 ms with a zero first delay, so the first poll runs at once.
                     _Tmr = new Timer(MainRunTime, new AutoResetEvent(false), 0, COMMUNICATION_INTERVAL_MS);
@@ -517,11 +517,12 @@ namespace ZenoLogger.Models
             bool isCommandValid = command != ZenoLoggerCommand.Unknown;
             var commandParameters = GetCommandParameters(inputString);
 
-            // The command is raised even when the checksum or the command is invalid, so
-            // subscribers must check for themselves.
-            RaiseDataLoggerCommandReceived(command, commandParameters);
+            // The command is raised only when the checksum is valid; subscribers must still check
+            // the command for themselves.
+            if (isCheckSumValid)
+                RaiseDataLoggerCommandReceived(command, commandParameters);
             // For async commands nothing is written now; the reply comes from the finished event.
-            if (command.GetRequiresAsyncResponse())
+            if (isCheckSumValid && command.GetRequiresAsyncResponse())
                 return null;
             var responseType = GetResponseType(isCheckSumValid, isCommandValid);
             var outputString = CreateOutputString(responseType, inputString, commandString);
