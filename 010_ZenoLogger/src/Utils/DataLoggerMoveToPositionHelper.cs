@@ -147,8 +147,9 @@ namespace ZenoLogger.Utils
       if ( channelParameter != _Filter )
         return;
 
-      // Get port position parameter
-      string portPosParameter = DataLoggerCommandParser.GetPortPositionParameter( e.Parameters, POSITION_INDEX );
+      // Get port position parameter; a command carrying only the channel has none and is refused below.
+      bool hasPortPosParameter = e.Parameters.Length > POSITION_INDEX;
+      string portPosParameter = hasPortPosParameter ? DataLoggerCommandParser.GetPortPositionParameter( e.Parameters, POSITION_INDEX ) : string.Empty;
 
       // Validate parameter
       bool isPortPosParameterValid = false;
@@ -169,8 +170,8 @@ namespace ZenoLogger.Utils
       {
         // Set status in diagnostics publishing
         _DiagnosticsData.StatusMessage = string.Format( "Request for channel {0} to move rotary valve received at {1}", channelParameter, DateTime.Now.ToString() );
-        // e.Parameters[1] throws if only the channel was sent.
-        _DiagnosticsData.ErrorMessage = string.Format( "Invalid position parameter value of {0}.  Port position must have a value from 0 to 16.", e.Parameters[ 1 ] );
+        // The position as sent is reported, empty if only the channel was sent.
+        _DiagnosticsData.ErrorMessage = string.Format( "Invalid position parameter value of {0}.  Port position must have a value from 0 to 16.", hasPortPosParameter ? e.Parameters[ POSITION_INDEX ] : string.Empty );
 
         // Invalid command
         return;
