@@ -74,7 +74,8 @@ namespace ZenoLogger.Utils
     private double GetSampleDurationMinutes( string[] parameters )
     {
       double value;
-      if ( double.TryParse( parameters[ DURATION_INDEX ], out value ) )
+      // A missing duration reads as 0 minutes, like an unparsable one.
+      if ( parameters.Length > DURATION_INDEX && double.TryParse( parameters[ DURATION_INDEX ], out value ) )
         return value;
 
       return 0;
@@ -128,15 +129,17 @@ namespace ZenoLogger.Utils
         return;
       }
 
-      string channelParameter = DataLoggerCommandParser.GetChannelParameter( e.Parameters, CHANNEL_INDEX );
+      // A command carrying only one parameter has no channel.
+      bool hasChannelParameter = e.Parameters.Length > CHANNEL_INDEX;
+      string channelParameter = hasChannelParameter ? DataLoggerCommandParser.GetChannelParameter( e.Parameters, CHANNEL_INDEX ) : string.Empty;
       // Unlike the other helpers, the channel is at index 1 here, after the flush duration.
       if ( !( channelParameter == "1" || channelParameter == "2" ) )
       {
         // Set status in diagnostics publishing
         _DiagnosticsData.StatusMessage = string.Format( "Request to start sample received at {0}", DateTime.Now.ToString() );
-        // With one parameter this indexing throws. A first-position channel would be read as the
-        // flush time.
-        _DiagnosticsData.ErrorMessage = string.Format( "Invalid channel parameter value of {0}.  Channel value must be 1 or 2.", e.Parameters[ 1 ] );
+        // The channel as sent is reported, empty if only one parameter was sent. A first-position
+        // channel would be read as the flush time.
+        _DiagnosticsData.ErrorMessage = string.Format( "Invalid channel parameter value of {0}.  Channel value must be 1 or 2.", hasChannelParameter ? e.Parameters[ CHANNEL_INDEX ] : string.Empty );
 
         // Invalid command
         return;
@@ -146,8 +149,9 @@ namespace ZenoLogger.Utils
       if ( channelParameter != _Filter )
         return;
 
-      // Set status in diagnostics publishing
-      _DiagnosticsData.StatusMessage = string.Format( "Request to start sample channel {0}, Duration {1} mins, Flush for {2} mins received at {3}", channelParameter, e.Parameters[ DURATION_INDEX ], e.Parameters[ FLUSH_INDEX ], DateTime.Now.ToString() );
+      // Set status in diagnostics publishing; a missing duration is shown empty and sampling then
+      // uses the channel's default duration.
+      _DiagnosticsData.StatusMessage = string.Format( "Request to start sample channel {0}, Duration {1} mins, Flush for {2} mins received at {3}", channelParameter, e.Parameters.Length > DURATION_INDEX ? e.Parameters[ DURATION_INDEX ] : string.Empty, e.Parameters[ FLUSH_INDEX ], DateTime.Now.ToString() );
       _DiagnosticsData.ErrorMessage = string.Empty;
 
       // Set sample parameters
