@@ -735,8 +735,8 @@ namespace Belrador.SL2.Controllers
 
         /// <summary>
         /// _Working skips a tick while the previous cycle is still running, so slow serial I/O does
-        /// not stack up overlapping Read and Write calls. The flag is not reset if Communicate
-        /// throws.
+        /// not stack up overlapping Read and Write calls. If Communicate throws, the exception is
+        /// dropped, the flag is cleared and the next tick runs again.
         /// </summary>
         private void MainRunTime(object state)
         {
@@ -748,8 +748,17 @@ namespace Belrador.SL2.Controllers
             else
             {
                 _Working = true;
-                Communicate();
-                _Working = false;
+                try
+                {
+                    Communicate();
+                }
+                catch (Exception)
+                {
+                }
+                finally
+                {
+                    _Working = false;
+                }
             }
         }
 
