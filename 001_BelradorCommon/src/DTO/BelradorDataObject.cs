@@ -130,9 +130,9 @@ namespace Belrador.Common.DTO
 
             if (ReferenceEquals(this, other)) { return true; }
 
-            // Equality follows GetHashCode, so it depends only on Name, Value, Type and Version.
+            // Equality uses the fields GetHashCode uses: Name, Value, Type and Version.
             // LastChanged and TempValue play no part.
-            return this.GetHashCode() == other.GetHashCode();
+            return Name == other.Name && object.Equals(Value, other.Value) && Type == other.Type && Version == other.Version;
         }
         public bool Equals(BelradorDataObject<T> other)
         {
@@ -140,7 +140,7 @@ namespace Belrador.Common.DTO
 
             if (ReferenceEquals(this, other)) { return true; }
 
-            return this.GetHashCode() == other.GetHashCode();
+            return Name == other.Name && object.Equals(Value, other.Value) && Type == other.Type && Version == other.Version;
         }
         public override bool Equals(object obj)
         {
