@@ -545,8 +545,8 @@ namespace Belrador.MVVM.Utils.FileHandler
 
         /// <summary>
         /// Returns the one-based position of the selected extension in the filter, or 1 when
-        /// nothing is selected or nothing matches. The key comparison is case-sensitive against the
-        /// upper-cased selection, so only upper-case keys can match.
+        /// nothing is selected or nothing matches. The key is compared with the selection ignoring
+        /// case.
         /// </summary>
         private int GetExtensionIndex()
         {
@@ -557,7 +557,7 @@ namespace Belrador.MVVM.Utils.FileHandler
                 foreach (var entry in _Extensions)
                 {
                     index++;
-                    if (entry.Key.Equals(SelectedFileExt.ToUpper()))
+                    if (entry.Key.Equals(SelectedFileExt, StringComparison.OrdinalIgnoreCase))
                     {
                         return index;
                     }
@@ -568,9 +568,9 @@ namespace Belrador.MVVM.Utils.FileHandler
         }
 
         /// <summary>
-        /// Takes the text after the last dot. If any label contains a dot, it takes the last two
-        /// segments instead, so "a.b.tar.gz" gives "tar.gz". A name with no dot yields the whole
-        /// name.
+        /// Takes the text after the last dot of the file name. If any label contains a dot and the
+        /// name has two dots or more, it takes the last two segments instead, so "a.b.tar.gz" gives
+        /// "tar.gz". A name with no dot yields the whole name.
         /// </summary>
         private bool GetSelectedFileExtFromDialogFileName(string fileName)
         {
@@ -581,7 +581,7 @@ namespace Belrador.MVVM.Utils.FileHandler
 
             string fileExt = string.Empty;
 
-            string[] strings = fileName.Split('.');
+            string[] strings = System.IO.Path.GetFileName(fileName).Split('.');
             int length = strings.Length;
 
             if(length <= 0)
@@ -604,7 +604,7 @@ namespace Belrador.MVVM.Utils.FileHandler
             fileExt = strings[length - 1];
 
             //Two Extension Strategy
-            if (isTwoLevelExtensionRequired && length > 1)
+            if (isTwoLevelExtensionRequired && length > 2)
             {
                 fileExt = $"{strings[length-2]}.{fileExt}";
             }

@@ -1266,7 +1266,7 @@ namespace Belrador.MVVM.ViewModels.Base
         private int GetExtensionIndex()
         {
             // Returns the 1-based position that FileDialog.FilterIndex expects, or 1 when no key
-            // matches. Keys are compared with SelectedFileExt in upper case: with keys "CFG" and
+            // matches. Keys are compared with SelectedFileExt ignoring case: with keys "CFG" and
             // "XML" and SelectedFileExt "xml", the result is 2.
             int index = 0;
 
@@ -1274,7 +1274,7 @@ namespace Belrador.MVVM.ViewModels.Base
             {
                 index++;
 
-                if (export.Key.Equals(SelectedFileExt.ToUpper()))
+                if (export.Key.Equals(SelectedFileExt, StringComparison.OrdinalIgnoreCase))
                 {
                     return index;
                 }
@@ -1332,14 +1332,14 @@ namespace Belrador.MVVM.ViewModels.Base
         private bool GetSelectedFileExtFromDialogFileName(string fileName)
         {
             // "C:\Data\a.cfg" gives "cfg". When any export format description, not key, contains a
-            // period, the last two segments are joined, so "a.tar.gz" gives "tar.gz".
+            // period, the last two segments of the file name are joined, so "a.tar.gz" gives "tar.gz".
             if (string.IsNullOrWhiteSpace(fileName))
             {
                 return false;
             }
 
             string fileExt = string.Empty;
-            var extensionParts = fileName.Split('.');
+            var extensionParts = System.IO.Path.GetFileName(fileName).Split('.');
             int partsLength = extensionParts.Length;
 
             if (partsLength <= 0)
@@ -1360,7 +1360,7 @@ namespace Belrador.MVVM.ViewModels.Base
             fileExt = extensionParts[partsLength - 1];
 
             if (extHasPeriods
-                && partsLength > 1)
+                && partsLength > 2)
             {
                 fileExt = $"{extensionParts[partsLength - 2]}.{fileExt}";
             }
