@@ -105,7 +105,7 @@ namespace Belrador.MVVM.Utils.Serialization
                 // The outer try covers opening the file, so a locked or unreadable file sets
                 // WasStreamWriterError. The inner try covers only the XML step and sets
                 // WasXmlSerializerError.
-                using (FileStream fileStream = new FileStream(path, FileMode.Open))
+                using (FileStream fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     try
                     {
@@ -141,9 +141,8 @@ namespace Belrador.MVVM.Utils.Serialization
         }
 
         /// <summary>
-        /// Uses the same two-stage error split as Deserialize. StreamWriter creates or overwrites
-        /// the file at path, so a failure during serialization can leave that file truncated or
-        /// partly written.
+        /// Uses the same two-stage error split as Deserialize. The model is serialized in memory
+        /// first, so a failure during serialization leaves the file at path as it was.
         /// </summary>
         public SerializeResult Serialize(string path, TModel model)
         {
@@ -154,12 +153,14 @@ namespace Belrador.MVVM.Utils.Serialization
 
             try
             {
-                using (StreamWriter streamWriter = new StreamWriter(path))
+                byte[] serializedBytes = null;
+                using (StreamWriter streamWriter = new StreamWriter(new MemoryStream()))
                 {
                     try
                     {
                         GetSerializer().Serialize(streamWriter, model);
-                        wasSuccessful = true;
+                        streamWriter.Flush();
+                        serializedBytes = ((MemoryStream)streamWriter.BaseStream).ToArray();
                     }
                     catch (Exception exception)
                     {
@@ -169,6 +170,12 @@ namespace Belrador.MVVM.Utils.Serialization
                         Trace.WriteLine(errorMessage);
                         Trace.WriteLine(exception.StackTrace);
                     }
+                }
+
+                if (serializedBytes != null)
+                {
+                    File.WriteAllBytes(path, serializedBytes);
+                    wasSuccessful = true;
                 }
             }
             catch (Exception exception)
