@@ -68,8 +68,7 @@ namespace Norlanex.Modules.Sequence.ViewModels
             if (!success)
             {
                 if (!_BackUpHelper.DoesBackUpExist) return false;
-                if (!_BackUpHelper.Restore()) return false;
-                base.LoadDefaultFile();
+                if (!_BackUpHelper.Restore() || !base.LoadDefaultFile()) return false;
             }
 
             _IsInitialLoadDone = true;

@@ -157,8 +157,7 @@ namespace Norlanex.Modules.SystemLog.ViewModels
                 // Anything wrong and outta here (false)
                 if (_BackUpHelper.DoesBackUpExist == false) return false;
                 // Anything wrong and outta here (false)
-                if (_BackUpHelper.Restore() == false) return false;
-                base.LoadDefaultFile();
+                if (_BackUpHelper.Restore() == false || base.LoadDefaultFile() == false) return false;
             }
 
             _IsInitialLoadDone = true;
