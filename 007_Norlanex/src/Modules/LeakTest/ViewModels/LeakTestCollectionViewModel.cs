@@ -21,6 +21,7 @@ namespace Norlanex.Modules.LeakTest.ViewModels
 
 		private readonly object _Lock = new object();
 		private bool _Working;
+		private readonly object _SaveLock = new object();
 
 		
 		public LeakTestCollectionViewModel()
@@ -69,19 +70,27 @@ namespace Norlanex.Modules.LeakTest.ViewModels
 				return;
 			}
 
-			// Re-entrant calls return at once while a save is running.
-			if (_Working)
+			lock (_SaveLock)
 			{
-				return;
+				// Re-entrant calls return at once while a save is running.
+				if (_Working)
+				{
+					return;
+				}
+
+				_Working = true;
+
+				try
+				{
+					// The current file is backed up before the default file is written over it.
+					_BackUpHelper.BackUp();
+					SaveDefaultExecute(null);
+				}
+				finally
+				{
+					_Working = false;
+				}
 			}
-
-			_Working = true;
-
-			// The current file is backed up before the default file is written over it.
-			_BackUpHelper.BackUp();
-			SaveDefaultExecute(null);
-
-			_Working = false;
 		}
 
 		protected override void OnCollectionChanged(

@@ -28,6 +28,7 @@ namespace Norlanex.Modules.SystemLog.ViewModels
         private SystemLogPublishControl _SystemLogPublishControl;
         private SystemLogSub _SystemLogSub;
         private bool _Working;
+        private readonly object _SaveLock = new object();
         #region IDisposable Support
 
         private bool _Disposed;
@@ -110,7 +111,7 @@ namespace Norlanex.Modules.SystemLog.ViewModels
         }
 
         /// <summary>
-        /// Copies both channel items and the intake pump voltage; the reboot times are not copied.
+        /// Copies both channel items, the intake pump voltage and the reboot times.
         /// </summary>
         public Models.SystemLog ShallowCloneOfUnderLyingModel()
         {
@@ -195,20 +196,28 @@ namespace Norlanex.Modules.SystemLog.ViewModels
                 return;
             }
 
-            if (_Working)
+            lock (_SaveLock)
             {
-                return;
+                if (_Working)
+                {
+                    return;
+                }
+
+                _Working = true;
+
+                try
+                {
+                    // The backup is taken before the default file is rewritten, so a failed save
+                    // leaves the previous copy to restore from.
+                    _BackUpHelper.BackUp();
+
+                    SaveDefaultExecute(null);
+                }
+                finally
+                {
+                    _Working = false;
+                }
             }
-
-            _Working = true;
-
-            // The backup is taken before the default file is rewritten, so a failed save leaves
-            // the previous copy to restore from.
-            _BackUpHelper.BackUp();
-
-            SaveDefaultExecute(null);
-
-            _Working = false;
         }
 
         private void Initialize()
