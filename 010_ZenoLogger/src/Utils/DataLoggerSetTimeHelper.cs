@@ -58,8 +58,8 @@ namespace ZenoLogger.Utils
       {
         // Set status in diagnostics publishing
         _DiagnosticsData.StatusMessage = string.Format( "Request to change time received at {0}", DateTime.Now.ToString() );
-        // This indexes the parameters directly and throws if fewer than two were given.
-        _DiagnosticsData.ErrorMessage = string.Format( "Attempt to Set Time to {0} {1} has failed", e.Parameters[ 0 ], e.Parameters[ 1 ] );
+        // The parameters are shown as sent; a missing date is shown empty.
+        _DiagnosticsData.ErrorMessage = string.Format( "Attempt to Set Time to {0} {1} has failed", e.Parameters[ 0 ], e.Parameters.Length > DATE_INDEX ? e.Parameters[ DATE_INDEX ] : string.Empty );
 
         // Invalid command
         return;
