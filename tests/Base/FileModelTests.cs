@@ -13,6 +13,10 @@ namespace Belrador.Tests.Base
         public int Count { get; set; }
     }
 
+    public class OtherFileModel : SampleFileModel
+    {
+    }
+
     public class FileModelTests : IDisposable
     {
         private readonly string _Folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
@@ -47,9 +51,17 @@ namespace Belrador.Tests.Base
             var path = Path.Combine(_Folder, "Broken.Config");
             File.WriteAllText(path, "<SampleFileModel><SiteName>");
 
-            var result = new BelradorFileSerializationHelper<SampleFileModel>().Deserialize(path);
+            var helper = new BelradorFileSerializationHelper<SampleFileModel>();
+            var result = helper.Deserialize(path);
             Assert.False(result.WasSuccessful);
             Assert.True(result.WasXmlSerializerError);
+
+            // A save that fails while serializing (a type the serializer does not know) leaves the
+            // saved file as it was.
+            var saved = Path.Combine(_Folder, "Default.Config");
+            Assert.True(helper.Serialize(saved, new SampleFileModel { SiteName = "North" }).WasSuccessful);
+            Assert.True(helper.Serialize(saved, new OtherFileModel()).WasXmlSerializerError);
+            Assert.Equal("North", helper.Deserialize(saved).DeserializedModel.SiteName);
 
             File.WriteAllText(path, string.Empty);
             Assert.False(new FileBackUpHelper(path).BackUp());

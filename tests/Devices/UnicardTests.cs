@@ -71,6 +71,14 @@ namespace Belrador.Tests.Devices
         public void InverseGCReady(bool value) => SetInverseGCReady(value);
         public void MposBits(bool value) => SetIsMPOSBitsEnabled(value);
 
+        /// <summary>Stands in for the board's read and write when set.</summary>
+        public Action OnCommunicate { get; set; }
+
+        protected override void Communicate()
+        {
+            if (OnCommunicate == null) { base.Communicate(); } else { OnCommunicate(); }
+        }
+
         /// <summary>Configures an encoder channel as 007's Instrument1900 does.</summary>
         public void Encoder(string name)
         {
@@ -152,6 +160,21 @@ namespace Belrador.Tests.Devices
                 // heaters stay off until a frame has arrived; 13 is sent as 12
                 Assert.Equal(0, first[13]);
                 Assert.Equal(new byte[] { 7, 12, 200, 0, 0, 0, 0, 143, 126, 237, 0, 0, 0, 200, 255, 13 }, second);
+            }
+        }
+
+        [Fact]
+        public void ATickWhoseBoardReadThrowsLeavesTheNextTickToRun()
+        {
+            using (var board = new Bench(_Folder))
+            {
+                var ticks = 0;
+                board.OnCommunicate = () => { ticks++; throw new IOException("port gone"); };
+                var tick = typeof(UnicardController).GetMethod("MainRunTime", BindingFlags.Instance | BindingFlags.NonPublic);
+
+                tick.Invoke(board, new object[] { new System.Threading.AutoResetEvent(false) });
+                tick.Invoke(board, new object[] { new System.Threading.AutoResetEvent(false) });
+                Assert.Equal(2, ticks);
             }
         }
 

@@ -124,6 +124,12 @@ namespace Belrador.Tests.Modules
             Assert.True(process.StartCommand.CanExecute(null));
             Assert.False(process.StopCommand.CanExecute(null));
             Assert.False(process.ContinueCommand.CanExecute(null));
+
+            // Started again, the new run's steps run: the step stopped last time blocks no more.
+            completed.Reset();
+            process.StartCommand.Execute(new[] { new CountStep(publisher, "S6", 1) });
+            Assert.True(completed.Wait(5000));
+            Assert.Equal(new[] { true }, process.Results);
         }
 
         [Fact]
