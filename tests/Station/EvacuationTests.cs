@@ -45,6 +45,18 @@ namespace Belrador.Tests.Station
                 Assert.Equal("Evacuation Finished", sensorLog.Last());
                 var file = Directory.GetFiles(folder, "*PositionSensorCalibrationLog.txt", SearchOption.AllDirectories).Single();
                 Assert.EndsWith("Evacuation Finished", File.ReadAllLines(file).Last());
+
+                // After four failed attempts the fifth still runs until the vacuum comes.
+                var fifth = R.New("Modules.PositionSensorCalibration.Process.Steps.EvacuatePosition", core, calibration);
+                R.Set(fifth, "_EvacuationAttempts", 4);
+                station.SetPsia(Channel.One, Station.ATMOSPHERE);
+                station.FP1.Refresh();
+                var run = Task.Run(() => ((TimerBase)fifth).DoWork());
+                Assert.True(SpinWait.SpinUntil(() => R.Get<bool>(fifth, "_IsEvacuationStarted"), 2000));
+                Thread.Sleep(1500);
+                station.SetPsia(Channel.One, Station.ATMOSPHERE - 10.5);
+                Assert.True(SpinWait.SpinUntil(() => { station.FP1.Refresh(); return run.IsCompleted; }, 5000));
+                Assert.True(run.Result);
             }
             finally
             {
