@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using BelradorFP.Enums;
 using BelradorFP.Modules.RX63N;
 using Norlanex.Infrastructure.Enums;
@@ -93,6 +94,24 @@ namespace Belrador.Tests.Station
             benchmarks.RemoveAll(q => q.FlowRate == 0);
             Assert.Equal(2000, Project(station, benchmarks, 10));
             Assert.Null(Project(station, new List<FlowRateBenchmarkItem>(), 10));
+        }
+
+        [Fact]
+        public void TheBenchmarkRunMeasuresFromTheHighestPositionDownAndEndsWhenAllAreMeasured()
+        {
+            // MoveToNextFlowRateBenchMark's next target (step and parameters allocated bare: the
+            // parameters' constructor needs WPF); 0 ends the loop while the flow still runs.
+            var parameters = FormatterServices.GetUninitializedObject(R.T("Modules.CS1200Calibration.Process.Parameters.CS1200CalibrationParameters"));
+            var step = FormatterServices.GetUninitializedObject(R.T("Modules.CS1200Calibration.Process.Steps.MoveToNextFlowRateBenchMark"));
+            var measured = new Dictionary<int, bool> { { 2000, false }, { 4000, false } };
+            R.Set(parameters, "IsBenchmarkMeasuredByPosition", measured);
+            R.Set(step, "Parameters", parameters);
+
+            Assert.Equal(4000, R.Call(step, "PullNextBenchMarkTargetPosition"));
+            measured[4000] = true;
+            Assert.Equal(2000, R.Call(step, "PullNextBenchMarkTargetPosition"));
+            measured[2000] = true;
+            Assert.Equal(0, R.Call(step, "PullNextBenchMarkTargetPosition"));
         }
 
         private static List<FlowRateBenchmarkItem> Benchmarks()

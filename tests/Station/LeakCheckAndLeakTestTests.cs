@@ -180,6 +180,9 @@ namespace Belrador.Tests.Station
             Record.Exception(() => R.Call(process, "PerformPositionSensorCalibrationWithCalibrationTool", parameters));
             Assert.Equal(new object[] { ChannelPosition.Three, "3", "Starting Calibration of Position 3 Sensor" },
                 new object[] { R.Get(parameters, "Position"), R.Get(parameters, "RotaryValveTargetPosition"), log.Last() });
+
+            // The sensor's summary line tells a run that stopped before its end from a successful one.
+            Assert.StartsWith("Position 3 Calibration Aborted - ", item.ToString());
         }
 
         /// <summary>
