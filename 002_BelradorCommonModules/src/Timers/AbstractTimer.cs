@@ -17,7 +17,7 @@ namespace Belrador.Common.Modules.Timers
         /// Re-entry guard. While one elapsed handler is running, further elapsed events that fire
         /// on other pool threads return at once.
         /// </summary>
-        private bool _rp;
+        private bool _IsTickRunning;
         private Timer _Tmr;
         private bool _Disposed;
 
@@ -227,7 +227,7 @@ namespace Belrador.Common.Modules.Timers
         protected virtual void OnErrorThrown(Exception ex)
         {
             // This escapes from TickWrapper into the timer's elapsed handler, which stops the timer,
-            // sets IsErrored and clears _rp before passing it on.
+            // sets IsErrored and clears _IsTickRunning before passing it on.
             throw new Exception($@"{GetType().Name}", ex);
         }
 
@@ -276,9 +276,9 @@ namespace Belrador.Common.Modules.Timers
         private void Tmr_Elapsed(object sender, ElapsedEventArgs e)
         {
             // This check-then-set is not atomic, so two pool threads can still both pass it.
-            if (_rp) { return; }
+            if (_IsTickRunning) { return; }
 
-            _rp = true;
+            _IsTickRunning = true;
 
             IsTimerRunning = true;
 
@@ -287,7 +287,7 @@ namespace Belrador.Common.Modules.Timers
             if (IsSkipped || IsStopped)
             {
                 Tmr.Stop();
-                _rp = false;
+                _IsTickRunning = false;
                 IsTimerRunning = false;
                 return;
             }
@@ -301,7 +301,7 @@ namespace Belrador.Common.Modules.Timers
                 Tmr.Stop();
                 IsErrored = true;
                 IsTimerRunning = false;
-                _rp = false;
+                _IsTickRunning = false;
                 throw;
             }
 
@@ -314,14 +314,14 @@ namespace Belrador.Common.Modules.Timers
                 if (DateTime.Now.Subtract(TimerStartTime).TotalMinutes >= TimeOutMinutes)
                 {
                     Tmr.Stop();
-                    _rp = false;
+                    _IsTickRunning = false;
                     IsTimerRunning = false;
                     IsTimedOut = true;
                     return;
                 }
             }
 
-            _rp = false;
+            _IsTickRunning = false;
         }
 
         #endregion EventHandlers
