@@ -19,8 +19,8 @@ namespace Belrador.Common.Modules.StepStatus.ViewModels
         /// Each column is a separate StepCollectionViewModel, one fixed to column 0 and one to
         /// column 1. They fill from StepItemsAddedEvent, while this class handles StepChangedEvent.
         /// </summary>
-        private readonly StepCollectionViewModel _Vm1;
-        private readonly StepCollectionViewModel _Vm2;
+        private readonly StepCollectionViewModel _Column1ViewModel;
+        private readonly StepCollectionViewModel _Column2ViewModel;
         private bool _ShowColumn2;
 
         private bool _Disposed;
@@ -46,8 +46,8 @@ namespace Belrador.Common.Modules.StepStatus.ViewModels
         {
             // The columns are built before the design-time return, so Column1 and Column2 are
             // never null.
-            _Vm1 = new StepCollectionViewModel(eventAggregator, 0);
-            _Vm2 = new StepCollectionViewModel(eventAggregator, 1);
+            _Column1ViewModel = new StepCollectionViewModel(eventAggregator, 0);
+            _Column2ViewModel = new StepCollectionViewModel(eventAggregator, 1);
 
             if (IsDesignTime) { return; }
 
@@ -85,8 +85,8 @@ namespace Belrador.Common.Modules.StepStatus.ViewModels
         {
             // Each column uses the same process name and group filters as this view model, so it
             // only takes items published for that process.
-            _Vm1 = new StepCollectionViewModel(eventAggregator, processName, useProcessName, processGroup, useProcessGroup, 0);
-            _Vm2 = new StepCollectionViewModel(eventAggregator, processName, useProcessName, processGroup, useProcessGroup, 1);
+            _Column1ViewModel = new StepCollectionViewModel(eventAggregator, processName, useProcessName, processGroup, useProcessGroup, 0);
+            _Column2ViewModel = new StepCollectionViewModel(eventAggregator, processName, useProcessName, processGroup, useProcessGroup, 1);
 
             SubscribeToEventAggregator(ThreadOption.BackgroundThread);
 
@@ -121,7 +121,7 @@ namespace Belrador.Common.Modules.StepStatus.ViewModels
         {
             // This returns the child's live collection, not a copy, so bindings follow each
             // replace.
-            get { return _Vm1.Collection; }
+            get { return _Column1ViewModel.Collection; }
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace Belrador.Common.Modules.StepStatus.ViewModels
         /// <value>The column2.</value>
         public ObservableCollection<StepItem> Column2
         {
-            get { return _Vm2.Collection; }
+            get { return _Column2ViewModel.Collection; }
         }
 
         #endregion Methods
@@ -149,9 +149,9 @@ namespace Belrador.Common.Modules.StepStatus.ViewModels
                 {
                     //dispose managed resources
 
-                    _Vm1?.Dispose();
+                    _Column1ViewModel?.Dispose();
                     // The columns are created here and disposed here, which clears their lists.
-                    _Vm2?.Dispose();
+                    _Column2ViewModel?.Dispose();
                 }
 
                 //dispose unmanaged resources
