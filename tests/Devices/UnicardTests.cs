@@ -27,7 +27,7 @@ namespace Belrador.Tests.Devices
         ICalibration<double> Trap { get; }
     }
 
-    /// <summary>An instrument's map as 007 writes one: logical names over board channels.</summary>
+    /// <summary>An instrument's map as Norlanex writes one: logical names over board channels.</summary>
     public sealed class BenchMap : MapBase, IBenchSignals
     {
         public override string CalibrationPath => null;
@@ -79,7 +79,7 @@ namespace Belrador.Tests.Devices
             if (OnCommunicate == null) { base.Communicate(); } else { OnCommunicate(); }
         }
 
-        /// <summary>Configures an encoder channel as 007's Instrument1900 does.</summary>
+        /// <summary>Configures an encoder channel as Norlanex's Instrument1900 does.</summary>
         public void Encoder(string name)
         {
             Voltage(name).SetValueMultiple(0.0012207);

@@ -22,7 +22,7 @@ using Xunit;
 namespace Belrador.Tests.FlowProfessor
 {
     /// <summary>
-    /// The BelradorFP helpers joined as 007 joins them.
+    /// The BelradorFP helpers joined as Norlanex joins them.
     /// </summary>
     public class FlowProfessorTests
     {
@@ -77,7 +77,7 @@ namespace Belrador.Tests.FlowProfessor
         public void FlowRateComesFromThePressureRiseOfTheVolume()
         {
             // 105 mL at 12 psia atmosphere rising 0.4 psi/min: 105 x 0.4 / 12 = 3.5 cc/min (at the
-            // measured atmosphere, as 007's FlowRateMonitor counts the volume filled).
+            // measured atmosphere, as Norlanex's FlowRateMonitor counts the volume filled).
             var calculator = new FlowRateCalculator(105, 12, 1.9, Path());
             var start = DateTimeOffset.UtcNow;
             var rates = Enumerable.Range(0, 15)

@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Belrador.Tests.Modules
 {
-    // A step as 007 writes them: Tick works and ends the step with StopTimer, an error is kept
+    // A step as Norlanex writes them: Tick works and ends the step with StopTimer, an error is kept
     // (StepBase.HandleError). With ticks below 1 it waits for skip, continue, stop or time-out.
     internal sealed class CountStep : TimerBase
     {
@@ -60,7 +60,7 @@ namespace Belrador.Tests.Modules
         }
     }
 
-    // A process as 007 writes them: PerformProcess runs its steps (here the start's parameter)
+    // A process as Norlanex writes them: PerformProcess runs its steps (here the start's parameter)
     // through PerformWork.
     internal sealed class CountProcess : ProcessBase
     {

@@ -3,7 +3,7 @@
 // board's state in memory: the pressure reading, atmosphere, gain, zero, motor position and busy
 // flag, and the valve. Once started it raises PressureUpdated and the communication event on its
 // communication interval, and only where its Comport is not 0. Compiled into BelradorFP by
-// 012_BelradorFP.csproj (FlowProfessorBase derives from it).
+// BelradorFP.csproj (FlowProfessorBase derives from it).
 using System;
 using System.Threading;
 using BelradorFP.Events.Communication;
