@@ -29,7 +29,7 @@ namespace Norlanex.Infrastructure.Models
             _FlowProfessorPower = flowProfessorPower;
 
             _FPPowerResetStopwatch.Start();
-            // Leaves the monitor with a fresh two-second delay and _IsMonitorEnabled true.
+            // Pauses the monitor for two seconds, unless StartMonitor enables it sooner.
             StopMonitor();
         }
 
@@ -144,12 +144,12 @@ namespace Norlanex.Infrastructure.Models
 
         internal void StartMonitor()
         {
-            _IsMonitorEnabled = false;
+            _IsMonitorEnabled = true;
         }
 
         internal void StopMonitor()
         {
-            _IsMonitorEnabled = true;
+            _IsMonitorEnabled = false;
 
             _MonitorEnabledDelay.Restart();
         }
