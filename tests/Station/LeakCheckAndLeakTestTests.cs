@@ -1,10 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
+using Belrador.Common.Modules.ApplicationStatus.Publishers;
 using Belrador.Common.Modules.Sequence.Enums;
 using Belrador.Common.Modules.Timers;
 using Belrador.MVVM.Models.Base;
@@ -118,10 +120,18 @@ namespace Belrador.Tests.Station
             R.Set(parameters, "LeakTestName", "Leak Test");
             R.Set(parameters, "LeakTestDurationMins", 0.02);
             R.Set(parameters, "TestStartTime", DateTime.Now);
+            var log = R.Get<ObservableCollection<string>>(parameters, "LeakTestLog");
             foreach (var position in expected.Keys)
             {
                 R.Set(parameters, "Position", position);
+                // While the log's view reads it under the lock it was given, the step's lines wait.
+                var lines = log.Count;
+                Monitor.Enter(((ICollection)log).SyncRoot);
                 var evacuation = Task.Run(() => ((TimerBase)R.New("Modules.LeakTest.Process.Steps.EvacuatePosition", core, parameters)).DoWork());
+                Thread.Sleep(200);
+                var waited = log.Count == lines;
+                Monitor.Exit(((ICollection)log).SyncRoot);
+                Assert.True(waited, "the step wrote to the log while its view read it");
                 Assert.True(Finished(evacuation), $"position {position} was not seen evacuated");
                 Assert.EndsWith($"Position {(int)position} Evacuation Finished", R.Get<ObservableCollection<string>>(parameters, "LeakTestLog").Last());
                 Assert.False(station.FP1.IsValveOpen);
@@ -142,6 +152,21 @@ namespace Belrador.Tests.Station
                     new object[] { Channel.One, position, expected[position], R.Get(parameters, "TestId"), "Leak Test", R.Get(parameters, "TestStartTime"), $"Position {(int)position}" },
                     new object[] { q.Channel, q.Position, q.Pressure, q.TestId, q.TestName, q.TestStartTime, q.SeriesName }));
             }
+        }
+
+        [Fact]
+        public void ALeakTestThatFailsKeepsItsErrorAsTheStatus()
+        {
+            // A channel core whose configuration is missing: the run's parameters can't be built.
+            var station = new Station(Station.NewFolder());
+            var publisher = station.Publisher(Channel.One, "LeakTestProcess");
+            var process = Uninitialized("Modules.LeakTest.Process.LeakTestProcess");
+            R.Set(process, "Core", station.Core(Channel.One));
+            R.Set(process, "ProcessStatusPublisher", publisher);
+
+            R.Call(process, "PerformProcess", new object[] { null });
+            Assert.NotEqual("Channel 1 Leak Test Completed", publisher.Status);
+            Assert.Equal(R.Get<Exception>(process, "Exception")?.Message, publisher.Status);
         }
 
         [Fact]

@@ -42,5 +42,16 @@ namespace Norlanex.Modules.LeakTest.Process
 		internal string LeakTestName { get; set; }
 		internal DateTime TestStartTime { get; set; }
 		internal ObservableCollection<string> LeakTestLog { get; set; }
+
+		/// <summary>
+		/// Adds a line under the log's SyncRoot, the lock the log's view reads it under.
+		/// </summary>
+		internal void AddEntryToLeakTestLog(string entry)
+		{
+			lock (((System.Collections.ICollection)LeakTestLog).SyncRoot)
+			{
+				LeakTestLog.Add(entry);
+			}
+		}
 	}
 }

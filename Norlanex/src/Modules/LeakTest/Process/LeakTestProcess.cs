@@ -33,7 +33,7 @@ namespace Norlanex.Modules.LeakTest.Process
         private readonly string _LogPath = Paths.Current.Logs + "LeakTestLog.txt";
         private readonly LeakTestCollectionViewModel _LeakTestCollectionViewModel;
         private readonly ObservableCollection<string> _LeakTestLog = new ObservableCollection<string>();
-        private readonly object _LeakTestLogLock = new object();
+        private readonly object _LeakTestLogLock;
         /// <summary>
         /// Owned by the caller and filled here in the constructor; the read-only wrapper below
         /// exposes the same instance, so items added later still show up.
@@ -59,6 +59,8 @@ namespace Norlanex.Modules.LeakTest.Process
 
             LeakTestSelectionItems = new ReadOnlyObservableCollection<LeakTestSelectionItem>(_LeakTestSelectionItems);
             LeakTestLog = new ReadOnlyObservableCollection<string>(_LeakTestLog);
+            // The parameters write to the same log, so the lock is the collection's own SyncRoot.
+            _LeakTestLogLock = ((System.Collections.ICollection)_LeakTestLog).SyncRoot;
 
             // Lets WPF bindings read the log while steps append to it from other threads; anything
             // that writes to the log must take _LeakTestLogLock for this to hold.
@@ -244,12 +246,13 @@ namespace Norlanex.Modules.LeakTest.Process
         protected override void CleanUp()
         {
             base.CleanUp();
-            SetStatus($"Channel {ChannelName} Leak Test Completed");
+            // A run that failed, in a step or here, shows its error instead.
+            SetStatus(Exception == null ? $"Channel {ChannelName} Leak Test Completed" : Exception.Message);
         }
 
         /// <summary>
-        /// Always returns true. Any exception is turned into a status message, and CleanUp runs on
-        /// both the success and failure paths.
+        /// Always returns true. Any exception is turned into a status message and kept as the
+        /// run's exception, and CleanUp runs on both the success and failure paths.
         /// </summary>
         protected override bool PerformProcess(object arg)
         {
@@ -258,7 +261,7 @@ namespace Norlanex.Modules.LeakTest.Process
                 LeakTestParameters parameters = BuildParameters();
 
                 string logEntry = $"Starting CH {ChannelName} Leak Test";
-                parameters.LeakTestLog.Add($"{DateTime.Now} - {logEntry}");
+                parameters.AddEntryToLeakTestLog($"{DateTime.Now} - {logEntry}");
 
                 // Positions are evacuated one at a time in ascending order, whatever order they
                 // were selected in; only those evacuated are recorded.
@@ -284,7 +287,7 @@ namespace Norlanex.Modules.LeakTest.Process
                 {
                     if (!parameters.IsCancelled)
                     {
-                        parameters.LeakTestLog.Add($"{DateTime.Now} - Moving to Off Wait Position {parameters.OffWaitPosition} ...");
+                        parameters.AddEntryToLeakTestLog($"{DateTime.Now} - Moving to Off Wait Position {parameters.OffWaitPosition} ...");
                     }
 
                     // The target must be set on the parameters before MoveRotaryValve is created,
@@ -294,7 +297,7 @@ namespace Norlanex.Modules.LeakTest.Process
 
                     if (!parameters.IsCancelled)
                     {
-                        parameters.LeakTestLog.Add($"{DateTime.Now} - Moving to Off Wait Position {parameters.OffWaitPosition} DONE");
+                        parameters.AddEntryToLeakTestLog($"{DateTime.Now} - Moving to Off Wait Position {parameters.OffWaitPosition} DONE");
                     }
                 }
 
@@ -314,6 +317,7 @@ namespace Norlanex.Modules.LeakTest.Process
             }
             catch (Exception ex)
             {
+                Exception = ex;
                 SetStatus(ex.Message);
             }
 

@@ -40,7 +40,7 @@ namespace Norlanex.Modules.LeakTest.Process.Steps
 
         protected override bool Start()
         {
-            Parameters.LeakTestLog.Add($"{DateTime.Now} - Evacuating Position {Parameters.Position.GetDisplayName()} ...");
+            Parameters.AddEntryToLeakTestLog($"{DateTime.Now} - Evacuating Position {Parameters.Position.GetDisplayName()} ...");
 
             ClearStatusAndError();
 
@@ -76,7 +76,7 @@ namespace Norlanex.Modules.LeakTest.Process.Steps
                 // separately in each place and is not read from the helper.
                 string errorMessage = string.Format("Could not evacuate position to target of {0} inHg\rPlease change to a new vacuum source", 20);
 
-                Parameters.LeakTestLog.Add($"{DateTime.Now} - {errorMessage}");
+                Parameters.AddEntryToLeakTestLog($"{DateTime.Now} - {errorMessage}");
 
                 throw new Exception(errorMessage);
             }
@@ -145,7 +145,7 @@ namespace Norlanex.Modules.LeakTest.Process.Steps
                 logMessage = $"Attempt {_EvacuationAttempts} failed to reach target of {20} inHg, retrying...";
             }
 
-            Parameters.LeakTestLog.Add($"{DateTime.Now} - {logMessage}");
+            Parameters.AddEntryToLeakTestLog($"{DateTime.Now} - {logMessage}");
 
             SetStatus(logMessage);
             _IsEvacuationStarted = false;

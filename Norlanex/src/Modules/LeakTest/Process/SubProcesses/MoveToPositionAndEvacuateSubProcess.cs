@@ -33,7 +33,7 @@ namespace Norlanex.Modules.LeakTest.Process.SubProcesses
 
                 if (!parameters.IsCancelled)
                 {
-                    parameters.LeakTestLog.Add($"{DateTime.Now} - Moving CS1200 to Positive Off ...");
+                    parameters.AddEntryToLeakTestLog($"{DateTime.Now} - Moving CS1200 to Positive Off ...");
                 }
 
                 RunStep(new MoveCS1200ToPosition(Core, parameters), false);
@@ -41,14 +41,14 @@ namespace Norlanex.Modules.LeakTest.Process.SubProcesses
 
                 if (!parameters.IsCancelled)
                 {
-                    parameters.LeakTestLog.Add($"{DateTime.Now} - Moving CS1200 to Positive Off DONE");
+                    parameters.AddEntryToLeakTestLog($"{DateTime.Now} - Moving CS1200 to Positive Off DONE");
                 }
 
                 if (parameters.ChannelConfiguration.UsesRotaryValve())
                 {
                     if (!parameters.IsCancelled)
                     {
-                        parameters.LeakTestLog.Add($"{DateTime.Now} - Moving Rotary Valve to Position {parameters.Position.GetDisplayName()} ...");
+                        parameters.AddEntryToLeakTestLog($"{DateTime.Now} - Moving Rotary Valve to Position {parameters.Position.GetDisplayName()} ...");
                     }
 
                     parameters.RotaryValveTargetPosition = parameters.Position.GetDisplayName(); ;
@@ -56,7 +56,7 @@ namespace Norlanex.Modules.LeakTest.Process.SubProcesses
 
                     if (!parameters.IsCancelled)
                     {
-                        parameters.LeakTestLog.Add($"{DateTime.Now} - Moving Rotary Valve to Position {parameters.Position.GetDisplayName()} DONE");
+                        parameters.AddEntryToLeakTestLog($"{DateTime.Now} - Moving Rotary Valve to Position {parameters.Position.GetDisplayName()} DONE");
                     }
                 }
 
@@ -71,7 +71,7 @@ namespace Norlanex.Modules.LeakTest.Process.SubProcesses
 
                     if (!parameters.IsCancelled)
                     {
-                        parameters.LeakTestLog.Add($"{DateTime.Now} - Moving Rotary Valve to Off Position {offPosition} ...");
+                        parameters.AddEntryToLeakTestLog($"{DateTime.Now} - Moving Rotary Valve to Off Position {offPosition} ...");
                     }
 
                     parameters.RotaryValveTargetPosition = offPosition;
@@ -79,13 +79,13 @@ namespace Norlanex.Modules.LeakTest.Process.SubProcesses
 
                     if (!parameters.IsCancelled)
                     {
-                        parameters.LeakTestLog.Add($"{DateTime.Now} - Moving Rotary Valve to Off Position {offPosition} DONE");
+                        parameters.AddEntryToLeakTestLog($"{DateTime.Now} - Moving Rotary Valve to Off Position {offPosition} DONE");
                     }
                 }
             }
             catch (Exception ex)
             {
-                parameters.LeakTestLog.Add($"{DateTime.Now} -  MoveToPositionAndEvacuate Error: {ex.Message}");
+                parameters.AddEntryToLeakTestLog($"{DateTime.Now} -  MoveToPositionAndEvacuate Error: {ex.Message}");
                 DebugLog.WriteToLog(Core.LogDirectory, ex, "");
                 parameters.IsCancelled = true;
             }
