@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using Prism.Events;
 using Xunit;
+using ZenoLogger.Diagnostics;
 using ZenoLogger.Enums;
 using ZenoLogger.Events;
 using ZenoLogger.Models;
@@ -73,6 +74,18 @@ namespace Belrador.Tests.Base
 
             eventAggregator.GetEvent<DataLoggerCommandFinishedEvent>().Publish(new DataLoggerCommandFinishedEventArgs(ZenoLoggerCommand.StartSample, "2"));
             Assert.False(start.IsRemoteStartRequested);
+        }
+
+        [Fact]
+        public void SetTimeWithNoTimeOrDateIsReportedAsFailed()
+        {
+            var eventAggregator = new EventAggregator();
+            var helper = new DataLoggerSetTimeHelper(eventAggregator);
+            var diagnostics = (RemoteSerialCommandDiagnosticsData)typeof(DataLoggerSetTimeHelper).GetField("_DiagnosticsData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(helper);
+
+            // ".352 !" carries no parameters.
+            eventAggregator.GetEvent<DataLoggerCommandReceivedEvent>().Publish(new DataLoggerCommandReceivedEventArgs(ZenoLoggerCommand.SetTime, new string[0]));
+            Assert.Equal("Attempt to Set Time to   has failed", diagnostics.ErrorMessage);
         }
     }
 }

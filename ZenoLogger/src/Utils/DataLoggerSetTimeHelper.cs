@@ -58,8 +58,8 @@ namespace ZenoLogger.Utils
       {
         // Set status in diagnostics publishing
         _DiagnosticsData.StatusMessage = string.Format( "Request to change time received at {0}", DateTime.Now.ToString() );
-        // The parameters are shown as sent; a missing date is shown empty.
-        _DiagnosticsData.ErrorMessage = string.Format( "Attempt to Set Time to {0} {1} has failed", e.Parameters[ 0 ], e.Parameters.Length > DATE_INDEX ? e.Parameters[ DATE_INDEX ] : string.Empty );
+        // The parameters are shown as sent; a missing time or date is shown empty.
+        _DiagnosticsData.ErrorMessage = string.Format( "Attempt to Set Time to {0} {1} has failed", e.Parameters.Length > TIME_INDEX ? e.Parameters[ TIME_INDEX ] : string.Empty, e.Parameters.Length > DATE_INDEX ? e.Parameters[ DATE_INDEX ] : string.Empty );
 
         // Invalid command
         return;
@@ -86,15 +86,14 @@ namespace ZenoLogger.Utils
     {
       try
       {
-        // Obtain current system (not current UI) Culture Info to parse date and time
-        // with.
-        System.Globalization.CultureInfo systemCultureInfo = System.Globalization.CultureInfo.CurrentCulture;
+        // The protocol's date and time have a fixed form, so they are parsed with the invariant
+        // culture.
+        System.Globalization.CultureInfo protocolCultureInfo = System.Globalization.CultureInfo.InvariantCulture;
 
         DateTime dateTime = DateTime.MinValue;
         // This uses a 24-hour clock and two-digit year. Example: "05:30:00 11/01/16" gives 5:30 on
-        // 1 November 2016. The '/' and ':' follow the current culture, so other locales may reject
-        // this input.
-        if ( !DateTime.TryParseExact( string.Format( "{0} {1}", commandParameters[ TIME_INDEX ], commandParameters[ DATE_INDEX ] ), "HH:mm:ss MM/dd/yy", systemCultureInfo, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out dateTime ) )
+        // 1 November 2016, in every locale.
+        if ( !DateTime.TryParseExact( string.Format( "{0} {1}", commandParameters[ TIME_INDEX ], commandParameters[ DATE_INDEX ] ), "HH:mm:ss MM/dd/yy", protocolCultureInfo, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out dateTime ) )
         {
           // Set status in diagnostics publishing
           _DiagnosticsData.ErrorMessage = "Could not convert date and time parameters into a valid date and time. Format must be: hh:mm:ss MM/DD/YY";
