@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Belrador.Common.Collections;
+using Belrador.Common.DTO;
 using Belrador.Common.Enums;
 using Belrador.Common.Extensions;
 using Belrador.Common.Utils;
@@ -48,6 +49,23 @@ namespace Belrador.Tests.Base
             Assert.Equal(0, VolumeTypes.Custom.GetMaskedVolumeML());
             Assert.True(VolumeTypes.Custom.IsCustom());
             Assert.False(string.IsNullOrEmpty(VolumeTypes.Canister6L.GetDisplayName()));
+        }
+
+        [Fact]
+        public void AStampedCloneLeavesTheOriginalsLastChanged()
+        {
+            var original = new BelradorDataObject<double> { Name = "Gain", TrackChanges = true };
+            original.Value = 1000;
+            var stamped = original.LastChanged.TimestampUTC;
+
+            var clone = original.DeepClone();
+            Assert.Equal(stamped, clone.LastChanged.TimestampUTC);
+            Thread.Sleep(20);
+            clone.TrackChanges = true;
+            clone.Value = 1010;
+
+            Assert.Equal(stamped, original.LastChanged.TimestampUTC);
+            Assert.NotEqual(stamped, clone.LastChanged.TimestampUTC);
         }
 
         public class Target

@@ -24,7 +24,8 @@ namespace Belrador.Common.DTO
             Name = copyFrom.Name;
             Value = (T)copyFrom.Value;
             Version = copyFrom.Version;
-            LastChanged = copyFrom.LastChanged;
+            // The clone gets its own timestamp, so stamping it leaves the original's alone.
+            LastChanged = copyFrom.LastChanged == null ? null : new BelradorTimestampUTC { TimestampUTCForXML = copyFrom.LastChanged.TimestampUTCForXML };
             Type = copyFrom.Type;
         }
 
