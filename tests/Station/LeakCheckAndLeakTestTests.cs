@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
-using Belrador.Common.Modules.ApplicationStatus.Publishers;
 using Belrador.Common.Modules.Sequence.Enums;
 using Belrador.Common.Modules.Timers;
 using Belrador.MVVM.Models.Base;
